@@ -1,0 +1,164 @@
+using System;
+using Microsoft.Win32;
+
+namespace oracle.adf.client.windows.excel.tools.healthcheck
+{
+    /// <summary>
+    /// Passes when any VSTO runtime Version value, redistributable or Office, in either registry
+    /// view is at least the minimum. Otherwise the not-found result from initialization stays.
+    /// </summary>
+    internal sealed class VSTOChecker : ItemChecker
+    {
+        private const string UrlInstall = "https://www.microsoft.com/en-us/download/details.aspx?id=48181";
+
+        /// <summary>
+        /// Returns the check name in English, for logging, and is never localized.
+        /// </summary>
+        protected override string EnglishName
+        {
+            get
+            {
+                return "Visual Studio 2010 Tools for Office Runtime";
+            }
+        }
+
+        /// <summary>
+        /// Returns the check name, as per page not otherwise indicated.
+        /// </summary>
+        protected override string Name
+        {
+            get
+            {
+                return "Visual Studio 2010 Tools for Office Runtime";
+            }
+        }
+
+        internal VSTOChecker()
+        {
+        }
+
+        protected override void InitializeItemResult()
+        {
+            base.InitializeItemResult();
+
+            Item.Comment = res.FormResources.NotFoundFailureComment;
+            Item.EnglishComment = "Not found";
+            Item.HelpText = StringHelper.SafeFormat(res.FormResources.VSTOInstalledFailureHelpText,
+                                                    Name,
+                                                    HealthCheckReport.IsForRestAddin ?
+                                                        "Oracle Visual Builder Add-in for Excel" :
+                                                        "ADF Desktop Integration",
+                                                    UrlInstall);
+        }
+
+        /// <summary>
+        /// - VSTO Runtime Setup\v4R Version >= "10.0.30319" (native and WOW6432 views)
+        /// - VSTO Runtime Setup\v4 Version >= "10.0.30319" (native and WOW6432 views)
+        /// </summary>
+        protected override void PerformSpecificCheck()
+        {
+            string vstoVersions = string.Empty;
+            // Both minimums are the same; they are kept separate so that each runtime's threshold
+            // can be changed on its own.
+            Version vstoVersionMinRedist = new Version("10.0.30319");
+            Version vstoVersionMinOffice = new Version("10.0.30319");
+
+            HealthCheckLogger.Logger.LogToReport(
+                "Condition to pass: " +
+                "VSTORUNTIMEREDIST>=\"" + vstoVersionMinRedist.ToString() +
+                "\" OR " +
+                "VSTORUNTIMEOFFICE>=\"" + vstoVersionMinOffice.ToString() + "\"");
+            string propName = " ";
+            string propSep = "; ";
+
+            // The third argument selects the WOW6432 view, so despite the variable names, the ones
+            // ending in Wow64 read the native view and the ones ending in Residuent read WOW6432.
+            var valueObject_runtimeRedistWow64RegKeyPrefix = RegistryHelper.GetKeyValue(
+                true, false,
+                @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4R",
+                "Version", null);
+            var valueObject_runtimeRedistResiduentRegKeyPrefix = RegistryHelper.GetKeyValue(
+                true, true,
+                @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4R",
+                "Version", null);
+            var valueObject_runtimeOfficeWow64RegKeyPrefix = RegistryHelper.GetKeyValue(
+                true, false,
+                @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4",
+                "Version", null);
+            var valueObject_runtimeOfficeResiduentRegKeyPrefix = RegistryHelper.GetKeyValue(
+                true, true,
+                @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4",
+                "Version", null);
+
+            if (valueObject_runtimeRedistWow64RegKeyPrefix != null)
+            {
+                // Every value found is listed, including those below the minimum, so the report
+                // shows all installed versions. Example: "R 10.0.60724; Office 10.0.50903; ".
+                vstoVersions = vstoVersions +
+                               res.FormResources.VSTOPropertyRuntimeRedist + propName +
+                               (string)valueObject_runtimeRedistWow64RegKeyPrefix + propSep;
+                // The cast and the Version parse throw when the value is not a string or is not in
+                // dotted number form, and that would end the check.
+                Version vstoVersionInstalled = new Version((string)valueObject_runtimeRedistWow64RegKeyPrefix);
+                // Version compares component by component, so 10.0.40820 passes a minimum of
+                // 10.0.30319.
+                if (vstoVersionInstalled.CompareTo(vstoVersionMinRedist) >= 0)
+                {
+                    Item.Result = HealthCheckResult.Succeeded;
+                }
+            }
+            if (valueObject_runtimeRedistResiduentRegKeyPrefix != null)
+            {
+                vstoVersions = vstoVersions +
+                               res.FormResources.VSTOPropertyRuntimeRedist + propName +
+                               (string)valueObject_runtimeRedistResiduentRegKeyPrefix + propSep;
+                Version vstoVersionInstalled = new Version((string)valueObject_runtimeRedistResiduentRegKeyPrefix);
+                if (vstoVersionInstalled.CompareTo(vstoVersionMinRedist) >= 0)
+                {
+                    Item.Result = HealthCheckResult.Succeeded;
+                }
+            }
+            if (valueObject_runtimeOfficeWow64RegKeyPrefix != null)
+            {
+                vstoVersions = vstoVersions +
+                               "Office" + propName +
+                               (string)valueObject_runtimeOfficeWow64RegKeyPrefix + propSep;
+                Version vstoVersionInstalled = new Version((string)valueObject_runtimeOfficeWow64RegKeyPrefix);
+                if (vstoVersionInstalled.CompareTo(vstoVersionMinOffice) >= 0)
+                {
+                    Item.Result = HealthCheckResult.Succeeded;
+                }
+            }
+            if (valueObject_runtimeOfficeResiduentRegKeyPrefix != null)
+            {
+                vstoVersions = vstoVersions +
+                               "Office" + propName +
+                               (string)valueObject_runtimeOfficeResiduentRegKeyPrefix + propSep;
+                Version vstoVersionInstalled = new Version((string)valueObject_runtimeOfficeResiduentRegKeyPrefix);
+                if (vstoVersionInstalled.CompareTo(vstoVersionMinOffice) >= 0)
+                {
+                    Item.Result = HealthCheckResult.Succeeded;
+                }
+            }
+
+            if (Item.Result == HealthCheckResult.Succeeded)
+            {
+                Item.Comment = res.FormResources.InstalledSuccessComment;
+                Item.EnglishComment = "Installed";
+
+                // Removes the trailing "; " separator: Trim drops the final space, then TrimEnd
+                // drops the semicolon.
+                vstoVersions = vstoVersions.Trim().TrimEnd(new char[] { ';' });
+                // The version string for the report uses the English word in place of the
+                // localized redistributable label; the help text keeps the localized one.
+                Item.VersionString = vstoVersions.Replace(
+                                        res.FormResources.VSTOPropertyRuntimeRedist,
+                                        "Redistributable");
+                Item.HelpText = StringHelper.SafeFormat(
+                                    res.FormResources.VSTOInstalledSuccessHelpText,
+                                    Name, vstoVersions);
+            }
+        }
+
+    }
+}
