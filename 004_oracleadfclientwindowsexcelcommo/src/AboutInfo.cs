@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Text;
 using adfdiCommon = oracle.adf.client.windows.excel.common;
 using commonHelpers = oracle.adf.client.windows.common;
-using commonCfgMgr = oracle.adf.client.windows.common_internal.configuration_manager;
 using commonLogging = oracle.adf.client.windows.common.logging;
 using commonWin32 = oracle.adf.client.windows.common.win32;
 using commonUtil = oracle.adf.client.windows.common_internal.util;

@@ -1,5 +1,4 @@
 using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.common.util;
 
 namespace oracle.adf.client.windows.excel.common
 {

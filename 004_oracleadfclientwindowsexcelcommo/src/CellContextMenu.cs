@@ -6,7 +6,6 @@ using System.Reflection;
 
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.common.util;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.common.workbook;
 

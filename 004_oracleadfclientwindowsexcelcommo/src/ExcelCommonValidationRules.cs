@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using oracle.adf.client.windows.common.validation;
-using oracle.adf.client.windows.common.validation.rules;
+using oracle.adf.client.windows.common_internal.validation;
+using oracle.adf.client.windows.common_internal.validation.rules;
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml.res;
-using oracle.adf.client.windows.excel.xml;
-using oracle.adf.client.windows.excel.xml.validation;
+using oracle.adf.client.windows.excel.common.res;
+using oracle.adf.client.windows.excel.common.compdef;
+using oracle.adf.client.windows.excel.common.validation;
 
 namespace oracle.adf.client.windows.excel.common
 {
@@ -139,7 +139,7 @@ namespace oracle.adf.client.windows.excel.common
 
     public override void LegalAction(ValidationContext ctx)
     {
-      oracle.adf.client.windows.excel.xml.Action action = ctx.Value as oracle.adf.client.windows.excel.xml.Action;
+      oracle.adf.client.windows.excel.common.compdef.Action action = ctx.Value as oracle.adf.client.windows.excel.common.compdef.Action;
       if (action == null)
         return;
 

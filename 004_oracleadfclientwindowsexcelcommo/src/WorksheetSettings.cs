@@ -1,5 +1,5 @@
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 
 namespace oracle.adf.client.windows.excel.common
 {

@@ -1,10 +1,8 @@
 using System.ComponentModel;
 using System.Xml.Serialization;
 using oracle.adf.client.windows.common_internal.validation.attribute;
-using oracle.adf.client.windows.common_internal.validation.attribute.problem;
 using oracle.adf.client.windows.excel.common.compdef.design;
 using oracle.adf.client.windows.excel.common.export;
-using oracle.adf.client.windows.excel.common.resources;
 
 namespace oracle.adf.client.windows.excel.common.compdef
 {

@@ -2,10 +2,8 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 using oracle.adf.client.windows.common_internal.validation.attribute;
-using oracle.adf.client.windows.common_internal.validation.attribute.problem;
 using oracle.adf.client.windows.excel.common.compdef.design;
 using oracle.adf.client.windows.excel.common.export;
-using oracle.adf.client.windows.excel.common.resources;
 using oracle.adf.client.windows.excel.common.validation.attribute;
 
 namespace oracle.adf.client.windows.excel.common.compdef

@@ -1,8 +1,6 @@
 using System.Xml.Serialization;
 using oracle.adf.client.windows.common_internal.validation.attribute;
-using oracle.adf.client.windows.common_internal.validation.attribute.problem;
 using oracle.adf.client.windows.excel.common.export;
-using oracle.adf.client.windows.excel.common.resources;
 using oracle.adf.client.windows.excel.common.validation.attribute;
 using oracle.adf.client.windows.excel.om.api;
 

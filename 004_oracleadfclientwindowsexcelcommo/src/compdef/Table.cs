@@ -3,17 +3,12 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml.Serialization;
 using oracle.adf.client.windows.common_internal.design;
-using oracle.adf.client.windows.common_internal.logging;
 using oracle.adf.client.windows.common_internal.validation.attribute;
-using oracle.adf.client.windows.common_internal.validation.attribute.problem;
 using oracle.adf.client.windows.excel.common.compdef.design;
-using oracle.adf.client.windows.excel.common.compexec;
 using oracle.adf.client.windows.excel.common.export;
-using oracle.adf.client.windows.excel.common.resources;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.common.validation.attribute;
 using oracle.adf.client.windows.excel.om.api;
-using oracle.adf.client.windows.excel.om.api.exception;
 
 namespace oracle.adf.client.windows.excel.common.compdef
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using oracle.adf.client.windows.excel.common.resources;
 
 namespace oracle.adf.client.windows.excel.common.compdef
 {

@@ -3,9 +3,7 @@ using System.Drawing.Design;
 using System.Xml.Serialization;
 using oracle.adf.client.windows.common_internal.design;
 using oracle.adf.client.windows.common_internal.validation.attribute;
-using oracle.adf.client.windows.common_internal.validation.attribute.problem;
 using oracle.adf.client.windows.excel.common.compdef.design;
-using oracle.adf.client.windows.excel.common.resources;
 
 namespace oracle.adf.client.windows.excel.common.compdef
 {

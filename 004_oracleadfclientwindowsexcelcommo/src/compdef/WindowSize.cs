@@ -1,6 +1,5 @@
 using oracle.adf.client.windows.excel.common.compdef.design;
 using oracle.adf.client.windows.excel.common.export;
-using oracle.adf.client.windows.common_internal;
 using oracle.adf.client.windows.common_internal.validation.attribute;
 using System.ComponentModel;
 using System.Xml.Serialization;

@@ -7,7 +7,6 @@ using oracle.adf.client.windows.excel.om.api;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.compdef.cache;
 using oracle.adf.client.windows.excel.common.res;
-using oracle.adf.client.windows.excel.common.resolver;
 using oracle.adf.client.windows.excel.common.workbook;
 using System.Collections.Generic;
 

@@ -1,13 +1,11 @@
 using System;
 
-using oracle.adf.client.windows.common.util;
 using oracle.adf.client.windows.excel;
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml;
-using oracle.adf.client.windows.excel.xml.res;
-using oracle.adf.client.windows.excel.xml.validation;
-using oracle.adf.client.windows.common.regex;
-using oracle.adf.client.windows.common.validation;
+using oracle.adf.client.windows.excel.common.compdef;
+using oracle.adf.client.windows.excel.common.res;
+using oracle.adf.client.windows.excel.common.validation;
+using oracle.adf.client.windows.common_internal.validation;
 
 
 namespace oracle.adf.client.windows.excel.common.expression

@@ -1,9 +1,9 @@
 using System;
 using oracle.adf.client.windows.excel.common.util;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml.res;
-using oracle.adf.client.windows.common.validation;
+using oracle.adf.client.windows.excel.common.res;
+using oracle.adf.client.windows.common_internal.validation;
 
 namespace oracle.adf.client.windows.excel.common.expression {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1063:ImplementIDisposableCorrectly", Justification = "This class does not hold unmanaged resources.")]

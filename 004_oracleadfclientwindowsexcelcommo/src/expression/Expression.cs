@@ -4,8 +4,8 @@ using System.Text;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.excel.common.res;
-using oracle.adf.client.windows.excel.xml;
-using oracle.adf.client.windows.excel.xml.res;
+using oracle.adf.client.windows.excel.common.compdef;
+using oracle.adf.client.windows.excel.common.res;
 
 namespace oracle.adf.client.windows.excel.common.expression
 {

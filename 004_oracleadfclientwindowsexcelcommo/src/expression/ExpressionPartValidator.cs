@@ -1,8 +1,8 @@
 using System.Linq;
 
 using  oracle.adf.client.windows.excel;
-using oracle.adf.client.windows.excel.xml.res;
-using oracle.adf.client.windows.common.validation;
+using oracle.adf.client.windows.excel.common.res;
+using oracle.adf.client.windows.common_internal.validation;
 
 
 namespace oracle.adf.client.windows.excel.common.expression

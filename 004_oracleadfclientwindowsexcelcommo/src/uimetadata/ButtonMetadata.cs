@@ -1,8 +1,8 @@
 using System;
 using Excel = Microsoft.Office.Interop.Excel;
 using OMU = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
-using oracle.adf.client.windows.common.validation.attribute;
-using xml = oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.common_internal.validation.attribute;
+using xml = oracle.adf.client.windows.excel.common.compdef;
 
 namespace oracle.adf.client.windows.excel.common.uimetadata
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Excel = Microsoft.Office.Interop.Excel;
 using OMU = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
-using oracle.adf.client.windows.common.validation.attribute;
+using oracle.adf.client.windows.common_internal.validation.attribute;
 
 namespace oracle.adf.client.windows.excel.common.uimetadata
 {

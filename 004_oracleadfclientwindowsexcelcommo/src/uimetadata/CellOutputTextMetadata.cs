@@ -1,6 +1,6 @@
 using System;
-using oracle.adf.client.windows.common.validation.attribute;
-using xml = oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.common_internal.validation.attribute;
+using xml = oracle.adf.client.windows.excel.common.compdef;
 
 namespace oracle.adf.client.windows.excel.common.uimetadata
 {

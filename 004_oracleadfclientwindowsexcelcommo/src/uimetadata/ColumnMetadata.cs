@@ -1,8 +1,8 @@
 using System;
 using Excel = Microsoft.Office.Interop.Excel;
-using xml = oracle.adf.client.windows.excel.xml;
+using xml = oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.common.validation.attribute;
+using oracle.adf.client.windows.common_internal.validation.attribute;
 using OMU = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
 using oracle.adf.client.windows.common;
 

@@ -12,7 +12,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
     using oracle.adf.client.windows.common.logging;
     using oracle.adf.client.windows.common.ui;
     using oracle.adf.client.windows.excel.common.util;
-    using oracle.adf.client.windows.common.validation.attribute;
+    using oracle.adf.client.windows.common_internal.validation.attribute;
     using oracle.adf.client.windows.excel.common;
 
     /// <summary>

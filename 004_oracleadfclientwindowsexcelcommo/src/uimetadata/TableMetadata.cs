@@ -5,9 +5,9 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
 
     using Excel = Microsoft.Office.Interop.Excel;
 
-    using oracle.adf.client.windows.common.validation.attribute;
+    using oracle.adf.client.windows.common_internal.validation.attribute;
     using oracle.adf.client.windows.excel.common.util;
-    using oracle.adf.client.windows.excel.xml;
+    using oracle.adf.client.windows.excel.common.compdef;
 
     public abstract class TableMetadataSheetRow : WorksheetComponentMetadata
     {

@@ -11,7 +11,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
 
     using oracle.adf.client.windows.common;
     using oracle.adf.client.windows.common.logging;
-    using oracle.adf.client.windows.common.validation.attribute;
+    using oracle.adf.client.windows.common_internal.validation.attribute;
     using oracle.adf.client.windows.excel.common.res;
     using oracle.adf.client.windows.excel.common.util;
 

@@ -10,13 +10,13 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
     /// in the UI metadata worksheet, accessed from the <see cref="oracle.adf.client.windows.excel.common.uimetadata.UIMetadataMgr"/>.
     /// Multiple rows breaks use of the <see cref="Workbook"/> property.
     /// </remarks>
-    /// <seealso cref="oracle.adf.client.windows.excel.xml.Workbook"/>
+    /// <seealso cref="oracle.adf.client.windows.excel.common.compdef.Workbook"/>
     public sealed class WorkbookMetadata : MetadataSheetRow
     {
         /// <summary>
         /// Workbook layout.
         /// </summary>
-        private oracle.adf.client.windows.excel.xml.Workbook m_workbook;
+        private oracle.adf.client.windows.excel.common.compdef.Workbook m_workbook;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="WorkbookMetadata"/> class.
@@ -37,7 +37,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
         /// <summary>
         /// Description for Workbook
         /// </summary>
-        public oracle.adf.client.windows.excel.xml.Workbook Workbook
+        public oracle.adf.client.windows.excel.common.compdef.Workbook Workbook
         {
             get
             {
@@ -46,7 +46,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
                 if (m_workbook == null)
                 {
                     // cast may fail if data corrupted
-                    m_workbook = DeserializeMetadata(typeof(oracle.adf.client.windows.excel.xml.Workbook)) as oracle.adf.client.windows.excel.xml.Workbook;
+                    m_workbook = DeserializeMetadata(typeof(oracle.adf.client.windows.excel.common.compdef.Workbook)) as oracle.adf.client.windows.excel.common.compdef.Workbook;
                 }
                 return m_workbook;
             }

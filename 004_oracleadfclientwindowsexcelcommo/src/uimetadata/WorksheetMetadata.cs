@@ -4,8 +4,8 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
 
     using Microsoft.Office.Interop.Excel;
 
-    using oracle.adf.client.windows.common.validation.attribute;
-    using oracle.adf.client.windows.excel.xml;
+    using oracle.adf.client.windows.common_internal.validation.attribute;
+    using oracle.adf.client.windows.excel.common.compdef;
 
     /// <summary>
     /// Defines worksheet-level components attribute of the UI metadata. 
@@ -15,7 +15,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
     /// worksheet components (cells, columns, tables, tree table, buttons).
     /// Worksheet components are managed via the <see cref="WorksheetComponentMetadata"/> class.
     /// </remarks>
-    /// <seealso cref="oracle.adf.client.windows.excel.xml.Worksheet"/>
+    /// <seealso cref="oracle.adf.client.windows.excel.common.compdef.Worksheet"/>
     /// <seealso cref="WorksheetComponentMetadata"/>
     [SupportsConfigValidation]
     public sealed class WorksheetMetadata : MetadataSheetRow
@@ -23,7 +23,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
         /// <summary>
         /// Worksheet layout implementation.
         /// </summary>
-        private oracle.adf.client.windows.excel.xml.Worksheet m_sheet;
+        private oracle.adf.client.windows.excel.common.compdef.Worksheet m_sheet;
 
         /// <summary>
         /// Collection of components on a worksheet.
@@ -50,7 +50,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
         /// Worksheet XML metadata.
         /// </summary>
         [NoValidationRules("see xml.Worksheet")]
-        public oracle.adf.client.windows.excel.xml.Worksheet Worksheet
+        public oracle.adf.client.windows.excel.common.compdef.Worksheet Worksheet
         {
             get
             {
@@ -59,7 +59,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
                 if (m_sheet == null)
                 {
                     // cast may fail if data corrupted
-                    m_sheet = DeserializeMetadata(typeof(oracle.adf.client.windows.excel.xml.Worksheet)) as oracle.adf.client.windows.excel.xml.Worksheet;
+                    m_sheet = DeserializeMetadata(typeof(oracle.adf.client.windows.excel.common.compdef.Worksheet)) as oracle.adf.client.windows.excel.common.compdef.Worksheet;
                 }
                 return m_sheet;
             }

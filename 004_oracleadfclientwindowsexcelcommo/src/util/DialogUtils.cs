@@ -19,7 +19,7 @@ using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.common.workbook;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 
 using Application = Microsoft.Office.Interop.Excel.Application;
 using FileDialog = Microsoft.Office.Core.FileDialog;

@@ -1,4 +1,4 @@
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.res;
 
 namespace oracle.adf.client.windows.excel.common.util

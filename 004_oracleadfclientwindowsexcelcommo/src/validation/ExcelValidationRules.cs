@@ -4,7 +4,6 @@ namespace oracle.adf.client.windows.excel.common.validation
   using oracle.adf.client.windows.excel.common.compdef;
   using oracle.adf.client.windows.excel.common.compdef.cache;
   using oracle.adf.client.windows.excel.common.res;
-  using oracle.adf.client.windows.common_internal;
   using oracle.adf.client.windows.common_internal.validation;
   using oracle.adf.client.windows.common_internal.validation.rules;
 

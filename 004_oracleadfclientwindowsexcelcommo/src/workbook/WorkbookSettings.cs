@@ -4,7 +4,7 @@ using oracle.adf.client.windows.excel.common.uimetadata;
 using oracle.adf.client.windows.common.util;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.excel.common.util;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.common.logging;
 
 

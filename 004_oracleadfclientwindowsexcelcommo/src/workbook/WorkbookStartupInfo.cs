@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.excel.common.util;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 using XLWorkbook = Microsoft.Office.Interop.Excel.Workbook;
 using XLWorksheet = Microsoft.Office.Interop.Excel.Worksheet;
 using oracle.adf.client.windows.common.logging;

@@ -84,7 +84,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
 
                 // Scan workbook level component properties
                 Workbook workbook = WorkbookDefCache.WorkbookDef;
-                var workbookContext = new compdef.compatibility.CompatibilityScanContext(WorkbookFeatures);
+                var workbookContext = new compdef.CompatibilityScanContext(WorkbookFeatures);
                 workbook.ScanForCompatibility(workbookContext);
 
                 // Scan all worksheets and all relevant components
@@ -307,33 +307,33 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             return worksheetDefCache;
         }
 
-        public CellComponentDefCache AddNewComponentToStorage(compdef.cellcomp.CellComponent cellCompDef, oracle.adf.client.windows.excel.om.api.ExcelRange origin) {
+        public CellComponentDefCache AddNewComponentToStorage(compdef.CellComponent cellCompDef, oracle.adf.client.windows.excel.om.api.ExcelRange origin) {
             CellComponentDefCache cache;
-            if (cellCompDef is compdef.cellcomp.CellInputText) {
+            if (cellCompDef is compdef.CellInputText) {
                 cache = new CellInputTextDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.CellInputDateDef) {
+            else if (cellCompDef is compdef.CellInputDateDef) {
                 cache = new CellInputDateDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.CellOutputText) {
+            else if (cellCompDef is compdef.CellOutputText) {
                 cache = new CellOutputTextDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.CellLabel) {
+            else if (cellCompDef is compdef.CellLabel) {
                 cache = new CellLabelDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.CellListOfValues) {
+            else if (cellCompDef is compdef.CellListOfValues) {
                 cache = new CellListDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.Button) {
+            else if (cellCompDef is compdef.Button) {
                 cache = new ButtonDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.treecomp.Table) {
+            else if (cellCompDef is compdef.Table) {
                 cache = new TableDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.treecomp.ReadOnlyTreeTable) {
+            else if (cellCompDef is compdef.ReadOnlyTreeTable) {
                 cache = new ReadOnlyTableDefCache(this);
             }
-            else if (cellCompDef is compdef.cellcomp.ImageDef) {
+            else if (cellCompDef is compdef.ImageDef) {
                 cache = new CellImageDefCache(this);
             }
             else {
@@ -460,24 +460,24 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             }
         }
 
-        private void WritePopulatedComponentDef(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.cellcomp.CellComponent cellCompDef,
+        private void WritePopulatedComponentDef(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.CellComponent cellCompDef,
             HashSet<string> workbookComponentIdMap, HashSet<string> worksheetComponentIdMap,
             List<string> worksheetUsedRangeAddresses) {
 
             //Check if component ID is unique and fix duplicates
-            bool isTableComponent = (cellCompDef is compdef.cellcomp.treecomp.Table || cellCompDef is compdef.cellcomp.treecomp.ReadOnlyTreeTable);
+            bool isTableComponent = (cellCompDef is compdef.Table || cellCompDef is compdef.ReadOnlyTreeTable);
             // Tables must be unique across the workbook, so they use the workbook-wide ID set;
             // other components only need to be unique within their sheet.
             if (isTableComponent) {
                 EnsureUniqueId(cellCompDef.ComponentID, workbookComponentIdMap, () => cellCompDef.GenerateId());
 
-                compdef.cellcomp.treecomp.Column[] columns = null;
-                if (cellCompDef is compdef.cellcomp.treecomp.Table) {
-                    columns = (cellCompDef as compdef.cellcomp.treecomp.Table).Columns;
+                compdef.Column[] columns = null;
+                if (cellCompDef is compdef.Table) {
+                    columns = (cellCompDef as compdef.Table).Columns;
                     EnsureUniqueColumnIds(columns);
                 }
-                else if (cellCompDef is compdef.cellcomp.treecomp.ReadOnlyTreeTable) {
-                    columns = (cellCompDef as compdef.cellcomp.treecomp.ReadOnlyTreeTable).Columns;
+                else if (cellCompDef is compdef.ReadOnlyTreeTable) {
+                    columns = (cellCompDef as compdef.ReadOnlyTreeTable).Columns;
                     EnsureUniqueColumnIds(columns);
                 }
             }
@@ -494,7 +494,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             var originRange = excelWorksheet.GetRange(cellCompDef.OriginAddress);
             // Set the position before writing the def out. Since for repeating component, it will get the right
             // position for the instances only if the position is set.
-            cellCompDef.Position = new compdef.cellcomp.CellReference(originRange);
+            cellCompDef.Position = new compdef.CellReference(originRange);
             AddNewComponentToStorage(cellCompDef, originRange).WritePopulatedCompDef(cellCompDef);
         }
 
@@ -521,12 +521,12 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             }
         }
 
-        private static void EnsureUniqueColumnIds(compdef.cellcomp.treecomp.Column[] columns) {
+        private static void EnsureUniqueColumnIds(compdef.Column[] columns) {
             if (columns == null) {
                 return;
             }
             HashSet<string> columnIdMap = new HashSet<string>();
-            foreach (compdef.cellcomp.treecomp.Column column in columns) {
+            foreach (compdef.Column column in columns) {
                 EnsureUniqueId(column.ID, columnIdMap, () => column.GenerateId());
             }
         }
@@ -535,7 +535,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         /// An origin that is invalid or overlaps an existing component is moved to column A of the
         /// first row below the sheet's used extent. Returns the address that was marked.
         /// </summary>
-        private List<string> VerifyAndFixOrigin(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.cellcomp.CellComponent cellCompDef) {
+        private List<string> VerifyAndFixOrigin(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.CellComponent cellCompDef) {
             var ret = new List<string>();
             bool valid = IsValidOriginAddress(excelWorksheet, cellCompDef);
 
@@ -586,7 +586,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         /// Has a side effect: an origin inside a merged area is moved to that area's top-left cell,
         /// except for tables, which are rejected.
         /// </summary>
-        private static bool IsValidOriginAddress(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.cellcomp.CellComponent cellCompDef) {
+        private static bool IsValidOriginAddress(oracle.adf.client.windows.excel.om.api.ExcelWorksheet excelWorksheet, compdef.CellComponent cellCompDef) {
             string originAddress = cellCompDef.OriginAddress;
             if (string.IsNullOrWhiteSpace(originAddress)) {
                 Logger.CommonLogger.LogVerbose("Origin address is empty or null");
@@ -603,7 +603,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
                 Logger.CommonLogger.LogVerbose("Origin address, {0}, is in a merged area.", originAddress);
                 // Tables cannot be in a merged area, if the component origin is in a merged area, we should
                 // move the compDef position to the area of the existing merged area.
-                if (cellCompDef is compdef.cellcomp.BaseTableDef) {
+                if (cellCompDef is compdef.BaseTableDef) {
                     Logger.CommonLogger.LogVerbose("Cannot insert table component into a merged area");
                     return false;
                 }

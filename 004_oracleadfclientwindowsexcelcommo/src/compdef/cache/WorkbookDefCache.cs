@@ -1,7 +1,6 @@
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.excel.common.compdef;
-using oracle.adf.client.windows.excel.common_internal;
 using oracle.adf.client.windows.excel.om.api;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using oracle.adf.client.windows.excel.common_internal;
 using oracle.adf.client.windows.excel.om.api;
 using System.Linq;
 using oracle.adf.client.windows.common;

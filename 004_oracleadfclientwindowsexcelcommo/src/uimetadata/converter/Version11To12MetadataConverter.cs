@@ -1,7 +1,7 @@
 #region Imports
 
 using System.Xml;
-using oracle.adf.client.windows.excel.xml;
+using oracle.adf.client.windows.excel.common.compdef;
 
 #endregion
 
@@ -45,7 +45,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 			XmlNode nodeWebAppRoot = m_doc.SelectSingleNode("//WebAppRoot");
 			XmlElement nodeWorkbookID = m_doc.CreateElement("WorkbookID");
 			nodeWorkbookID.InnerText =
-				  XmlComponentUtils.CreateWorkbookID();						
+				  System.Guid.NewGuid().ToString(); // the form of Workbook.ResetWorkbookID						
 			// The ID goes just before WebAppRoot when it exists, otherwise it becomes the last
 			// child of Workbook.
 			if (nodeWebAppRoot == null)

@@ -8,14 +8,11 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using Microsoft.Win32;
-using oracle.adf.client.windows.common.datamanager;
 using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.excel.common.exceptions;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.excel.common.uimetadata;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.common;
-using oracle.adf.client.windows.common.utils;
 
 namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 {

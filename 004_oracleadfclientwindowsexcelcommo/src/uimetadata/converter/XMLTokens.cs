@@ -3,7 +3,6 @@ using Microsoft.Win32;
 using Excel = Microsoft.Office.Interop.Excel;
 using VB = Microsoft.Vbe.Interop;
 using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.excel.common.exceptions;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.excel.common.uimetadata;
 
