@@ -69,6 +69,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Duplicate component ID ({0}) in the imported metadata. The ID ({1}) is used instead..
+        /// </summary>
+        public static string DuplicateImportComponentId {
+            get {
+                return ResourceManager.GetString("DuplicateImportComponentId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cannot open file ({0}) ({1})..
         /// </summary>
         public static string ErrorCannotOpenXlsFile {
@@ -120,6 +129,24 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Cannot import the workbook metadata..
+        /// </summary>
+        public static string ErrorImportMetadata {
+            get {
+                return ResourceManager.GetString("ErrorImportMetadata", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The imported workbook metadata is not valid against the workbook definition schema..
+        /// </summary>
+        public static string ErrorImportSchemaValidation {
+            get {
+                return ResourceManager.GetString("ErrorImportSchemaValidation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Could not create an internet request ({0}) ({1}).
         /// </summary>
         public static string ErrorInternetCannotCreateRequest {
@@ -134,6 +161,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         public static string ErrorInternetInvalidStatusCode {
             get {
                 return ResourceManager.GetString("ErrorInternetInvalidStatusCode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot write the imported metadata to the workbook..
+        /// </summary>
+        public static string ErrorMetadataCacheWrite {
+            get {
+                return ResourceManager.GetString("ErrorMetadataCacheWrite", resourceCulture);
             }
         }
         
@@ -237,6 +273,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Invalid value ({0}) for {1}..
+        /// </summary>
+        public static string ErrorPropertyValueInvalid {
+            get {
+                return ResourceManager.GetString("ErrorPropertyValueInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Startup failed (runtime).
         /// </summary>
         public static string ErrorRtInitFailed {
@@ -260,6 +305,51 @@ namespace oracle.adf.client.windows.excel.common.res {
         public static string ErrorUimetadataXsltFailed {
             get {
                 return ResourceManager.GetString("ErrorUimetadataXsltFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to write the metadata file ({0})..
+        /// </summary>
+        public static string ErrorUnableToWriteMetadataFile {
+            get {
+                return ResourceManager.GetString("ErrorUnableToWriteMetadataFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unexpected automation error ({0})..
+        /// </summary>
+        public static string ErrorUnexpectedAutomationError {
+            get {
+                return ResourceManager.GetString("ErrorUnexpectedAutomationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot load the user settings..
+        /// </summary>
+        public static string ErrorUserSettingsLoad {
+            get {
+                return ResourceManager.GetString("ErrorUserSettingsLoad", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot save the user settings..
+        /// </summary>
+        public static string ErrorUserSettingsSave {
+            get {
+                return ResourceManager.GetString("ErrorUserSettingsSave", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This workbook is not compatible with this version of {0}, so it has been disabled..
+        /// </summary>
+        public static string ErrorWorkbookDisabledDueToIncompatibility {
+            get {
+                return ResourceManager.GetString("ErrorWorkbookDisabledDueToIncompatibility", resourceCulture);
             }
         }
         

@@ -437,5 +437,164 @@ namespace oracle.adf.client.windows.excel.common.res
             /// </summary>
             public static string GetMessage(params object[] args) { return "ADFDI-07535" + ": " + Text.SafeFormat(args); }
         }
+
+        public sealed class ImportMetadataException : XmrException
+        {
+            internal const string Code = "ADFDI-07536";
+            internal const string Key = "ErrorImportMetadata";
+
+            public ImportMetadataException()
+                : this(null)
+            { }
+
+            public ImportMetadataException(Exception inner)
+                : base("ADFDI-07536", ExcelCommonErrorResources.ErrorImportMetadata, inner)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorImportMetadata; } }
+        }
+
+        /// <summary>
+        /// The single arg is the file path shown as {0}.
+        /// </summary>
+        public sealed class UnableToWriteMetadataFileException : XmrException
+        {
+            internal const string Code = "ADFDI-07537";
+            internal const string Key = "ErrorUnableToWriteMetadataFile";
+
+            public UnableToWriteMetadataFileException(params object[] args)
+                : this(null, args)
+            { }
+
+            public UnableToWriteMetadataFileException(Exception inner, params object[] args)
+                : base("ADFDI-07537", ExcelCommonErrorResources.ErrorUnableToWriteMetadataFile, inner, args)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorUnableToWriteMetadataFile; } }
+        }
+
+        public sealed class ImportSchemaValidationException : XmrException
+        {
+            internal const string Code = "ADFDI-07538";
+            internal const string Key = "ErrorImportSchemaValidation";
+
+            public ImportSchemaValidationException()
+                : this(null)
+            { }
+
+            public ImportSchemaValidationException(Exception inner)
+                : base("ADFDI-07538", ExcelCommonErrorResources.ErrorImportSchemaValidation, inner)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorImportSchemaValidation; } }
+        }
+
+        public sealed class MetadataCacheWriteException : XmrException
+        {
+            internal const string Code = "ADFDI-07539";
+            internal const string Key = "ErrorMetadataCacheWrite";
+
+            public MetadataCacheWriteException()
+                : this(null)
+            { }
+
+            public MetadataCacheWriteException(Exception inner)
+                : base("ADFDI-07539", ExcelCommonErrorResources.ErrorMetadataCacheWrite, inner)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorMetadataCacheWrite; } }
+        }
+
+        /// <summary>
+        /// The args are the rejected value then the property name, matching {0} and {1}.
+        /// </summary>
+        public sealed class PropertyValueInvalidException : XmrException
+        {
+            internal const string Code = "ADFDI-07540";
+            internal const string Key = "ErrorPropertyValueInvalid";
+
+            public PropertyValueInvalidException(params object[] args)
+                : this(null, args)
+            { }
+
+            public PropertyValueInvalidException(Exception inner, params object[] args)
+                : base("ADFDI-07540", ExcelCommonErrorResources.ErrorPropertyValueInvalid, inner, args)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorPropertyValueInvalid; } }
+        }
+
+        public sealed class UserSettingsLoadException : XmrException
+        {
+            internal const string Code = "ADFDI-07541";
+            internal const string Key = "ErrorUserSettingsLoad";
+
+            public UserSettingsLoadException()
+                : this(null)
+            { }
+
+            public UserSettingsLoadException(Exception inner)
+                : base("ADFDI-07541", ExcelCommonErrorResources.ErrorUserSettingsLoad, inner)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorUserSettingsLoad; } }
+        }
+
+        public sealed class UserSettingsSaveException : XmrException
+        {
+            internal const string Code = "ADFDI-07542";
+            internal const string Key = "ErrorUserSettingsSave";
+
+            public UserSettingsSaveException()
+                : this(null)
+            { }
+
+            public UserSettingsSaveException(Exception inner)
+                : base("ADFDI-07542", ExcelCommonErrorResources.ErrorUserSettingsSave, inner)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorUserSettingsSave; } }
+        }
+
+        public static class DuplicateImportComponentId
+        {
+            public const string Code = "ADFDI-07543";
+            public const string Key = "DuplicateImportComponentId";
+
+            public static string Text { get { return ExcelCommonErrorResources.DuplicateImportComponentId; } }
+            /// <summary>
+            /// The args are the duplicate ID then the ID used in its place, matching {0} and {1}.
+            /// </summary>
+            public static string GetMessage(params object[] args) { return "ADFDI-07543" + ": " + Text.SafeFormat(args); }
+        }
+
+        /// <summary>
+        /// The single arg is the product name shown as {0}.
+        /// </summary>
+        public sealed class WorkbookDisabledDueToIncompatibilityException : XmrException
+        {
+            internal const string Code = "ADFDI-07544";
+            internal const string Key = "ErrorWorkbookDisabledDueToIncompatibility";
+
+            public WorkbookDisabledDueToIncompatibilityException(params object[] args)
+                : this(null, args)
+            { }
+
+            public WorkbookDisabledDueToIncompatibilityException(Exception inner, params object[] args)
+                : base("ADFDI-07544", ExcelCommonErrorResources.ErrorWorkbookDisabledDueToIncompatibility, inner, args)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorWorkbookDisabledDueToIncompatibility; } }
+        }
+
+        /// <summary>
+        /// The single arg is the detail shown as {0}.
+        /// </summary>
+        public sealed class UnexpectedAutomationErrorException : XmrException
+        {
+            internal const string Code = "ADFDI-07545";
+            internal const string Key = "ErrorUnexpectedAutomationError";
+
+            public UnexpectedAutomationErrorException(params object[] args)
+                : this(null, args)
+            { }
+
+            public UnexpectedAutomationErrorException(Exception inner, params object[] args)
+                : base("ADFDI-07545", ExcelCommonErrorResources.ErrorUnexpectedAutomationError, inner, args)
+            { }
+            internal static string Text { get { return ExcelCommonErrorResources.ErrorUnexpectedAutomationError; } }
+        }
     }
 }

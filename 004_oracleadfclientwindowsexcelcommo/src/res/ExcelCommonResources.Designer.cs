@@ -51,6 +51,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} version {1}.
+        /// </summary>
+        public static string AutomationBanner {
+            get {
+                return ResourceManager.GetString("AutomationBanner", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cannot Toggle Modes.
         /// </summary>
         public static string CannotToggleModeTitle {
@@ -65,6 +74,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         public static string ColumnName {
             get {
                 return ResourceManager.GetString("ColumnName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1}).
+        /// </summary>
+        public static string ColumnSubcomponentSummaryPattern {
+            get {
+                return ResourceManager.GetString("ColumnSubcomponentSummaryPattern", resourceCulture);
             }
         }
         
@@ -424,6 +442,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to This workbook&apos;s file format is not supported by {0}. Save the workbook as an Excel workbook and try again..
+        /// </summary>
+        public static string UnsupportedWorkbookFormat {
+            get {
+                return ResourceManager.GetString("UnsupportedWorkbookFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to VBOM access enabled. Sign in to resume..
         /// </summary>
         public static string VBOMAccessActivated {
@@ -582,6 +609,24 @@ namespace oracle.adf.client.windows.excel.common.res {
         public static string WebBrowserVersionLabel {
             get {
                 return ResourceManager.GetString("WebBrowserVersionLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Workbook initialization.
+        /// </summary>
+        public static string WorkbookInitBusinessOperation {
+            get {
+                return ResourceManager.GetString("WorkbookInitBusinessOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The workbook cannot be used until it is reopened with a working connection..
+        /// </summary>
+        public static string WorkbookInitFailureConsequence {
+            get {
+                return ResourceManager.GetString("WorkbookInitFailureConsequence", resourceCulture);
             }
         }
         

@@ -210,6 +210,15 @@ namespace oracle.adf.client.windows.excel.common.res {
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Not a legal parameter expression. A parameter value must be a single expression part and cannot be an Excel formula..
+        /// </summary>
+        public static string InvalidParameterExpressionError {
+            get {
+                return ResourceManager.GetString("InvalidParameterExpressionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Algorithms cannot be used to retireve the value of the specified tree attribute, and the tree attributeList must be used instead..
         /// </summary>
         public static string InvalidTreeNodeAttributeOrListExpression {
