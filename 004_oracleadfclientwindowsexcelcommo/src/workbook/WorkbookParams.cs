@@ -56,19 +56,19 @@ namespace oracle.adf.client.windows.excel.common.workbook
             // of the array.
             if (buffer.Length != WorkbookParamBufLen)
             {
-                throw new ExcelCommonErrors.ParamBadBuffLenException(new object[] { buffer.Length });
+                throw new ExcelCommonErrors.ParamBadBuffLenException(new object[] { WorkbookParamBufLen, buffer.Length });
             }
 
             string startTag = new string(buffer, WorkbookParamStartTagOffset, WorkbookParamStartTag.Length);
             if (!startTag.Equals(WorkbookParamStartTag))
             {
-                throw new ExcelCommonErrors.ParamBadStartTagException(new object[] { startTag });
+                throw new ExcelCommonErrors.ParamBadStartTagException(new object[] { WorkbookParamStartTag, startTag });
             }
 
             string endTag = new string(buffer, WorkbookParamEndTagOffset, WorkbookParamEndTag.Length);
             if (!endTag.Equals(WorkbookParamEndTag))
             {
-                throw new ExcelCommonErrors.ParamBadEndTagException(new object[] { endTag });
+                throw new ExcelCommonErrors.ParamBadEndTagException(new object[] { WorkbookParamEndTag, endTag });
             }
 
             // Only trailing spaces are trimmed, so a value that ended in spaces before padding
@@ -112,7 +112,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
             // Null is allowed and is written as padding by getBuffer.
             if (mode != null && mode.Length > WorkbookModeLen)
             {
-                throw new ExcelCommonErrors.ParamBadModeLenException(new object[] { mode.Length });
+                throw new ExcelCommonErrors.ParamBadModeLenException(new object[] { WorkbookModeLen, mode.Length });
             }
             m_mode = mode;
         }
@@ -126,7 +126,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
         {
             if (appRoot != null && appRoot.Length > WorkbookAppRootLen)
             {
-                throw new ExcelCommonErrors.ParamBadApprootLenException(new object[] { appRoot.Length });
+                throw new ExcelCommonErrors.ParamBadApprootLenException(new object[] { WorkbookAppRootLen, appRoot.Length });
             }
             m_appRoot = appRoot;
         }
@@ -174,7 +174,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
             {
                 if (parameters.Length > WorkbookParametersLen)
                 {
-                    throw new ExcelCommonErrors.ParamBadParametersLenException(new object[] { parameters.Length });
+                    throw new ExcelCommonErrors.ParamBadParametersLenException(new object[] { WorkbookParametersLen, parameters.Length });
                 }
 
                 // Empty items from leading, trailing or doubled separators are skipped below.
