@@ -39,7 +39,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
         {
             // Normalize runs first so that SetDefaults overrides can dereference the
             // sub-components Normalize creates.
-            if (state != CompDefInit.None)
+            if (state != CompDefInit.Empty)
             {
                 Normalize();
             }

@@ -326,7 +326,7 @@ namespace oracle.adf.client.windows.excel.common.expression
     {
       ControlBindingMD crb = new ControlBindingMD(cbID);
       ExcelValidationRules.Instance.ValidateControlBinding(m_pdf, crb);
-      if (crb.BindingType != ControlBindingType.ATTR && crb.BindingType != ControlBindingType.LIST)
+      if (crb.BindingType != ControlBindingType.Attribute && crb.BindingType != ControlBindingType.List)
         throw new ValidationException(ExcelValidationResources.IllegalExpressionPartBindingTypeError, m_part.Value, crb.BindingType.ToString());
 
     }

@@ -12,7 +12,7 @@ using CellOutputText=oracle.adf.client.windows.excel.common.compdef.CellOutputTe
 using AddIn=Microsoft.Office.Interop.Excel.AddIn;
 using Range=Microsoft.Office.Interop.Excel.Range;
 using Table=oracle.adf.client.windows.excel.common.compdef.Table;
-using TableComponent=oracle.adf.client.windows.excel.common.compdef.TableComponent;
+using TableComponent=oracle.adf.client.windows.excel.common.compdef.BaseTableDef;
 using StyledCellComponent=oracle.adf.client.windows.excel.common.compdef.StyledCellComponent;
 using RowSetMethodType=oracle.adf.client.windows.excel.common.compdef.RowSetMethodType;
 using ComponentAction=oracle.adf.client.windows.excel.common.compdef.ComponentAction;
@@ -20,7 +20,6 @@ using ExpressionBase=oracle.adf.client.windows.excel.common.compdef.ExpressionBa
 using WorksheetMenuItem=oracle.adf.client.windows.excel.common.compdef.WorksheetMenuItem;
 using WorksheetMethod=oracle.adf.client.windows.excel.common.compdef.WorksheetMethod;
 using WorksheetMethodType=oracle.adf.client.windows.excel.common.compdef.WorksheetMethodType;
-using XmlComponentUtils= oracle.adf.client.windows.excel.common.compdef.XmlComponentUtils;
 using ReadOnlyTreeTable=oracle.adf.client.windows.excel.common.compdef.ReadOnlyTreeTable;
 using BindingID=oracle.adf.client.windows.excel.common.compdef.BindingID;
 using InputText= oracle.adf.client.windows.excel.common.compdef.InputText;
@@ -35,6 +34,7 @@ using StyleExpression=oracle.adf.client.windows.excel.common.compdef.StyleExpres
 using ToolbarMenu=oracle.adf.client.windows.excel.common.compdef.ToolbarMenu;
 using Workbook=oracle.adf.client.windows.excel.common.compdef.Workbook;
 using Worksheet=oracle.adf.client.windows.excel.common.compdef.Worksheet;
+using oracle.adf.client.windows.excel.common.compdef;
 
 namespace oracle.adf.client.windows.excel.common.util {
 
@@ -129,7 +129,7 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static ActionSet CreateActionSet() {
-            ActionSet comp = XmlComponentUtils.CreateActionSet();
+            ActionSet comp = new ActionSet(CompDefInit.New);
             return comp;
         }
 
@@ -171,13 +171,13 @@ namespace oracle.adf.client.windows.excel.common.util {
         
 
         public static BooleanExpression CreateBooleanExpression(bool defaultValue){
-            return XmlComponentUtils.CreateBooleanExpression(defaultValue);
+            return new BooleanExpression(defaultValue);
         }
 
 
 
         public static Button CreateButton(Range origin) {
-            Button comp = XmlComponentUtils.CreateButton(origin);
+            Button comp = new Button(CompDefInit.New) { Position = CreatePosition(origin) };
             ((Button) comp).ComponentID=CreateComponentId(typeof(Button));
             return comp;
         }
@@ -189,7 +189,7 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// values uses the input text style, so it looks like an editable input cell.
         /// </summary>
         public static CellInputText CreateCellInputText(Range origin) {
-            CellInputText comp = XmlComponentUtils.CreateCellInputText(origin);
+            CellInputText comp = new CellInputText(CompDefInit.New) { Position = CreatePosition(origin) };
             ((CellInputText) comp).ComponentID = CreateComponentId(typeof(CellInputText));
             ((CellInputText) comp).StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
             return comp;
@@ -198,7 +198,7 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static CellLabel CreateCellLabel(Range origin) {
-            CellLabel comp = XmlComponentUtils.CreateCellLabel(origin);
+            CellLabel comp = new CellLabel(CompDefInit.New) { Position = CreatePosition(origin) };
             ((CellLabel) comp).ComponentID = CreateComponentId(typeof(CellLabel));
             ((CellLabel) comp).StyleName = CreateStyleExpression("_ADFDI_LabelStyle");
             return comp;
@@ -207,7 +207,7 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static CellListOfValues CreateCellListOfValues(Range origin) {
-            CellListOfValues comp = XmlComponentUtils.CreateCellListOfValues(origin);
+            CellListOfValues comp = new CellListOfValues(CompDefInit.New) { Position = CreatePosition(origin) };
             ((CellListOfValues) comp).ComponentID = CreateComponentId(typeof(CellListOfValues));
             ((CellListOfValues) comp).StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
             return comp;
@@ -216,15 +216,23 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// Output cells use their own style, so they can look different from the editable cells.
         /// </summary>
         public static CellOutputText CreateCellOutputText(Range origin) {
-            CellOutputText comp = XmlComponentUtils.CreateCellOutputText(origin);
+            CellOutputText comp = new CellOutputText(CompDefInit.New) { Position = CreatePosition(origin) };
             ((CellOutputText) comp).ComponentID = CreateComponentId(typeof(CellOutputText));
             ((CellOutputText) comp).StyleName = CreateStyleExpression("_ADFDI_OutputTextStyle");
             return comp;
         }
 
         
+        /// <summary>The cell reference of the origin cell (row number and column letters).</summary>
+        private static CellReference CreatePosition(Range origin) {
+            CellReference position = new CellReference();
+            position.Row = origin.Row.ToString();
+            position.Column = ExcelRange.ColumnString(origin.Column);
+            return position;
+        }
+
         public static TableColumn CreateTableColumn() {
-            TableColumn comp = XmlComponentUtils.CreateTableColumn();
+            TableColumn comp = new TableColumn(CompDefInit.New);
             return comp;
         }
 
@@ -233,7 +241,7 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// rule and the same row limit.
         /// </summary>
         public static Table CreateTableComponent(Range origin) {
-            Table comp = XmlComponentUtils.CreateTableComponent(origin);
+            Table comp = new Table(CompDefInit.New) { Position = CreatePosition(origin) };
             InitializeTableComponent(comp);
             return comp;
         }
@@ -254,41 +262,41 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// value is false.
         /// </summary>
         public static InputText CreateInputText() {
-            InputText comp = XmlComponentUtils.CreateInputText();
+            InputText comp = new InputText(CompDefInit.New);
             comp.ReadOnly=CreateBooleanExpression(false);
             return comp;
         }
 
 
         public static ListOfValues CreateListOfValues() {
-            ListOfValues comp = XmlComponentUtils.CreateListOfValues();
+            ListOfValues comp = new ListOfValues(CompDefInit.New);
             return comp;
         }
 
 
         public static TreeNodeList CreateTreeNodeList() {
-            TreeNodeList comp = XmlComponentUtils.CreateTreeNodeList();
+            TreeNodeList comp = new TreeNodeList(CompDefInit.New);
             return comp;
         }
         
         public static ModelDrivenColumnComponent CreateModelDrivenColumnComponent() {
-            ModelDrivenColumnComponent comp = XmlComponentUtils.CreateModelDrivenColumnComponent();
+            ModelDrivenColumnComponent comp = new ModelDrivenColumnComponent(CompDefInit.New);
             return comp;
         }
         public static OutputText CreateOutputText() {
-            OutputText comp = XmlComponentUtils.CreateOutputText();
+            OutputText comp = new OutputText(CompDefInit.New);
             return comp;
         }
 
 
         public static ReadOnlyColumn CreateReadOnlyColumn() {
-            ReadOnlyColumn comp = XmlComponentUtils.CreateReadOnlyColumn();
+            ReadOnlyColumn comp = new ReadOnlyColumn(CompDefInit.New);
             return comp;
         }
 
 
         public static ReadOnlyTreeTable CreateReadOnlyTreeTable(Range origin) {
-            ReadOnlyTreeTable comp = XmlComponentUtils.CreateReadOnlyTreeTable(origin);
+            ReadOnlyTreeTable comp = new ReadOnlyTreeTable(CompDefInit.New) { Position = CreatePosition(origin) };
             InitializeTableComponent(comp);
             return comp;
         }
@@ -297,24 +305,24 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static StyleExpression CreateStyleExpression(string style) {
-            StyleExpression comp = XmlComponentUtils.CreateStyleExpression(style);
+            StyleExpression comp = new StyleExpression(style);
             return comp;
         }
 
 
 
         public static ToolbarMenu CreateRuntimeRibbonDef() {
-            ToolbarMenu comp = XmlComponentUtils.CreateRuntimeRibbonDef();
+            ToolbarMenu comp = new ToolbarMenu(CompDefInit.New);
             return comp;
         }
 
 
         public static Workbook CreateWorkbook() {
-            Workbook comp = XmlComponentUtils.CreateWorkbook();
+            Workbook comp = new Workbook(CompDefInit.New);
             return comp;
         }
         public static Worksheet CreateWorksheet() {
-            Worksheet comp = XmlComponentUtils.CreateWorksheet();
+            Worksheet comp = new Worksheet(CompDefInit.New);
             return comp;
         }
         
@@ -360,7 +368,7 @@ namespace oracle.adf.client.windows.excel.common.util {
         internal static string CreateComponentId(string prefix) {
             // Both ID overloads end here, so the prefix is the only part of the ID this class
             // chooses.
-            return XmlComponentUtils.CreateComponentId(prefix);
+            return ComponentIdGenerator.CreateId(prefix);
         }
 
 
@@ -379,7 +387,7 @@ namespace oracle.adf.client.windows.excel.common.util {
           Action[] newActions = new Action[originalActionsLen + 2];
           // Call WorksheetMethodType.BEGIN at beginning of ActionSet:
           Action action = new WorksheetMethod();
-          ((WorksheetMethod) action).Method = WorksheetMethodType.BEGIN;
+          ((WorksheetMethod) action).Method = WorksheetMethodType.UpSync; // BEGIN: the worksheet's changes go up first
           newActions[0] = action;
           // Copy original actions:
           for (int i = 0; i < originalActionsLen; i++) {
@@ -388,7 +396,7 @@ namespace oracle.adf.client.windows.excel.common.util {
           }
           // Call WorksheetMethodType.END at end of ActionSet:
           action = new WorksheetMethod();
-          ((WorksheetMethod) action).Method = WorksheetMethodType.END;
+          ((WorksheetMethod) action).Method = WorksheetMethodType.DownSync; // END: the worksheet is refreshed last
           // With four original actions END goes to index 5, the last slot of the six-element
           // array.
           newActions[originalActionsLen + 1] = action;

@@ -40,6 +40,16 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// 
         /// In <code>Runtime</code> mode, the <code>Workbook</code> object model is not available, and VBA is not available.
         /// </summary>
-        Runtime = 3
+        Runtime = 3,
+
+        // The names 001 and DialogUtils use (stored modes: DT = Designtime, TST = Test, RT = Runtime).
+        Unknown = None,
+        NonIntegrated = None,
+        NotSupported = None,
+        Designer = Designtime,
+        Design = Designtime,
+        Tester = Test,
+        Prepare = Test,
+        Update = Runtime
     }
 }

@@ -15,6 +15,11 @@ namespace oracle.adf.client.windows.excel.common.workbook
         
         Open,
         
-        BeforeClose
+        BeforeClose,
+        // the names 001 raises and subscribes with
+        WorkbookActivate = Activate,
+        WorkbookDeactivate = Deactivate,
+        WorkbookOpen = Open,
+        WorkbookBeforeClose = BeforeClose
     }
 }

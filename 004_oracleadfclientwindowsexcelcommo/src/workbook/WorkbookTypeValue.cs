@@ -11,7 +11,10 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// </summary>
         NonIntegrated,
         Dls,
-        Alai
+        Alai,
+        // the names 001 and the converter use: a workbook that is not integrated
+        NotSupported = NonIntegrated,
+        PlainXls = NonIntegrated
         }
 
 }
