@@ -48,6 +48,23 @@ namespace oracle.adf.client.windows.excel.common
     }
 
     /// <summary>
+    /// The design tools (designer ribbon, editors) come with the designer edition only.
+    /// </summary>
+    public static bool DesignToolsEnabled
+    {
+      get { return Edition == AddinEdition.Designer; }
+    }
+
+    /// <summary>
+    /// Writes the add-in's edition and id to the log.
+    /// </summary>
+    public static void LogConfiguration()
+    {
+      Logger.CommonLogger.LogInfo("Add-in edition: {0}, id: {1}, design tools: {2}", Edition,
+        Edition == AddinEdition.Runtime ? AdfdiExcelAddinIdRuntime : AdfdiExcelAddinIdDesigner, DesignToolsEnabled);
+    }
+
+    /// <summary>
     /// Simple method to inspect add-ins to determine if more than one version is
     /// installed.
     /// </summary>

@@ -79,7 +79,7 @@ namespace oracle.adf.client.windows.excel.common.export
             Logger.CommonLogger.LogVerbose("Writing compdef objects to metadata cache");
 
             // in case the user made string mods, write the serialized string back to sheet
-            workbookSettings.SetWorkbookDefAfterEditing(workbookDef);
+            workbookSettings.Workbook = workbookDef;
 
             // Existing worksheet footprints and metadata are cleared before any worksheet
             // definition is written, so imported definitions never mix with stale ones.

@@ -257,6 +257,20 @@ namespace oracle.adf.client.windows.excel.common.workbook
         }
 
         /// <summary>
+        /// Removes every workbook-level handler of the workbook (when it closes).
+        /// </summary>
+        public void RemoveWorkbookEventHandlers(XLWorkbook workbook)
+        {
+            foreach (WorkbookEventType type in new[] { WorkbookEventType.Activate, WorkbookEventType.Deactivate, WorkbookEventType.Open, WorkbookEventType.BeforeClose })
+            {
+                if (GetWorkbookHandlerList(type).Remove(workbook))
+                {
+                    Logger.CommonLogger.LogVerbose("Removed the workbook level handlers of {0}", type);
+                }
+            }
+        }
+
+        /// <summary>
         /// Raise global workbook app-level and workbook-level events. Tough exceptions
         /// in event handlers will be caught and reported, so no exception will be propagated to callers.
         /// </summary>

@@ -397,7 +397,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo webAppRoot = new oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo(m_metadataSheet.Workbook);
 
             // set AppRoot in compdef
-            oracle.adf.client.windows.excel.common.workbook.WorkbookSettings.SetWebAppRootInCompdef(workbookCompDef, webAppRoot.AppRoot);
+            workbookCompDef.WebAppRoot = webAppRoot.AppRoot;
 
             var orderedWorksheets = new List<Worksheet>();
             foreach (WorksheetDefCache worksheetDefCache in WorkbookDefCache.ValidWorksheets) {
