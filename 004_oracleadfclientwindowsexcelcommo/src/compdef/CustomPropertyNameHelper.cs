@@ -184,6 +184,10 @@ namespace oracle.adf.client.windows.excel.common.compdef
             protected override bool EvaluateExpressionPart(ExpressionPart part, out object retVal) {
                 throw new System.NotSupportedException();
             }
+
+            protected override bool EvaluateExcelFormula(string formula, out string retVal) {
+                throw new System.NotSupportedException();
+            }
         }
     }
 }

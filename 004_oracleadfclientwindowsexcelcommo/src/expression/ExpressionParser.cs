@@ -22,6 +22,11 @@ namespace oracle.adf.client.windows.excel.common.expression
     {
       throw new NotSupportedException();
     }
+
+    protected override bool EvaluateExcelFormula(string formula, out string retVal)
+    {
+      throw new NotSupportedException();
+    }
   }
 
 }

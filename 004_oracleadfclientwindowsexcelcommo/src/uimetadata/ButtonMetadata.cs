@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Excel = Microsoft.Office.Interop.Excel;
 using OMU = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
 using oracle.adf.client.windows.common_internal.validation.attribute;
@@ -102,6 +103,21 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
                 }
             }
         }   // lowerRightCellAddress
+
+        /// <summary>
+        /// The button's footprint: the rectangle from its upper-left to its lower-right cell;
+        /// null when either corner is missing.
+        /// </summary>
+        public override List<string> GetFootprintAddresses()
+        {
+            Excel.Range ulc = SheetOriginCell;
+            Excel.Range lrc = SheetExtentCell;
+            if (ulc == null || lrc == null)
+            {
+                return null;
+            }
+            return new List<string>(1) { OMU.GetRangeString(ulc.Row, ulc.Column, lrc.Row, lrc.Column) };
+        }
 
         /// <summary>
         /// Returns upper-left cell of the footprint for this button. May not be the same as the origin cell if the cached origin point

@@ -39,7 +39,8 @@ namespace oracle.adf.client.windows.excel.common.workbook
 
         public String ApplicationHomeFolder
         {
-            get { return m_workbookMetadata.Workbook.ApplicationHomeFolder; }
+            // the add-in's override (automated runs) wins over the workbook's own folder
+            get { return string.IsNullOrEmpty(m_startupInfo.AppHomeOverride) ? m_workbookMetadata.Workbook.ApplicationHomeFolder : m_startupInfo.AppHomeOverride; }
             set
             {
                 // The Workbook getter may return a copy, so the object is changed and then

@@ -6,6 +6,7 @@ using oracle.adf.client.windows.excel.common.compdef;
 using XLWorkbook = Microsoft.Office.Interop.Excel.Workbook;
 using XLWorksheet = Microsoft.Office.Interop.Excel.Worksheet;
 using oracle.adf.client.windows.common.logging;
+using oracle.adf.client.windows.common.version;
 
 namespace oracle.adf.client.windows.excel.common.workbook
 {
@@ -65,6 +66,82 @@ namespace oracle.adf.client.windows.excel.common.workbook
         {
             get { return m_parameterSheet.Parameters; }
             set { m_parameterSheet.Parameters = value; }
+        }
+
+        /// <summary>
+        /// The application home folder that replaces the workbook's own (set by the add-in for
+        /// automated runs); null for none.
+        /// </summary>
+        public string AppHomeOverride { get; set; }
+
+        /// <summary>The mode exactly as stored ("DT", "RT", "TST").</summary>
+        public string RawMode
+        {
+            get { return m_parameterSheet.Mode; }
+        }
+
+        /// <summary>The solution version of the parameter sheet.</summary>
+        public string WorkbookFormatVersion
+        {
+            get { return m_parameterSheet.SolutionVersion; }
+        }
+
+        /// <summary>The client release that enabled the workbook ("0" in a template).</summary>
+        public string EnabledVersion
+        {
+            get { return GetParameter(EnabledVersionKey); }
+            set { SetParameter(EnabledVersionKey, value); }
+        }
+
+        /// <summary>The client release that last edited the workbook.</summary>
+        public string EditedByVersion
+        {
+            get { return GetParameter(EditedByVersionKey); }
+            set { SetParameter(EditedByVersionKey, value); }
+        }
+
+        /// <summary>The (legacy) release number of the workbook; null when none is stored.</summary>
+        public OracleReleaseNumber ReleaseVersion
+        {
+            get
+            {
+                string value = GetParameter(ReleaseVersionKey);
+                return string.IsNullOrEmpty(value) ? null : new OracleReleaseNumber(value);
+            }
+            set { SetParameter(ReleaseVersionKey, value == null ? null : value.ToString()); }
+        }
+
+        /// <summary>When the workbook was published; null when it never was.</summary>
+        public string PublishedVersion
+        {
+            get { return GetParameter(PublishedVersionKey); }
+        }
+
+        // The versions are kept among the parameter sheet's name/value parameters.
+        private const string EnabledVersionKey = "EnabledVersion";
+        private const string EditedByVersionKey = "EditedByVersion";
+        private const string ReleaseVersionKey = "ReleaseVersion";
+        private const string PublishedVersionKey = "PublishedVersion";
+
+        private string GetParameter(string key)
+        {
+            Dictionary<string, string> parameters = Parameters;
+            string value;
+            return parameters != null && parameters.TryGetValue(key, out value) ? value : null;
+        }
+
+        private void SetParameter(string key, string value)
+        {
+            Dictionary<string, string> parameters = Parameters ?? new Dictionary<string, string>();
+            if (value == null)
+            {
+                parameters.Remove(key);
+            }
+            else
+            {
+                parameters[key] = value;
+            }
+            Parameters = parameters;
         }
 
         #region Workbook customization types
