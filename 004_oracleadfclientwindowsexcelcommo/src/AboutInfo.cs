@@ -12,7 +12,6 @@ using commonHelpers = oracle.adf.client.windows.common;
 using commonLogging = oracle.adf.client.windows.common.logging;
 using commonWin32 = oracle.adf.client.windows.common.win32;
 using commonUtil = oracle.adf.client.windows.common_internal.util;
-using dataServices = oracle.adf.client.windows.excel.common.dataservices;
 using fileRecovery = oracle.adf.client.windows.excel.common.workbook;
 using omApi = oracle.adf.client.windows.excel.om.api;
 using res = oracle.adf.client.windows.excel.common.res;

@@ -14,7 +14,6 @@ using Range=Microsoft.Office.Interop.Excel.Range;
 using Table=oracle.adf.client.windows.excel.common.compdef.Table;
 using TableComponent=oracle.adf.client.windows.excel.common.compdef.BaseTableDef;
 using StyledCellComponent=oracle.adf.client.windows.excel.common.compdef.StyledCellComponent;
-using RowSetMethodType=oracle.adf.client.windows.excel.common.compdef.RowSetMethodType;
 using ComponentAction=oracle.adf.client.windows.excel.common.compdef.ComponentAction;
 using ExpressionBase=oracle.adf.client.windows.excel.common.compdef.ExpressionBase;
 using WorksheetMenuItem=oracle.adf.client.windows.excel.common.compdef.WorksheetMenuItem;
