@@ -1,0 +1,72 @@
+// Stand-in for the spreadsheet host (Excel): the Excel object-model enums the suite uses, with
+// Excel's own numeric values (its public object-model constants).
+namespace Microsoft.Office.Interop.Excel
+{
+    public enum XlSheetVisibility { xlSheetHidden = 0, xlSheetVeryHidden = 2, xlSheetVisible = -1 }
+
+    public enum XlSheetType { xlChart = -4109, xlDialogSheet = -4116, xlExcel4IntlMacroSheet = 4, xlExcel4MacroSheet = 3, xlWorksheet = -4167 }
+
+    public enum XlDeleteShiftDirection { xlShiftToLeft = -4159, xlShiftUp = -4162 }
+
+    public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
+
+    public enum XlCellType
+    {
+        xlCellTypeAllFormatConditions = -4172, xlCellTypeAllValidation = -4174, xlCellTypeBlanks = 4,
+        xlCellTypeComments = -4144, xlCellTypeConstants = 2, xlCellTypeFormulas = -4123, xlCellTypeLastCell = 11,
+        xlCellTypeSameFormatConditions = -4173, xlCellTypeSameValidation = -4175, xlCellTypeVisible = 12
+    }
+
+    public enum XlUnderlineStyle
+    {
+        xlUnderlineStyleDouble = -4119, xlUnderlineStyleDoubleAccounting = 5, xlUnderlineStyleNone = -4142,
+        xlUnderlineStyleSingle = 2, xlUnderlineStyleSingleAccounting = 4
+    }
+
+    public enum XlLineStyle
+    {
+        xlContinuous = 1, xlDash = -4115, xlDashDot = 4, xlDashDotDot = 5, xlDot = -4118, xlDouble = -4119,
+        xlSlantDashDot = 13, xlLineStyleNone = -4142
+    }
+
+    public enum XlBorderWeight { xlHairline = 1, xlMedium = -4138, xlThick = 4, xlThin = 2 }
+
+    public enum XlBordersIndex
+    {
+        xlDiagonalDown = 5, xlDiagonalUp = 6, xlEdgeBottom = 9, xlEdgeLeft = 7, xlEdgeRight = 10, xlEdgeTop = 8,
+        xlInsideHorizontal = 12, xlInsideVertical = 11
+    }
+
+    public enum XlOrientation { xlDownward = -4170, xlHorizontal = -4128, xlUpward = -4171, xlVertical = -4166 }
+
+    public enum XlHAlign
+    {
+        xlHAlignCenter = -4108, xlHAlignCenterAcrossSelection = 7, xlHAlignDistributed = -4117, xlHAlignFill = 5,
+        xlHAlignGeneral = 1, xlHAlignJustify = -4130, xlHAlignLeft = -4131, xlHAlignRight = -4152
+    }
+
+    public enum XlVAlign { xlVAlignBottom = -4107, xlVAlignCenter = -4108, xlVAlignDistributed = -4117, xlVAlignJustify = -4130, xlVAlignTop = -4160 }
+
+    public enum XlPattern
+    {
+        xlPatternAutomatic = -4105, xlPatternChecker = 9, xlPatternCrissCross = 16, xlPatternDown = -4121,
+        xlPatternGray16 = 17, xlPatternGray25 = -4124, xlPatternGray50 = -4125, xlPatternGray75 = -4126,
+        xlPatternGray8 = 18, xlPatternGrid = 15, xlPatternHorizontal = -4128, xlPatternLightDown = 13,
+        xlPatternLightHorizontal = 11, xlPatternLightUp = 14, xlPatternLightVertical = 12, xlPatternNone = -4142,
+        xlPatternSemiGray75 = 10, xlPatternSolid = 1, xlPatternUp = -4162, xlPatternVertical = -4166,
+        xlPatternLinearGradient = 4000, xlPatternRectangularGradient = 4001
+    }
+
+    public enum XlColorIndex { xlColorIndexAutomatic = -4105, xlColorIndexNone = -4142 }
+
+    public enum XlApplicationInternational
+    {
+        xlCountryCode = 1, xlCountrySetting = 2, xlDecimalSeparator = 3, xlThousandsSeparator = 4, xlListSeparator = 5
+    }
+
+    public enum XlErrorChecks
+    {
+        xlEvaluateToError = 1, xlTextDate = 2, xlNumberAsText = 3, xlInconsistentFormula = 4, xlOmittedCells = 5,
+        xlUnlockedFormulaCells = 6, xlEmptyCellReferences = 7, xlListDataValidation = 8, xlInconsistentListFormula = 9
+    }
+}

@@ -1,0 +1,399 @@
+// Stand-in for the spreadsheet host (Excel): Workbook, its events and its workbook-level Names,
+// over a ClosedXML workbook that is opened from and saved to an .xlsx file (see XlsxFile.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using ClosedXML.Excel;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public delegate void WorkbookEvents_BeforeCloseEventHandler(ref bool Cancel);
+    public delegate void WorkbookEvents_BeforeSaveEventHandler(bool SaveAsUI, ref bool Cancel);
+    public delegate void WorkbookEvents_AfterSaveEventHandler(bool Success);
+
+    public interface WorkbookEvents_Event
+    {
+        event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
+        event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
+        event WorkbookEvents_AfterSaveEventHandler AfterSave;
+    }
+
+    public interface _Workbook
+    {
+        Application Application { get; }
+        string Name { get; }
+        string FullName { get; }
+        string Path { get; }
+        bool ReadOnly { get; }
+        bool Final { get; set; }
+        bool Saved { get; set; }
+        object ActiveSheet { get; }
+        Sheets Worksheets { get; }
+        Sheets Sheets { get; }
+        Styles Styles { get; }
+        Names Names { get; }
+        object CustomDocumentProperties { get; }
+        Microsoft.Vbe.Interop.VBProject VBProject { get; }
+        void Activate();
+        void Save();
+        void SaveAs(object Filename);
+        void SaveCopyAs(object Filename);
+        void Close(object SaveChanges, object Filename, object RouteWorkbook);
+    }
+
+    public interface Workbook : _Workbook, WorkbookEvents_Event
+    {
+    }
+
+    public interface Names : IEnumerable
+    {
+        int Count { get; }
+        Name Item(object Index, object IndexLocal, object RefersTo);
+        Name Add(object Name, object RefersTo, object Visible, object MacroType, object ShortcutKey, object Category,
+            object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local);
+    }
+
+    public interface Name
+    {
+        string Name { get; set; }
+        object RefersTo { get; set; }
+        Range RefersToRange { get; }
+        bool Visible { get; set; }
+        void Delete();
+    }
+
+    internal sealed class WorkbookObject : Workbook
+    {
+        internal readonly ApplicationClass App;
+        internal readonly XLWorkbook Xl;
+        private readonly Dictionary<IXLWorksheet, WorksheetObject> m_sheets = new Dictionary<IXLWorksheet, WorksheetObject>();
+        internal readonly StylesObject StylesObject;
+        internal readonly NamesObject NamesObject;
+        private string m_path, m_name;
+        private readonly bool m_readOnly;
+        internal WorksheetObject ActiveSheetObject;
+        private Microsoft.Office.Core.DocumentPropertiesObject m_properties;
+
+        public event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
+        public event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
+        public event WorkbookEvents_AfterSaveEventHandler AfterSave;
+
+        /// <summary>A new workbook (path null) or one read from its file.</summary>
+        internal WorkbookObject(ApplicationClass app, string name, string path, bool readOnly)
+        {
+            App = app; m_name = name; m_path = path; m_readOnly = readOnly;
+            var extras = new XlsxFile.Extras();
+            Xl = path == null ? new XLWorkbook() : XlsxFile.Load(this, path, extras);
+            StylesObject = new StylesObject(this);
+            NamesObject = new NamesObject(this);
+            if (path == null)
+            {
+                Xl.AddWorksheet("Sheet1");
+            }
+            foreach (IXLWorksheet ws in Xl.Worksheets)
+            {
+                string code;
+                extras.CodeNames.TryGetValue(ws.Name, out code);
+                m_sheets[ws] = new WorksheetObject(this, ws, string.IsNullOrEmpty(code) ? NewCodeName() : code);
+            }
+            StylesObject.Load(extras.Styles);
+            ActiveSheetObject = Sheets.FirstOrDefault(s => s.Xl.TabActive && s.Xl.Visibility == XLWorksheetVisibility.Visible)
+                ?? Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+            Saved = true;
+        }
+
+        internal List<WorksheetObject> Sheets
+        {
+            get { return Xl.Worksheets.OrderBy(w => w.Position).Select(w => m_sheets[w]).ToList(); }
+        }
+
+        internal WorksheetObject FindSheet(string name)
+        {
+            return Sheets.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        private string NewCodeName()
+        {
+            int i = 1;
+            while (m_sheets.Values.Any(s => s.Code == "Sheet" + i)) i++;
+            return "Sheet" + i;
+        }
+
+        internal WorksheetObject AddSheet(int position)
+        {
+            int i = Xl.Worksheets.Count + 1;
+            while (FindSheet("Sheet" + i) != null) i++;
+            IXLWorksheet ws = Xl.Worksheets.Add("Sheet" + i, position);
+            var sheet = new WorksheetObject(this, ws, NewCodeName());
+            m_sheets[ws] = sheet;
+            Dirty();
+            return sheet;
+        }
+
+        internal void DeleteSheet(WorksheetObject sheet)
+        {
+            if (Sheets.Count(s => s != sheet && s.Xl.Visibility == XLWorksheetVisibility.Visible) == 0)
+            {
+                throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
+            }
+            Xl.Worksheets.Delete(sheet.Name);
+            m_sheets.Remove(sheet.Xl);
+            if (ActiveSheetObject == sheet)
+            {
+                ActiveSheetObject = Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+            }
+            Dirty();
+        }
+
+        internal void ForgetPath()
+        {
+            m_path = null;
+        }
+
+        internal void Dirty()
+        {
+            Saved = false;
+        }
+
+        public Application Application { get { return App; } }
+        public string Name { get { return m_name; } }
+        public string FullName { get { return m_path ?? m_name; } }
+        public string Path { get { return m_path == null ? string.Empty : System.IO.Path.GetDirectoryName(m_path); } }
+        public bool ReadOnly { get { return m_readOnly; } }
+        public bool Saved { get; set; }
+
+        /// <summary>"Mark as Final", kept as Excel keeps it: the custom document property _MarkAsFinal.</summary>
+        public bool Final
+        {
+            get
+            {
+                IXLCustomProperty p = Xl.CustomProperties.FirstOrDefault(x => x.Name == "_MarkAsFinal");
+                return p != null && p.Value is bool && (bool)p.Value;
+            }
+            set
+            {
+                if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
+                if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
+                Dirty();
+            }
+        }
+
+        public object ActiveSheet { get { return ActiveSheetObject; } }
+        public Sheets Worksheets { get { return new SheetsObject(this); } }
+        Sheets _Workbook.Sheets { get { return new SheetsObject(this); } }
+        public Styles Styles { get { return StylesObject; } }
+        public Names Names { get { return NamesObject; } }
+
+        public object CustomDocumentProperties
+        {
+            get { return m_properties ?? (m_properties = new Microsoft.Office.Core.DocumentPropertiesObject(this)); }
+        }
+
+        public Microsoft.Vbe.Interop.VBProject VBProject { get { return new Microsoft.Vbe.Interop.VBProjectObject(this); } }
+
+        public void Activate()
+        {
+            App.ActivateWorkbook(this);
+        }
+
+        public void Save()
+        {
+            SaveAs(m_path ?? System.IO.Path.Combine(Environment.CurrentDirectory, m_name + ".xlsx"));
+        }
+
+        /// <summary>Writes the file and takes its name, raising BeforeSave (which may cancel) and AfterSave.</summary>
+        public void SaveAs(object Filename)
+        {
+            string path = System.IO.Path.GetFullPath((string)Filename);
+            bool cancel = false;
+            if (App.EnableEvents)
+            {
+                BeforeSave?.Invoke(path != m_path, ref cancel);
+                App.OnWorkbookBeforeSave(this, path != m_path, ref cancel);
+            }
+            if (cancel)
+            {
+                return;
+            }
+            bool success = false;
+            try
+            {
+                XlsxFile.Save(this, path);
+                m_path = path;
+                m_name = System.IO.Path.GetFileName(path);
+                Saved = true;
+                success = true;
+            }
+            finally
+            {
+                if (App.EnableEvents)
+                {
+                    AfterSave?.Invoke(success);
+                    App.OnWorkbookAfterSave(this, success);
+                }
+            }
+        }
+
+        /// <summary>Writes a copy to the file; the workbook keeps its own name and raises no event.</summary>
+        public void SaveCopyAs(object Filename)
+        {
+            XlsxFile.Save(this, System.IO.Path.GetFullPath((string)Filename));
+        }
+
+        /// <summary>Raises BeforeClose (which may cancel), saves when asked to, then leaves the application.</summary>
+        public void Close(object SaveChanges, object Filename, object RouteWorkbook)
+        {
+            bool cancel = false;
+            if (App.EnableEvents)
+            {
+                BeforeClose?.Invoke(ref cancel);
+                App.OnWorkbookBeforeClose(this, ref cancel);
+            }
+            if (cancel)
+            {
+                return;
+            }
+            if (!RangeObject.IsMissing(SaveChanges) && (bool)SaveChanges)
+            {
+                if (RangeObject.IsMissing(Filename)) Save(); else SaveAs(Filename);
+            }
+            App.RemoveWorkbook(this);
+            Xl.Dispose();
+        }
+
+        public override string ToString()
+        {
+            return m_name;
+        }
+    }
+
+    internal sealed class NamesObject : Names
+    {
+        private readonly WorkbookObject m_book;
+
+        internal NamesObject(WorkbookObject book)
+        {
+            m_book = book;
+        }
+
+        public int Count { get { return m_book.Xl.DefinedNames.Count(); } }
+
+        /// <summary>The workbook-level name (any case); COMException DISP_E_BADINDEX when there is none.</summary>
+        public Name Item(object Index, object IndexLocal, object RefersTo)
+        {
+            IXLDefinedName name;
+            if (Index is string && m_book.Xl.DefinedNames.TryGetValue((string)Index, out name))
+            {
+                return new NameObject(m_book, name);
+            }
+            if (!(Index is string) && !RangeObject.IsMissing(Index))
+            {
+                int i = Convert.ToInt32(Index);
+                if (i >= 1 && i <= Count) return new NameObject(m_book, m_book.Xl.DefinedNames.ElementAt(i - 1));
+            }
+            throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+        }
+
+        /// <summary>Adds the name, or points an existing one at the new reference, as Excel does.</summary>
+        public Name Add(object Name, object RefersTo, object Visible, object MacroType, object ShortcutKey, object Category,
+            object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local)
+        {
+            string name = (string)Name, refersTo = ((string)RefersTo).TrimStart('=');
+            IXLDefinedName defined;
+            if (m_book.Xl.DefinedNames.TryGetValue(name, out defined))
+            {
+                defined.RefersTo = refersTo;
+            }
+            else
+            {
+                defined = m_book.Xl.DefinedNames.Add(name, refersTo);
+            }
+            defined.Visible = RangeObject.IsMissing(Visible) || Convert.ToBoolean(Visible);
+            m_book.Dirty();
+            return new NameObject(m_book, defined);
+        }
+
+        /// <summary>The range a workbook name refers to, null when there is no such name or it is no range.</summary>
+        internal RangeObject Resolve(string name)
+        {
+            IXLDefinedName defined;
+            return m_book.Xl.DefinedNames.TryGetValue(name, out defined) ? NameObject.ToRange(m_book, defined.RefersTo) : null;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_book.Xl.DefinedNames.Select(n => (Name)new NameObject(m_book, n)).ToList().GetEnumerator();
+        }
+    }
+
+    internal sealed class NameObject : Name
+    {
+        private readonly WorkbookObject m_book;
+        private readonly IXLDefinedName m_name;
+
+        internal NameObject(WorkbookObject book, IXLDefinedName name)
+        {
+            m_book = book; m_name = name;
+        }
+
+        public string Name
+        {
+            get { return m_name.Name; }
+            set { throw new NotSupportedException("renaming a name"); }
+        }
+
+        public object RefersTo
+        {
+            get { return "=" + m_name.RefersTo; }
+            set { m_name.RefersTo = ((string)value).TrimStart('='); m_book.Dirty(); }
+        }
+
+        /// <summary>The range named by the reference; COMException when it names none (such as #REF!).</summary>
+        public Range RefersToRange
+        {
+            get
+            {
+                RangeObject range = ToRange(m_book, m_name.RefersTo);
+                if (range == null)
+                {
+                    throw ComErrors.Exception(ComErrors.Failed, "Application-defined or object-defined error");
+                }
+                return range;
+            }
+        }
+
+        internal static RangeObject ToRange(WorkbookObject book, string refersTo)
+        {
+            var areas = new List<Area>();
+            WorksheetObject sheet = null;
+            foreach (string part in refersTo.TrimStart('=').Split(','))
+            {
+                string address;
+                string sheetName = Area.SplitSheet(part.Trim(), out address);
+                WorksheetObject s = sheetName == null ? null : book.FindSheet(sheetName);
+                Area area;
+                if (s == null || (sheet != null && s != sheet) || !Area.TryParse(address, out area))
+                {
+                    return null;
+                }
+                sheet = s;
+                areas.Add(area);
+            }
+            return new RangeObject(sheet, RangeKind.Cells, areas.ToArray());
+        }
+
+        public bool Visible
+        {
+            get { return m_name.Visible; }
+            set { m_name.Visible = value; m_book.Dirty(); }
+        }
+
+        public void Delete()
+        {
+            m_book.Xl.DefinedNames.Delete(m_name.Name);
+            m_book.Dirty();
+        }
+    }
+}

@@ -1,0 +1,372 @@
+// Stand-in for the spreadsheet host's add-in runtime (VSTO: Microsoft.Office.Tools,
+// Microsoft.Office.Tools.Excel, Microsoft.Office.Tools.Ribbon, Microsoft.VisualStudio.Tools.Applications):
+// the add-in and ribbon base types the add-in derives from, the host items of workbooks and
+// worksheets, and a headless host that loads and unloads an add-in.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using XL = Microsoft.Office.Interop.Excel;
+
+namespace Microsoft.Office.Tools
+{
+    public interface CustomTaskPane
+    {
+        System.Windows.Forms.UserControl Control { get; }
+        string Title { get; }
+        bool Visible { get; set; }
+        int Width { get; set; }
+    }
+
+    public interface CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
+    {
+        int Count { get; }
+        CustomTaskPane this[int index] { get; }
+        CustomTaskPane Add(System.Windows.Forms.UserControl control, string title);
+        bool Remove(CustomTaskPane customTaskPane);
+    }
+
+    internal sealed class CustomTaskPaneCollectionObject : List<CustomTaskPane>, CustomTaskPaneCollection
+    {
+        public CustomTaskPane Add(System.Windows.Forms.UserControl control, string title)
+        {
+            var pane = new CustomTaskPaneObject { Control = control, Title = title };
+            Add(pane);
+            return pane;
+        }
+
+        public void Dispose()
+        {
+            Clear();
+        }
+
+        private sealed class CustomTaskPaneObject : CustomTaskPane
+        {
+            public System.Windows.Forms.UserControl Control { get; set; }
+            public string Title { get; set; }
+            public bool Visible { get; set; }
+            public int Width { get; set; }
+        }
+    }
+
+    /// <summary>An Excel add-in, as the runtime drives it: Initialize, FinishInitialization (startup), then OnShutdown.</summary>
+    public abstract class AddInBase
+    {
+        private readonly Microsoft.Office.Tools.Excel.ApplicationFactory m_factory;
+        private readonly IServiceProvider m_services;
+
+        protected AddInBase(Microsoft.Office.Tools.Excel.ApplicationFactory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
+        {
+            m_factory = factory; m_services = serviceProvider;
+        }
+
+        public event EventHandler Startup;
+        public event EventHandler Shutdown;
+
+        protected virtual void Initialize()
+        {
+        }
+
+        protected virtual void FinishInitialization()
+        {
+            OnStartup();
+        }
+
+        protected virtual void OnStartup()
+        {
+            Startup?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnShutdown()
+        {
+            Shutdown?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual Ribbon.IRibbonExtension[] CreateRibbonObjects()
+        {
+            return new Ribbon.IRibbonExtension[0];
+        }
+
+        protected virtual object RequestComAddInAutomationService()
+        {
+            return null;
+        }
+
+        /// <summary>The host's object of the type asked for (the Excel Application).</summary>
+        protected T GetHostItem<T>(Type type, string cookie)
+        {
+            return (T)m_services.GetService(type);
+        }
+
+        internal void Load()
+        {
+            Initialize();
+            CreateRibbonObjects();
+            FinishInitialization();
+        }
+
+        internal void Unload()
+        {
+            OnShutdown();
+        }
+
+        internal object AutomationObject { get { return RequestComAddInAutomationService(); } }
+    }
+
+    /// <summary>The headless host of an add-in: what Excel's add-in runtime does when it connects and disconnects one.</summary>
+    public static class AddInHost
+    {
+        private sealed class Services : IServiceProvider
+        {
+            internal XL.Application Application;
+
+            public object GetService(Type serviceType)
+            {
+                return serviceType.IsInstanceOfType(Application) ? Application : null;
+            }
+        }
+
+        /// <summary>Creates the add-in for the application (its constructor gets the factory and the host's services), then starts it.</summary>
+        public static T Load<T>(XL.Application application, Func<Microsoft.Office.Tools.Excel.ApplicationFactory, IServiceProvider, T> create) where T : AddInBase
+        {
+            T addIn = create(new Microsoft.Office.Tools.Excel.ApplicationFactoryObject(), new Services { Application = application });
+            addIn.Load();
+            return addIn;
+        }
+
+        /// <summary>Shuts the add-in down.</summary>
+        public static void Unload(AddInBase addIn)
+        {
+            addIn.Unload();
+        }
+
+        /// <summary>The add-in's automation object (what COMAddIn.Object gives other programs).</summary>
+        public static object GetAutomationObject(AddInBase addIn)
+        {
+            return addIn.AutomationObject;
+        }
+    }
+}
+
+namespace Microsoft.Office.Tools.Ribbon
+{
+    public interface IRibbonExtension
+    {
+    }
+
+    public interface RibbonFactory
+    {
+    }
+
+    public interface RibbonReadOnlyCollection
+    {
+        IRibbonExtension GetRibbon(Type customRibbonType);
+        IList<IRibbonExtension> GetRibbonContextCollection(object contextWindow, Type customRibbonType);
+    }
+
+    /// <summary>The ribbons an add-in created; each ribbon registers with the factory that made it.</summary>
+    internal sealed class RibbonFactoryObject : RibbonFactory
+    {
+        internal readonly List<IRibbonExtension> Ribbons = new List<IRibbonExtension>();
+    }
+
+    public abstract class RibbonBase : IRibbonExtension
+    {
+        protected RibbonBase(RibbonFactory factory)
+        {
+            Factory = factory;
+            var known = factory as RibbonFactoryObject;
+            if (known != null) known.Ribbons.Add(this);
+        }
+
+        public RibbonFactory Factory { get; private set; }
+    }
+
+    public abstract class RibbonCollectionBase : RibbonReadOnlyCollection
+    {
+        private readonly RibbonFactory m_factory;
+
+        protected RibbonCollectionBase(RibbonFactory factory)
+        {
+            m_factory = factory;
+        }
+
+        private IEnumerable<IRibbonExtension> Ribbons
+        {
+            get { var known = m_factory as RibbonFactoryObject; return known == null ? Enumerable.Empty<IRibbonExtension>() : known.Ribbons; }
+        }
+
+        protected T GetRibbon<T>() where T : IRibbonExtension
+        {
+            return Ribbons.OfType<T>().FirstOrDefault();
+        }
+
+        public IRibbonExtension GetRibbon(Type customRibbonType)
+        {
+            return Ribbons.FirstOrDefault(customRibbonType.IsInstanceOfType);
+        }
+
+        /// <summary>Excel has one ribbon of each type per window; the headless host has no windows, so the ribbons of the type.</summary>
+        public IList<IRibbonExtension> GetRibbonContextCollection(object contextWindow, Type customRibbonType)
+        {
+            return Ribbons.Where(customRibbonType.IsInstanceOfType).ToList();
+        }
+    }
+}
+
+namespace Microsoft.Office.Tools.Excel
+{
+    /// <summary>The factory of the add-in runtime's Excel objects, as the add-in gets it (Globals.Factory).</summary>
+    public interface ApplicationFactory
+    {
+        Workbook GetVstoObject(XL._Workbook workbook);
+        Worksheet GetVstoObject(XL._Worksheet worksheet);
+        Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory();
+        Microsoft.Office.Tools.CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider,
+            string primaryCookie, string identifier, object containerComponent);
+    }
+
+    internal sealed class ApplicationFactoryObject : ApplicationFactory
+    {
+        private readonly Microsoft.Office.Tools.Ribbon.RibbonFactoryObject m_ribbons = new Microsoft.Office.Tools.Ribbon.RibbonFactoryObject();
+
+        public Workbook GetVstoObject(XL._Workbook workbook)
+        {
+            return WorkbookHostItem.Get((XL.WorkbookObject)workbook);
+        }
+
+        public Worksheet GetVstoObject(XL._Worksheet worksheet)
+        {
+            return Extensions.WorksheetExtensions.GetVstoObject(worksheet);
+        }
+
+        public Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory()
+        {
+            return m_ribbons;
+        }
+
+        public Microsoft.Office.Tools.CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider,
+            string primaryCookie, string identifier, object containerComponent)
+        {
+            return new Microsoft.Office.Tools.CustomTaskPaneCollectionObject();
+        }
+    }
+
+    /// <summary>A workbook's host item; Shutdown is raised when the workbook closes.</summary>
+    public interface Workbook
+    {
+        XL.Workbook InnerObject { get; }
+        event EventHandler Shutdown;
+    }
+
+    /// <summary>A worksheet's host item with the add-in's controls on it.</summary>
+    public interface Worksheet
+    {
+        XL.Worksheet InnerObject { get; }
+        ControlCollection Controls { get; }
+    }
+
+    public interface ControlCollection : IEnumerable
+    {
+        int Count { get; }
+        object this[int index] { get; }
+    }
+
+    /// <summary>One host item per workbook, the same object each time.</summary>
+    internal sealed class WorkbookHostItem : Workbook
+    {
+        private static readonly ConditionalWeakTable<XL.WorkbookObject, WorkbookHostItem> Items = new ConditionalWeakTable<XL.WorkbookObject, WorkbookHostItem>();
+
+        public XL.Workbook InnerObject { get; private set; }
+        public event EventHandler Shutdown;
+
+        internal static WorkbookHostItem Get(XL.WorkbookObject workbook)
+        {
+            return Items.GetValue(workbook, w => new WorkbookHostItem { InnerObject = w });
+        }
+
+        internal static void Close(XL.WorkbookObject workbook)
+        {
+            WorkbookHostItem item;
+            if (Items.TryGetValue(workbook, out item))
+            {
+                item.Shutdown?.Invoke(item, EventArgs.Empty);
+                Items.Remove(workbook);
+            }
+        }
+    }
+
+    internal sealed class WorksheetHostItem : Worksheet, ControlCollection
+    {
+        internal static readonly ConditionalWeakTable<XL._Worksheet, WorksheetHostItem> Items = new ConditionalWeakTable<XL._Worksheet, WorksheetHostItem>();
+        internal readonly List<object> List = new List<object>();
+
+        public XL.Worksheet InnerObject { get; internal set; }
+        public ControlCollection Controls { get { return this; } }
+        public int Count { get { return List.Count; } }
+        public object this[int index] { get { return List[index]; } }
+
+        public IEnumerator GetEnumerator()
+        {
+            return List.ToList().GetEnumerator();
+        }
+    }
+}
+
+namespace Microsoft.Office.Tools.Excel.Controls
+{
+    /// <summary>A button the add-in puts on a worksheet.</summary>
+    public class Button : System.Windows.Forms.Button
+    {
+    }
+}
+
+namespace Microsoft.Office.Tools.Excel.Extensions
+{
+    public static class WorksheetExtensions
+    {
+        /// <summary>The worksheet's host item, the same object each time.</summary>
+        public static Worksheet GetVstoObject(this XL._Worksheet worksheet)
+        {
+            return WorksheetHostItem.Items.GetValue(worksheet, w => new WorksheetHostItem { InnerObject = (XL.Worksheet)w });
+        }
+    }
+}
+
+namespace Microsoft.VisualStudio.Tools.Applications.Runtime
+{
+    /// <summary>Names the runtime's assembly (the suite reads its version).</summary>
+    public interface IAppInfo
+    {
+    }
+}
+
+namespace Microsoft.VisualStudio.Tools.Applications
+{
+    /// <summary>A document's customization: the custom document properties _AssemblyName and _AssemblyLocation, as the runtime keeps it.</summary>
+    public static class ServerDocument
+    {
+        public static bool IsCustomized(string documentPath)
+        {
+            using (var book = new ClosedXML.Excel.XLWorkbook(documentPath))
+            {
+                return book.CustomProperties.Any(p => p.Name == "_AssemblyLocation");
+            }
+        }
+
+        /// <summary>Removes the customization properties from the file, keeping the rest of it.</summary>
+        public static void RemoveCustomization(string documentPath)
+        {
+            var app = new XL.ApplicationClass();
+            XL.Workbook wb = app.Workbooks.Open(documentPath, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            var properties = (Microsoft.Office.Core.DocumentProperties)wb.CustomDocumentProperties;
+            foreach (Microsoft.Office.Core.DocumentProperty p in properties.Cast<Microsoft.Office.Core.DocumentProperty>().ToList())
+            {
+                if (p.Name == "_AssemblyName" || p.Name == "_AssemblyLocation") p.Delete();
+            }
+            wb.SaveAs(documentPath);
+            app.Quit();
+        }
+    }
+}
