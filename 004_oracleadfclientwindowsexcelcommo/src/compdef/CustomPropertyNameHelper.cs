@@ -145,7 +145,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
             }
 
             public CustomPropertyExpressionHelper(CustomPropertyNameHelper helper, ExpressionBase expr)
-                : base(helper.WorksheetDefCache, expr, null)
+                : base(expr, null)
             {
                 this.Parent = helper;
             }

@@ -11,7 +11,7 @@ namespace oracle.adf.client.windows.excel.common.expression
   public sealed class ExpressionParser : Expression
   {
     public ExpressionParser(ExpressionBase exprDef)
-      : base(null, exprDef, string.Empty)
+      : base(exprDef, string.Empty)
     {
     }
 

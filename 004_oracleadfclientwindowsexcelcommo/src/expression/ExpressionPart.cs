@@ -969,6 +969,24 @@ namespace oracle.adf.client.windows.excel.common.expression
       return null;
     }
 
+    /// <summary>
+    /// The hint a "[ID].hints.[Hint]" expression reads (its last particle); null for any other
+    /// expression.
+    /// </summary>
+    public string GetHintName()
+    {
+      return m_syntaxType == SyntaxType.BindingsHint && m_particles.Length > 0 ? m_particles[m_particles.Length - 1] : null;
+    }
+
+    /// <summary>
+    /// True for the hints the product itself reads (SupportedHints); any other hint name is a
+    /// custom property.
+    /// </summary>
+    public static bool IsReservedHint(string hint)
+    {
+      return Array.Exists(SupportedHints, supportedHint => supportedHint.Equals(hint, StringComparison.OrdinalIgnoreCase));
+    }
+
   }
 
   public class DynamicColumnProperties

@@ -25,7 +25,7 @@ namespace oracle.adf.client.windows.excel.common.util
       return !String.IsNullOrEmpty( value ) ? "'" + value : value;
     }
 
-    private static object[] Get1dRange( ExcelRange range, bool asValue )
+    private static object[] Get1dRange( om.api.ExcelRange range, bool asValue )
     {
       if ( range == null )
       {
@@ -84,7 +84,7 @@ namespace oracle.adf.client.windows.excel.common.util
     /// </summary>
     /// <param name="range">Range to operate on</param>
     /// <returns>array of objects of the formulas of the range</returns>
-    public static object[] Get1dRangeFormulas( ExcelRange range )
+    public static object[] Get1dRangeFormulas( om.api.ExcelRange range )
     {
       return Get1dRange( range, false );
     }
@@ -94,7 +94,7 @@ namespace oracle.adf.client.windows.excel.common.util
     /// </summary>
     /// <param name="cell">Cell to operate on</param>
     /// <returns>Worksheet name or empty string if unable to parse</returns>
-    public static String GetSheetNameFromRangeRefFormula( ExcelRange cell )
+    public static String GetSheetNameFromRangeRefFormula( om.api.ExcelRange cell )
     {
       String rangeRef = cell.GetCellRangeReferenceFormula();
       if ( String.IsNullOrEmpty( rangeRef ) )
@@ -111,7 +111,7 @@ namespace oracle.adf.client.windows.excel.common.util
     /// <param name="cellStart">Cell to operate on</param>
     /// <param name="cellCount">Number of columns to join</param>
     /// <returns>Joined string</returns>
-    public static String JoinColumns( ExcelRange cellStart,
+    public static String JoinColumns( om.api.ExcelRange cellStart,
                                       int cellCount )
     {
       if ( cellStart == null )
@@ -127,7 +127,7 @@ namespace oracle.adf.client.windows.excel.common.util
       ExcelWorksheet wsName = cellStart.Worksheet;
       // One row spanning cellCount columns. A start at column 5 with count 3 covers columns 5 to
       // 7.
-      ExcelRange range = wsName.GetRange( cellRow, cellCol, cellRow, cellCol + cellCount - 1 );
+      om.api.ExcelRange range = wsName.GetRange( cellRow, cellCol, cellRow, cellCol + cellCount - 1 );
       StringBuilder data = new StringBuilder();
       object[] cellVals = Get1dRange( range, true );
       int offset = 0;
@@ -160,13 +160,13 @@ namespace oracle.adf.client.windows.excel.common.util
     /// </summary>
     /// <param name="cellData">Cell to operate on</param>
     /// <returns>Joined string</returns>
-    public static String JoinString( ExcelRange cellData )
+    public static String JoinString( om.api.ExcelRange cellData )
     {
       if ( cellData == null )
       {
         return null;
       }
-      ExcelRange curCell = cellData;
+      om.api.ExcelRange curCell = cellData;
       StringBuilder data = new StringBuilder();
       Object val;
       // Reading stops at the first empty cell. SplitString writes an empty cell after multi-cell
@@ -184,7 +184,7 @@ namespace oracle.adf.client.windows.excel.common.util
     /// </summary>
     /// <param name="cellStart">Cell to operate on</param>
     /// <param name="values">Column major array of values</param>
-    public static void Set1dColRange( ExcelRange cellStart,
+    public static void Set1dColRange( om.api.ExcelRange cellStart,
                                       Object[] values )
     {
       if ( cellStart == null )
@@ -195,7 +195,7 @@ namespace oracle.adf.client.windows.excel.common.util
       {
         throw new ArgumentNullException( "values" );
       }
-      ExcelRange currCell = cellStart;
+      om.api.ExcelRange currCell = cellStart;
       int numVals = values.Length;
       int maxIdx = numVals - 1;
       for ( int idx = 0; idx < numVals; idx++ )
@@ -226,7 +226,7 @@ namespace oracle.adf.client.windows.excel.common.util
     /// <param name="cbSplit">Size to split the cell.  Maximum size is 32767-1.</param>
     /// <returns>Number of cells occupied after the string has been split.</returns>
     public static int SplitString( String value,
-                                   ExcelRange cellData,
+                                   om.api.ExcelRange cellData,
                                    int cbSplit )
     {
       if ( value == null )
@@ -268,7 +268,7 @@ namespace oracle.adf.client.windows.excel.common.util
       }
       int i = 0;
       --numCells;
-      ExcelRange currCell = cellData;
+      om.api.ExcelRange currCell = cellData;
       for ( ; i < numCells; ++i )
       {
         // Every chunk except the last is exactly cbSplit characters, written left to right along

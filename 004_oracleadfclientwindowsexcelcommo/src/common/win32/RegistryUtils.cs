@@ -27,11 +27,20 @@ namespace oracle.adf.client.windows.common.win32
             return value != null;
         }
 
-        public static void SetCurrentUserRegistryValue(string path, string name, object value)
+        /// <summary>Writes the value under HKEY_CURRENT_USER\path; false when it can't.</summary>
+        public static bool SetCurrentUserRegistryValue(string path, string name, object value)
         {
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(path))
+            try
             {
-                key.SetValue(name, value);
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(path))
+                {
+                    key.SetValue(name, value);
+                    return true;
+                }
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.om.api;
+using ExcelRange = oracle.adf.client.windows.excel.om.api.ExcelRange;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.common_internal.validation.attribute;
 
