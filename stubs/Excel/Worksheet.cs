@@ -188,7 +188,7 @@ namespace Microsoft.Office.Interop.Excel
             return new RangeObject(this, RangeKind.Cells, areas.ToArray());
         }
 
-        /// <summary>Joins single cells into runs along each row.</summary>
+        /// <summary>Joins single cells into runs along each row, then into blocks.</summary>
         internal Area[] Join(List<Area> cells)
         {
             var runs = new List<Area>();
@@ -204,7 +204,21 @@ namespace Microsoft.Office.Interop.Excel
                     runs.Add(c);
                 }
             }
-            return runs.ToArray();
+            // then runs of the same columns in consecutive rows into blocks
+            var blocks = new List<Area>();
+            foreach (Area r in runs.OrderBy(a => a.C1).ThenBy(a => a.C2).ThenBy(a => a.R1))
+            {
+                int last = blocks.Count - 1;
+                if (last >= 0 && blocks[last].C1 == r.C1 && blocks[last].C2 == r.C2 && blocks[last].R2 + 1 == r.R1)
+                {
+                    blocks[last] = new Area(blocks[last].R1, r.C1, r.R2, r.C2);
+                }
+                else
+                {
+                    blocks.Add(r);
+                }
+            }
+            return blocks.OrderBy(a => a.R1).ThenBy(a => a.C1).ToArray();
         }
 
         internal void ForgetStyles(Area a)
