@@ -38,6 +38,7 @@ namespace Microsoft.Office.Interop.Excel
         Application Application { get; }
         string Name { get; }
         string Version { get; }
+        int Hwnd { get; }
         Workbooks Workbooks { get; }
         Workbook ActiveWorkbook { get; }
         object ActiveSheet { get; }
@@ -102,6 +103,9 @@ namespace Microsoft.Office.Interop.Excel
         public Application Application { get { return this; } }
         public string Name { get { return "Microsoft Excel"; } }
         public string Version { get { return "16.0"; } }
+
+        /// <summary>The main window's handle: 0, the headless host has no window.</summary>
+        public int Hwnd { get { return 0; } }
         public Workbooks Workbooks { get { return this; } }
         public Workbook ActiveWorkbook { get { return m_active; } }
         public object ActiveSheet { get { return m_active == null ? null : m_active.ActiveSheetObject; } }

@@ -27,6 +27,7 @@ namespace Microsoft.Office.Interop.Excel
         string FullName { get; }
         string Path { get; }
         bool ReadOnly { get; }
+        XlFileFormat FileFormat { get; }
         bool Final { get; set; }
         bool Saved { get; set; }
         object ActiveSheet { get; }
@@ -163,6 +164,16 @@ namespace Microsoft.Office.Interop.Excel
         public string Path { get { return m_path == null ? string.Empty : System.IO.Path.GetDirectoryName(m_path); } }
         public bool ReadOnly { get { return m_readOnly; } }
         public bool Saved { get; set; }
+
+        /// <summary>The stand-in writes every workbook as an Open XML workbook; one named .xlsm is macro-enabled.</summary>
+        public XlFileFormat FileFormat
+        {
+            get
+            {
+                return string.Equals(System.IO.Path.GetExtension(m_name), ".xlsm", StringComparison.OrdinalIgnoreCase)
+                    ? XlFileFormat.xlOpenXMLWorkbookMacroEnabled : XlFileFormat.xlOpenXMLWorkbook;
+            }
+        }
 
         /// <summary>"Mark as Final", kept as Excel keeps it: the custom document property _MarkAsFinal.</summary>
         public bool Final

@@ -17,6 +17,7 @@ namespace Microsoft.Office.Interop.Excel
         int Index { get; }
         XlSheetVisibility Visible { get; set; }
         bool EnableCalculation { get; set; }
+        bool AutoFilterMode { get; set; }
         Range UsedRange { get; }
         Range Cells { get; }
         Range Rows { get; }
@@ -115,6 +116,20 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public bool EnableCalculation { get; set; } = true;
+
+        /// <summary>Whether the sheet has an auto filter; setting false removes it, as in Excel.</summary>
+        public bool AutoFilterMode
+        {
+            get { return Xl.AutoFilter.IsEnabled; }
+            set
+            {
+                if (!value && Xl.AutoFilter.IsEnabled)
+                {
+                    Xl.AutoFilter.Clear();
+                    Book.Dirty();
+                }
+            }
+        }
 
         /// <summary>From the first to the last used cell (contents or formats); $A$1 on an empty sheet.</summary>
         public Range UsedRange
