@@ -139,13 +139,33 @@ namespace Microsoft.Office.Interop.Excel
             {
                 throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
             }
-            Xl.Worksheets.Delete(sheet.Name);
+            string name = sheet.Name;
+            Xl.Worksheets.Delete(name);
             m_sheets.Remove(sheet.Xl);
+            BreakReferences(name);
             if (ActiveSheetObject == sheet)
             {
                 ActiveSheetObject = Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
             }
             Dirty();
+        }
+
+        /// <summary>Formulas and names that pointed into a deleted sheet point to #REF! instead, as in Excel.</summary>
+        private void BreakReferences(string sheetName)
+        {
+            var reference = new System.Text.RegularExpressions.Regex("(?<![\\w.'])(" + System.Text.RegularExpressions.Regex.Escape(sheetName)
+                + "|'" + System.Text.RegularExpressions.Regex.Escape(sheetName.Replace("'", "''")) + "')!", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            foreach (IXLWorksheet ws in Xl.Worksheets)
+            {
+                foreach (IXLCell c in ws.CellsUsed(XLCellsUsedOptions.Contents).Where(c => c.HasFormula && reference.IsMatch(c.FormulaA1)))
+                {
+                    c.FormulaA1 = reference.Replace(c.FormulaA1, "#REF!");
+                }
+            }
+            foreach (IXLDefinedName n in Xl.DefinedNames.Where(n => reference.IsMatch(n.RefersTo)))
+            {
+                n.RefersTo = reference.Replace(n.RefersTo, "#REF!");
+            }
         }
 
         internal void ForgetPath()
