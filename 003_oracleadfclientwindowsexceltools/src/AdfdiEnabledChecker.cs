@@ -592,7 +592,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                     catch (Exception ex)
                     {
                         MessageHelper.ShowError(oracle.adf.client.windows.excel.tools.healthcheck.res.FormResources.ErrorMessageBoxTitle,
-                         oracle.adf.client.windows.excel.tools.healthcheck.res.FormResources.ErrorMessageUnableToEnableAddin);
+                         StringHelper.SafeFormat(oracle.adf.client.windows.excel.tools.healthcheck.res.FormResources.ErrorMessageUnableToEnableAddin, "ADF Desktop Integration"));
                         HealthCheckLogger.Logger.LogToReport(ex, "Unable to uncheck disable all add-ins");
                     }
                     HealthCheckLogger.Logger.LogToReport("Completed attempt to uncheck disable all add-ins for Excel");

@@ -78,7 +78,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
 
         internal void LogToReport(string fmtStr, params object[] args)
         {
-            m_sbLog.AppendLine(String.Format(fmtStr, args));
+            m_sbLog.AppendLine(args.Length == 0 ? fmtStr : String.Format(fmtStr, args));
         }
 
         /// <summary>

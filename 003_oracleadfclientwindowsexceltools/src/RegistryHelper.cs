@@ -152,6 +152,14 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
         }
 
         /// <summary>
+        /// Get the value of a registry key, or null if the key or value is not present.
+        /// </summary>
+        internal static object GetKeyValue(bool isHKLM, bool isWow6432node, string subKeyName, string valueName)
+        {
+            return GetKeyValue(isHKLM, isWow6432node, subKeyName, valueName, null);
+        }
+
+        /// <summary>
         /// Set the value of a registry key.
         /// </summary>
         /// <param name="isHKLM">true to set in HKEY_LOCAL_MACHINE; false to set in HKEY_CURRENT_USER</param>
@@ -353,6 +361,17 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
         internal static void DeleteKey(bool isHKLM, string parentKeyName, string subKeyName)
         {
             CreateDeleteKey(isHKLM, parentKeyName, subKeyName, true);
+        }
+
+        /// <summary>
+        /// Delete a registry key given by its full path.
+        /// </summary>
+        /// <param name="isHKLM">true to delete key in HKEY_LOCAL_MACHINE; false to delete key in HKEY_CURRENT_USER</param>
+        /// <param name="keyPath">path of the key to delete</param>
+        internal static void DeleteKey(bool isHKLM, string keyPath)
+        {
+            int separator = keyPath.LastIndexOf('\\');
+            CreateDeleteKey(isHKLM, keyPath.Substring(0, separator), keyPath.Substring(separator + 1), true);
         }
 
         /// <summary>

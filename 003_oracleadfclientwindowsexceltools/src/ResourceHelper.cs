@@ -37,7 +37,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
 
             // Satellite assemblies are looked up under a culture folder name, for example
             // "fr\Name.dll"; neutral ones by file name alone.
-            if (!assemblyName.CultureInfo.Equals(CultureInfo.InvariantCulture))
+            if (assemblyName.CultureInfo != null && !assemblyName.CultureInfo.Equals(CultureInfo.InvariantCulture))
             {
                 assemblyFile = StringHelper.SafeFormat(@"{0}\{1}", assemblyName.CultureInfo, assemblyFile);
             }

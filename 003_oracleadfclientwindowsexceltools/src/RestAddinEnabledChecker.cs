@@ -329,10 +329,9 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                                          RegistryHelper.GetValues(false, false, regPath))
                                 {
                                     string object2convert = RegistryHelper.ConvertFromBinary(kvObject.Value);
-                                    // Here the search text is not lowered and a match at position
-                                    // 0 is not counted, so the set of deleted entries can differ
-                                    // from what the check found.
-                                    if (object2convert.IndexOf(ProductNameForSearch) > 0)
+                                    // The same match as in CheckHardDisabled (the search text is
+                                    // already lower case), so the entries found are the ones removed.
+                                    if (object2convert.IndexOf(ProductNameForSearch) >= 0)
                                     {
                                         // found the pattern
                                         RegistryHelper.DeleteKeyValue(regPath, kvObject.Key);
@@ -409,7 +408,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                     catch (System.Exception e)
                     {
                         MessageHelper.ShowError(res.FormResources.ErrorMessageBoxTitle,
-                                                res.FormResources.ErrorMessageUnableToEnableAddin);
+                                                StringHelper.SafeFormat(res.FormResources.ErrorMessageUnableToEnableAddin, "Oracle Visual Builder Add-in for Excel"));
                         HealthCheckLogger.Logger.LogToReport(e, "Unable to uncheck disable all add-ins");
                     }
                     HealthCheckLogger.Logger.LogToReport(
