@@ -124,7 +124,7 @@ namespace Tests.HealthCheck
             timer.Interval = 200;
             timer.Tick += delegate
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => !(f is HealthCheckForm)).ToList())
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is HealthCheckForm)).ToList())
                 {
                     captions.Add(box.Text);
                     List<Button> buttons = box.Controls.OfType<Button>().ToList();
