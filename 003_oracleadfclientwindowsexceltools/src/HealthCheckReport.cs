@@ -111,6 +111,8 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
         private static void AppendItem(StringBuilder sb, HealthCheckItem item)
         {
             sb.AppendLine(String.Format("{0}: {1}; {2}; {3}", item.EnglishName, item.Result, item.EnglishComment, item.VersionString));
+            if (item.Result != HealthCheckResult.Succeeded && !String.IsNullOrEmpty(item.HelpText))
+                sb.AppendLine("    " + item.HelpText);
         }
     }
 }

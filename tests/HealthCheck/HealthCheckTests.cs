@@ -138,6 +138,7 @@ namespace Tests.HealthCheck
                 Encoding.Unicode.GetBytes(Home + "/adfdi/adfdi-excel-addin.vsto|" + AdfdiName.ToLowerInvariant()));
             string report = Child.Report();
             Assert.Contains(AdfdiName + " enabled: Failed; Disabled; ", report);
+            Assert.Contains("ADF Desktop Integration is disabled in Excel. Use Fix", report);
             Assert.Contains("{user profile directory}/adfdi/adfdi-excel-addin.vsto|oracle adf", report);
 
             Registry.CurrentUser.DeleteSubKeyTree(Excel16 + @"\Resiliency");
