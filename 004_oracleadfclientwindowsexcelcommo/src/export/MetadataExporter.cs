@@ -7,7 +7,6 @@ using oracle.adf.client.windows.excel.om.api;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.compdef.cache;
 using oracle.adf.client.windows.excel.common.res;
-using oracle.adf.client.windows.excel.common.resolver;
 using oracle.adf.client.windows.excel.common.workbook;
 using System.Collections.Generic;
 
@@ -80,7 +79,7 @@ namespace oracle.adf.client.windows.excel.common.export
             Logger.CommonLogger.LogVerbose("Writing compdef objects to metadata cache");
 
             // in case the user made string mods, write the serialized string back to sheet
-            workbookSettings.SetWorkbookDefAfterEditing(workbookDef);
+            workbookSettings.Workbook = workbookDef;
 
             // Existing worksheet footprints and metadata are cleared before any worksheet
             // definition is written, so imported definitions never mix with stale ones.

@@ -1,13 +1,11 @@
 using System;
 
-using oracle.adf.client.windows.common.util;
 using oracle.adf.client.windows.excel;
 using oracle.adf.client.windows.excel.common.uimetadata;
-using oracle.adf.client.windows.excel.xml;
-using oracle.adf.client.windows.excel.xml.res;
-using oracle.adf.client.windows.excel.xml.validation;
-using oracle.adf.client.windows.common.regex;
-using oracle.adf.client.windows.common.validation;
+using oracle.adf.client.windows.excel.common.compdef;
+using oracle.adf.client.windows.excel.common.res;
+using oracle.adf.client.windows.excel.common.validation;
+using oracle.adf.client.windows.common_internal.validation;
 
 
 namespace oracle.adf.client.windows.excel.common.expression
@@ -328,7 +326,7 @@ namespace oracle.adf.client.windows.excel.common.expression
     {
       ControlBindingMD crb = new ControlBindingMD(cbID);
       ExcelValidationRules.Instance.ValidateControlBinding(m_pdf, crb);
-      if (crb.BindingType != ControlBindingType.ATTR && crb.BindingType != ControlBindingType.LIST)
+      if (crb.BindingType != ControlBindingType.Attribute && crb.BindingType != ControlBindingType.List)
         throw new ValidationException(ExcelValidationResources.IllegalExpressionPartBindingTypeError, m_part.Value, crb.BindingType.ToString());
 
     }
