@@ -219,6 +219,7 @@ namespace oracle.adf.client.windows.excel.designtime.jdev
 		{
 			DataBindingRegistryFile file = new DataBindingRegistryFile(this, path);
 			m_registryFiles.Add(file);
+			m_loadingComplete = false;
 		}
 
 		/// <summary>Registers a usage from one of the cpx files</summary>

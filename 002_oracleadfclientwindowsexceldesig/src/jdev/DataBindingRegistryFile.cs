@@ -82,7 +82,9 @@ namespace oracle.adf.client.windows.excel.designtime.jdev
 				int numUsagesFound = 0;
 				foreach (XmlNode userDefNode in puNode.ChildNodes)
 				{
-					// Every child is registered, including comments or whitespace nodes; any
+					if (userDefNode.NodeType != XmlNodeType.Element)
+						continue;
+					// Every element child is registered; any
 					// exception aborts the rest of the file and marks the whole load as failed.
 					PageDefinitionUsage pdu = PageDefinitionUsage.Create(userDefNode);
 					// A usage id seen again, from this or another file, replaces the earlier one.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.ui;
+using oracle.adf.client.windows.common.util;
 using oracle.adf.client.windows.excel.designtime.res;
 
 namespace oracle.adf.client.windows.excel.designtime.jdev

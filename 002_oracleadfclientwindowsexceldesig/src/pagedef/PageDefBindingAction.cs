@@ -19,8 +19,8 @@ namespace oracle.adf.client.windows.excel.designtime.pagedef
 
 		public string Value
 		{
-			// Value is the first entry. It throws if Create failed and left Items null.
-			get { return Items.Count > 0 ? Items[0] : null; }
+			// Value is the first entry, or null when Create failed and left Items null.
+			get { return Items != null && Items.Count > 0 ? Items[0] : null; }
 		}
 
 		protected override bool Create(XmlNode bindingNode)
@@ -54,7 +54,7 @@ namespace oracle.adf.client.windows.excel.designtime.pagedef
 		public string Value
 		{
 			// Value is the first attribute name, or null when the list is empty.
-			get { return Items.Count > 0 ? Items[0] : null; }
+			get { return Items != null && Items.Count > 0 ? Items[0] : null; }
 		}
 
 		protected override bool Create(XmlNode bindingNode)

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The designer classes are internal; the test project reaches them.
+[assembly: InternalsVisibleTo("Tests")]
