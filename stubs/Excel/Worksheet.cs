@@ -17,6 +17,7 @@ namespace Microsoft.Office.Interop.Excel
         int Index { get; }
         XlSheetVisibility Visible { get; set; }
         bool EnableCalculation { get; set; }
+        bool AutoFilterMode { get; set; }
         Range UsedRange { get; }
         Range Cells { get; }
         Range Rows { get; }
@@ -116,6 +117,20 @@ namespace Microsoft.Office.Interop.Excel
 
         public bool EnableCalculation { get; set; } = true;
 
+        /// <summary>Whether the sheet has an auto filter; setting false removes it, as in Excel.</summary>
+        public bool AutoFilterMode
+        {
+            get { return Xl.AutoFilter.IsEnabled; }
+            set
+            {
+                if (!value && Xl.AutoFilter.IsEnabled)
+                {
+                    Xl.AutoFilter.Clear();
+                    Book.Dirty();
+                }
+            }
+        }
+
         /// <summary>From the first to the last used cell (contents or formats); $A$1 on an empty sheet.</summary>
         public Range UsedRange
         {
@@ -188,7 +203,7 @@ namespace Microsoft.Office.Interop.Excel
             return new RangeObject(this, RangeKind.Cells, areas.ToArray());
         }
 
-        /// <summary>Joins single cells into runs along each row.</summary>
+        /// <summary>Joins single cells into runs along each row, then into blocks.</summary>
         internal Area[] Join(List<Area> cells)
         {
             var runs = new List<Area>();
@@ -204,7 +219,21 @@ namespace Microsoft.Office.Interop.Excel
                     runs.Add(c);
                 }
             }
-            return runs.ToArray();
+            // then runs of the same columns in consecutive rows into blocks
+            var blocks = new List<Area>();
+            foreach (Area r in runs.OrderBy(a => a.C1).ThenBy(a => a.C2).ThenBy(a => a.R1))
+            {
+                int last = blocks.Count - 1;
+                if (last >= 0 && blocks[last].C1 == r.C1 && blocks[last].C2 == r.C2 && blocks[last].R2 + 1 == r.R1)
+                {
+                    blocks[last] = new Area(blocks[last].R1, r.C1, r.R2, r.C2);
+                }
+                else
+                {
+                    blocks.Add(r);
+                }
+            }
+            return blocks.OrderBy(a => a.R1).ThenBy(a => a.C1).ToArray();
         }
 
         internal void ForgetStyles(Area a)
