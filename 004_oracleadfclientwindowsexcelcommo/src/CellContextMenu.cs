@@ -230,6 +230,37 @@ namespace oracle.adf.client.windows.excel.common
             Logger.CommonLogger.LogVerbose("Initialized context menu");
         }
 
+        /// <summary>
+        /// Hooks the right-click and the items' clicks once, while the workbook is active.
+        /// </summary>
+        private void ActivateContextMenu()
+        {
+            if (m_AreEventsHooked)
+                return;
+            m_excel.SheetBeforeRightClick += HandleSheetBeforeRightClick;
+            foreach (CommandBarButton commandBarButton in m_componentContextMenuItems)
+            {
+                commandBarButton.Click += HandleCommandBarButtonClick;
+            }
+            m_AreEventsHooked = true;
+        }
+
+        /// <summary>
+        /// Unhooks the events and hides the items, so other workbooks show Excel's menu alone.
+        /// </summary>
+        private void DeactivateContextMenu()
+        {
+            if (!m_AreEventsHooked)
+                return;
+            m_excel.SheetBeforeRightClick -= HandleSheetBeforeRightClick;
+            foreach (CommandBarButton commandBarButton in m_componentContextMenuItems)
+            {
+                commandBarButton.Click -= HandleCommandBarButtonClick;
+            }
+            ShowComponentContextMenuItems(false);
+            m_AreEventsHooked = false;
+        }
+
         private void ShowComponentContextMenuItems(bool visible)
         {
             // Make the context menu items visible/invisible

@@ -23,7 +23,7 @@ namespace Microsoft.Office.Interop.Excel
         Range Rows { get; }
         Range Columns { get; }
         RangeIndexer Range { get; }
-        Range get_Range(object Cell1, object Cell2);
+        Range get_Range(object Cell1, object Cell2 = null);
         void Delete();
         void Activate();
         void Select(object Replace);
@@ -158,7 +158,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>Range("A1"), Range("A1:B2,D4"), Range("1:3"), Range("Sheet!A1"), Range(workbook name), or the box from Cell1 to Cell2.</summary>
-        public Range get_Range(object Cell1, object Cell2)
+        public Range get_Range(object Cell1, object Cell2 = null)
         {
             RangeObject first = Resolve(Cell1);
             if (RangeObject.IsMissing(Cell2))

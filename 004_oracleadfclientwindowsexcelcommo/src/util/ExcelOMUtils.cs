@@ -2155,7 +2155,7 @@ namespace oracle.adf.client.windows.excel.common.util
 		/// or if it contains delimiting square brackets, enclose it in single quotation marks and place the single quotation mark before the
 		/// workbook name and before the sheet name".
 		/// </remarks>
-		static string CreateRangeRefFormula(string workbookName, string sheetName, string a1range)
+		internal static string CreateRangeRefFormula(string workbookName, string sheetName, string a1range)
 		{
 			//form target string: ="'[myBook.xls]Sheet 1'!A1"
 			if (string.IsNullOrEmpty(a1range))

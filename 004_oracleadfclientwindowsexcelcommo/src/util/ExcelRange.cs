@@ -550,7 +550,7 @@ namespace oracle.adf.client.windows.excel.common.util
 				    missing, missing, missing, missing, missing, missing,
 				    missing, missing, missing, missing, missing, missing,
 				    missing, missing, missing, missing, missing, missing,
-				    missing, missing, missing, missing, missing, missing);
+				    missing, missing, missing, missing);
 
 				// A null result means the ranges share no cells.
 				if (range != null)

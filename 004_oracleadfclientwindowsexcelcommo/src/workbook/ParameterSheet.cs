@@ -6,6 +6,7 @@ using LOG = oracle.adf.client.windows.common.logging.Logger;
 using OMU = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.ui;
+using oracle.adf.client.windows.excel.om.api;
 
 namespace oracle.adf.client.windows.excel.common.workbook
 {
@@ -151,6 +152,11 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// <summary>
         /// Returns the jdev version that was used to generate this sheet
         /// </summary>
+        public static String GetLayoutVersion(ExcelWorkbook workbook)
+        {
+            return GetLayoutVersion(workbook.InteropWorkbook);
+        }
+
         public static String GetLayoutVersion(Excel.Workbook workbook)
         {
             // FindWorksheet never creates the sheet, so a lookup does not change the workbook.
@@ -183,6 +189,14 @@ namespace oracle.adf.client.windows.excel.common.workbook
                 LOG.CommonLogger.LogVerbose("Found Solution Version for workbook {0}: {1}", workbook.Name, versionStr);
             }
             return versionStr;
+        }
+
+        /// <summary>
+        /// Enables a plain workbook: creates the parameter sheet and stamps the solution version.
+        /// </summary>
+        public static void InitializeNewWorkbook(ExcelWorkbook workbook)
+        {
+            InitializeSolutionVersion(workbook.InteropWorkbook);
         }
 
         internal static void InitializeSolutionVersion(Excel.Workbook workbook)

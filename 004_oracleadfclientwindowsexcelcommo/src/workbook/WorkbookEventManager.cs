@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using oracle.adf.client.windows.common.ui;
 using XLWorkbook = Microsoft.Office.Interop.Excel.Workbook;
 using oracle.adf.client.windows.common.logging;
+using oracle.adf.client.windows.excel.om.api;
 
 namespace oracle.adf.client.windows.excel.common.workbook
 {
@@ -11,16 +12,20 @@ namespace oracle.adf.client.windows.excel.common.workbook
     /// </summary>
     public class WorkbookEventArgs : EventArgs
     {
-        private XLWorkbook m_workbook;
+        private ExcelWorkbook m_workbook;
 
 
-        public WorkbookEventArgs(XLWorkbook workbook)
+        public WorkbookEventArgs(XLWorkbook workbook) : this(ExcelWorkbook.Wrap(workbook))
+        {
+        }
+
+        public WorkbookEventArgs(ExcelWorkbook workbook)
         {
             // The reference is kept as passed; null is not rejected here.
             this.m_workbook = workbook;
         }
 
-        public XLWorkbook Workbook
+        public ExcelWorkbook Workbook
         {
             get { return this.m_workbook; }
         }

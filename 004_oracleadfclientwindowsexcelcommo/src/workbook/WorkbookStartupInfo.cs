@@ -7,6 +7,7 @@ using XLWorkbook = Microsoft.Office.Interop.Excel.Workbook;
 using XLWorksheet = Microsoft.Office.Interop.Excel.Worksheet;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.common.version;
+using oracle.adf.client.windows.excel.om.api;
 
 namespace oracle.adf.client.windows.excel.common.workbook
 {
@@ -44,6 +45,10 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// to a production runtime.
         /// </summary>
         /// <param name="workbook">the workbook</param>
+        public WorkbookStartupInfo(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
+        {
+        }
+
         internal WorkbookStartupInfo(XLWorkbook workbook, XLWorksheet parameterSheet)
         {
             m_parameterSheet = new ParameterSheet(workbook, parameterSheet);
@@ -115,6 +120,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
         public string PublishedVersion
         {
             get { return GetParameter(PublishedVersionKey); }
+            set { SetParameter(PublishedVersionKey, value); }
         }
 
         // The versions are kept among the parameter sheet's name/value parameters.
@@ -156,6 +162,16 @@ namespace oracle.adf.client.windows.excel.common.workbook
         public static void EnableWorkbookForAdfdi(XLWorkbook workbook)
         {
             ParameterSheet.InitializeSolutionVersion(workbook);
+        }
+
+        public static void EnableWorkbookForAdfdi(ExcelWorkbook workbook)
+        {
+            EnableWorkbookForAdfdi(workbook.InteropWorkbook);
+        }
+
+        public static bool IsAdfdiEnabledWorkbook(ExcelWorkbook workbook)
+        {
+            return IsAdfdiEnabledWorkbook(workbook.InteropWorkbook);
         }
 
         public static bool IsAdfdiEnabledWorkbook(XLWorkbook workbook)
