@@ -118,7 +118,10 @@ namespace oracle.adf.client.windows.excel.om.api
         public bool IsCellRef() { return OMU.IsRef(m_range); }
 
         /// <summary>The range that the cell's reference formula points to; null when it holds none.</summary>
-        public ExcelRange GetCellRangeReference() { return Wrap(OMU.GetRangeFromReference(m_range)); }
+        public ExcelRange GetCellRangeReference()
+        {
+            return true.Equals(m_range.HasFormula) ? Wrap(OMU.GetRangeFromReference(m_range)) : null;
+        }
 
         /// <summary>The cell's reference formula as text, e.g. ='Sheet1'!$B$2.</summary>
         public string GetCellRangeReferenceFormula() { return OMU.GetFormulaFromCell(m_range); }
