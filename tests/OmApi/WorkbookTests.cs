@@ -10,9 +10,19 @@ using Xunit;
 namespace Tests.OmApi
 {
     /// <summary>
-    /// The data the library keeps in a workbook, written through its own classes on the stand-in
-    /// Excel, saved to .xlsx, reopened and read back. One class, so the tests share no Excel at once.
+    /// The tests that start the stand-in Excel (one per process at a time) run alone, after the
+    /// others; run beside the health check's child processes they kept those from the display.
     /// </summary>
+    [CollectionDefinition("Excel", DisableParallelization = true)]
+    public class ExcelCollection
+    {
+    }
+
+    /// <summary>
+    /// The data the library keeps in a workbook, written through its own classes on the stand-in
+    /// Excel, saved to .xlsx, reopened and read back.
+    /// </summary>
+    [Collection("Excel")]
     public class WorkbookTests : IDisposable
     {
         private readonly string m_path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
