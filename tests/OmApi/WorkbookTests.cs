@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Xml.Serialization;
+using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.compdef.cache;
+using oracle.adf.client.windows.excel.common.style;
 using oracle.adf.client.windows.excel.common.workbook;
+using Excel = Microsoft.Office.Interop.Excel;
 using oracle.adf.client.windows.excel.om.api;
 using Xunit;
 
@@ -91,6 +96,36 @@ namespace Tests.OmApi
             var readLabel = Assert.IsType<CellLabel>(Assert.Single(readSheet.Components));
             Assert.Equal(longLabel, readLabel.Label.Value);
             Assert.Equal("B2", readLabel.OriginAddress);
+        }
+
+        [Fact]
+        public void DefaultStylesAreKeptAndTravelThroughAStyleSheet()
+        {
+            ExcelWorkbook workbook = ExcelApplication.Instance.OpenWorkbook(m_path, true);
+            StyleManager.InitializeDefaultStyles(workbook.InteropWorkbook);
+            workbook = SaveAndReopen(workbook);
+            Excel.Style label = workbook.InteropWorkbook.Styles["_ADFDI_LabelStyle"];
+            Assert.Equal(Excel.XlHAlign.xlHAlignRight, label.HorizontalAlignment);
+            Assert.True(label.WrapText);
+
+            // Export and import as the style sheet commands do, without their file dialogs.
+            var sheet = (StyleSheet)Activator.CreateInstance(typeof(StyleSheet), BindingFlags.NonPublic | BindingFlags.Instance,
+                null, new object[] { workbook.InteropWorkbook }, null);
+            string xmlPath = m_path + ".xml";
+            using (var writer = new StreamWriter(xmlPath))
+            {
+                new XmlSerializer(typeof(StyleSheet)).Serialize(writer, sheet);
+            }
+            var imported = (StyleSheet)typeof(StyleSheet).GetMethod("Deserialize", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { xmlPath });
+            File.Delete(xmlPath);
+            Assert.Contains(imported.Styles, style => style.Name == "_ADFDI_HeaderStyle");
+
+            ExcelApplication.Instance.InteropApplication.Workbooks.Add(Type.Missing);
+            typeof(StyleSheet).GetMethod("GenerateNamedStyles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(imported, null);
+            Excel.Style copy = ExcelApplication.Instance.ActiveWorkbook.InteropWorkbook.Styles["_ADFDI_LabelStyle"];
+            Assert.Equal(label.HorizontalAlignment, copy.HorizontalAlignment);
+            Assert.Equal(label.Font.Color, copy.Font.Color);
+            Assert.Equal(label.Interior.Color, copy.Interior.Color);
         }
     }
 }
