@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using Microsoft.Office.Interop.Excel;
+using oracle.adf.client.windows.excel.om.api;
+using Workbook = oracle.adf.client.windows.excel.om.api.ExcelWorkbook;
 
 
 using oracle.adf.client.windows.excel.common.collections;
@@ -51,8 +52,8 @@ namespace oracle.adf.client.windows.excel.common.workbook
     {
       string itemTypeName = typeof(T).Name;
       // Membership test relies on Workbook equality matching the instances returned by
-      // GetOpenWorkbooks.
-      HashSet<Workbook> openWorkbooks = ExcelOMUtils.GetOpenWorkbooks();
+      // GetWorkbooks.
+      HashSet<Workbook> openWorkbooks = new HashSet<Workbook>(ExcelApplication.Instance.GetWorkbooks());
       Dictionary<Workbook, T> reclaimableItems = new Dictionary<Workbook, T>();
       foreach (KeyValuePair<Workbook, T> kvp in this)
       {
@@ -77,7 +78,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
     public override int ReclaimItems()
     {      
       int itemCount = this.Count;
-      HashSet<Workbook> workbooks = ExcelOMUtils.GetOpenWorkbooks();
+      HashSet<Workbook> workbooks = new HashSet<Workbook>(ExcelApplication.Instance.GetWorkbooks());
       // Keeps only workbooks that are still open; the difference in count is the number reclaimed.
       IntersectWith(workbooks);
       int currentItemCount = this.Count;

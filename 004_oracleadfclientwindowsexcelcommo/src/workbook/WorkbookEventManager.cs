@@ -281,6 +281,21 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// </summary>
         /// <param name="workbook">the workbook</param>
         /// <param name="type">the specific workbook event</param>
+        public void AddWorkbookEventHandler(ExcelWorkbook workbook, WorkbookEventType type, System.EventHandler<WorkbookEventArgs> handler)
+        {
+            AddWorkbookEventHandler(workbook.InteropWorkbook, type, handler);
+        }
+
+        public void RemoveWorkbookEventHandlers(ExcelWorkbook workbook)
+        {
+            RemoveWorkbookEventHandlers(workbook.InteropWorkbook);
+        }
+
+        public void RaiseWorkbookEvent(ExcelWorkbook workbook, WorkbookEventType type)
+        {
+            RaiseWorkbookEvent(workbook.InteropWorkbook, type);
+        }
+
         public void RaiseWorkbookEvent(XLWorkbook workbook, WorkbookEventType type)
         {
             string source = type.ToString();

@@ -331,6 +331,10 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// event is raised.
         /// </summary>
         /// <param name="workbook">current workbook object</param>
+        public WorkbookType(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
+        {
+        }
+
         public WorkbookType(XLWorkbook workbook)
         {
             // Only create the WorkbookStartupInfo if it makes sense     
