@@ -35,7 +35,8 @@ namespace oracle.adf.client.windows.common
     {
         public const string AdfVersion = "12.2.1.5.0";
 
-        public const string Copyright = "Copyright (c) 1998, 2026, Oracle and/or its affiliates. All rights reserved.";
+        // the form of the publish tool's text (005 UIController.GetCopyright)
+        public const string Copyright = "Copyright (C) 1997, 2020, Oracle and/or its affiliates. All rights reserved.";
     }
 
     /// <summary>Its assembly's version is the product's.</summary>

@@ -95,7 +95,7 @@ namespace oracle.adf.client.windows.common.logging
             {
                 if (m_consoleListener == null)
                 {
-                    m_consoleListener = new ConsoleTraceListener();
+                    m_consoleListener = new PlainConsoleListener();
                     m_source.Listeners.Add(m_consoleListener);
                 }
             }
@@ -139,6 +139,15 @@ namespace oracle.adf.client.windows.common.logging
         internal void AddListener(TraceListener listener)
         {
             m_source.Listeners.Add(listener);
+        }
+
+        /// <summary>Writes each message to the console as it is, with no source or level header.</summary>
+        private sealed class PlainConsoleListener : ConsoleTraceListener
+        {
+            public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message)
+            {
+                WriteLine(message);
+            }
         }
 
         private void Log(TraceEventType level, Exception ex, string fmt, object[] args)
