@@ -1,5 +1,4 @@
-using System;
-using System.Text;
+using System.Net;
 using oracle.adf.client.windows.common.win32;
 
 namespace oracle.adf.client.windows.common.internet
@@ -19,33 +18,12 @@ namespace oracle.adf.client.windows.common.internet
         /// <summary>The text with every reserved character as %XX (UTF-8); a space gives "+".</summary>
         public static string UrlEncode(string text)
         {
-            if (text == null)
-            {
-                return null;
-            }
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in Encoding.UTF8.GetBytes(text))
-            {
-                char c = (char)b;
-                if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || "-_.!*()".IndexOf(c) >= 0)
-                {
-                    sb.Append(c);
-                }
-                else if (c == ' ')
-                {
-                    sb.Append('+');
-                }
-                else
-                {
-                    sb.Append('%').Append(((int)b).ToString("X2"));
-                }
-            }
-            return sb.ToString();
+            return WebUtility.UrlEncode(text);
         }
 
         public static string UrlDecode(string text)
         {
-            return text == null ? null : Uri.UnescapeDataString(text.Replace('+', ' '));
+            return WebUtility.UrlDecode(text);
         }
     }
 }
