@@ -103,6 +103,7 @@ namespace oracle.adf.client.windows.excel.om.api
         {
             ExcelApplication instance = s_instance;
             s_instance = null;
+            ClientContext.Current = null;
             if (instance != null && instance.m_headless)
             {
                 instance.m_application.Quit();
