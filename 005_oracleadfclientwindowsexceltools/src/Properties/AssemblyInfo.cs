@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests (tests/Publish) drive the tool's internal classes.
+[assembly: InternalsVisibleTo("Tests")]
