@@ -21,7 +21,7 @@ namespace Tests.HealthCheck
     /// </summary>
     public static class Child
     {
-        internal static void Run(string bodyName)
+        internal static void Run(string bodyName, Type owner = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "healthcheck-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -39,7 +39,7 @@ namespace Tests.HealthCheck
                 driver.SetEntryPoint(main);
                 driver.Save("HealthCheckChild.exe");
 
-                ProcessStartInfo start = new ProcessStartInfo("mono", "HealthCheckChild.exe " + bodyName);
+                ProcessStartInfo start = new ProcessStartInfo("mono", "HealthCheckChild.exe " + bodyName + " \"" + (owner ?? typeof(HealthCheckTests)).AssemblyQualifiedName + "\"");
                 start.WorkingDirectory = dir;
                 start.UseShellExecute = false;
                 start.RedirectStandardOutput = true;
@@ -62,13 +62,13 @@ namespace Tests.HealthCheck
         }
 
         /// <summary>
-        /// Entry point in the child: runs the named body of HealthCheckTests.
+        /// Entry point in the child: runs the named body of the given test class.
         /// </summary>
         public static int Main(string[] args)
         {
             try
             {
-                typeof(HealthCheckTests).GetMethod(args[0], BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+                Type.GetType(args[1]).GetMethod(args[0], BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
                 return 0;
             }
             catch (TargetInvocationException ex)

@@ -1,0 +1,180 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Microsoft.Office.Interop.Excel;
+using Microsoft.Win32;
+using oracle.adf.client.windows.common;
+using oracle.adf.client.windows.excel.common;
+using oracle.adf.client.windows.excel.common.util;
+using oracle.adf.client.windows.excel.common.workbook;
+using oracle.adf.client.windows.excel.tools.publish;
+using oracle.adf.client.windows.excel.tools.publish.res;
+using Tests.HealthCheck;
+using Xunit;
+
+namespace Tests.Publish
+{
+    /// <summary>
+    /// The publish tool's jobs, each run as the README runs it (PublishTool.exe in a child mono
+    /// process, on a HOME of its own), and the add-in switch-off in WorkbookPublisher. They start
+    /// the stand-in Excel, so they run with the others that do (Tests.OmApi.ExcelCollection).
+    /// </summary>
+    [Collection("Excel")]
+    public class PublishTests
+    {
+        private const string Usage = "Oracle ADF Desktop Integration Publish Tool 12.2.1.5.0 (5.0.5.21758)";
+        private const string AddinsKey = @"Software\Microsoft\Office\Excel\Addins\";
+
+        [Fact]
+        public void Publishes_an_integrated_workbook_for_runtime_with_its_stamps_and_definition()
+        {
+            string dir = NewFolder();
+            string source = DesignWorkbook(dir, true);
+            string output = Path.Combine(dir, "out.xlsx");
+            byte[] sourceHash = Hash(source);
+
+            string console;
+            Assert.Equal(0, RunTool(dir, out console, "-workbook", source, "-out", output));
+
+            Assert.Equal(sourceHash, Hash(source));
+            Workbook published = new ApplicationClass().Workbooks.Open(output, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(published);
+            Assert.Equal(StartupMode.Runtime, startupInfo.Mode);
+            Assert.Equal("http://host/app", startupInfo.AppRoot);
+            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d UTC$", startupInfo.PublishedVersion);
+            Assert.Equal("5.2.5.29987", startupInfo.EditedByVersion);
+            Worksheet metadata = ExcelOMUtils.FindWorksheet(published, DIConstants.AdfdiSheetMetadata);
+            Assert.Equal("<Table id=\"T1\"/>", metadata.Range["C2"].Value2);
+            Assert.Equal(StartupMode.Designtime, new WorkbookStartupInfo(Open(source)).Mode);
+        }
+
+        [Fact]
+        public void Help_too_few_too_many_or_a_missing_option_print_the_usage_and_fail()
+        {
+            string dir = NewFolder();
+            string console;
+            foreach (string[] args in new[] { new[] { "-h" }, new[] { "-w" }, new string[0] })
+            {
+                Assert.Equal(1, RunTool(dir, out console, args));
+                Assert.Contains(Usage, console);
+                Assert.Contains("Copyright (C) 1997, 2020, Oracle", console);
+            }
+
+            Assert.Equal(1, RunTool(dir, out console, "-w", "/a.xlsx", "-o", "b.xlsx", "c", "d"));
+            Assert.Contains("Too many arguments; not expected: c d  (ADFDI-06003)", console);
+            Assert.Contains(Usage, console);
+
+            Assert.Equal(1, RunTool(dir, out console, "-w", "/a.xlsx", "-out"));
+            Assert.Contains("(ADFDI-06002)", console);
+            Assert.Contains(Usage, console);
+        }
+
+        [Fact]
+        public void A_relative_path_or_a_workbook_not_integrated_fails_with_its_error_and_no_output()
+        {
+            string dir = NewFolder();
+            string output = Path.Combine(dir, "out.xlsx");
+            string console;
+
+            Assert.Equal(1, RunTool(dir, out console, "-workbook", "in.xlsx", "-out", output));
+            Assert.Contains("ADFDI-06005: The source workbook path \"in.xlsx\" is relative", console);
+
+            string plain = DesignWorkbook(dir, false);
+            Assert.Equal(1, RunTool(dir, out console, "-workbook", plain, "-out", output));
+            Assert.Contains("ADFDI-06000: The workbook \"" + plain + "\" is not enabled for Oracle ADF Desktop Integration", console);
+            Assert.False(File.Exists(output));
+        }
+
+        [Fact]
+        public void Addins_connected_before_are_connected_again_after_publishing_and_others_stay_off()
+            => Child.Run(nameof(AddinsBody), typeof(PublishTests));
+
+        private static void AddinsBody()
+        {
+            Child.Key(Registry.CurrentUser, AddinsKey + "Oracle.AdfdiExcelAddin", "LoadBehavior", 3);
+            Child.Key(Registry.LocalMachine, AddinsKey + "adfdi-excel-addin-runtime", "LoadBehavior", 2);
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            string source = DesignWorkbook(home, true);
+
+            new WorkbookPublisher().PublishWorkbook(source, Path.Combine(home, "out.xlsx"));
+            Assert.Throws<PublishToolErrors.WorkbookNotEnabledException>(() => new WorkbookPublisher().PublishWorkbook(DesignWorkbook(home, false), "x.xlsx"));
+
+            Assert.Equal(3, Registry.CurrentUser.OpenSubKey(AddinsKey + "Oracle.AdfdiExcelAddin").GetValue("LoadBehavior"));
+            Assert.Equal(2, Registry.LocalMachine.OpenSubKey(AddinsKey + "adfdi-excel-addin-runtime").GetValue("LoadBehavior"));
+        }
+
+        /// <summary>
+        /// Saves in.xlsx (or plain.xlsx) in the folder: an integrated workbook in design mode with a
+        /// definition, made through the library, or one that is not integrated.
+        /// </summary>
+        private static string DesignWorkbook(string dir, bool integrated)
+        {
+            ApplicationClass excel = new ApplicationClass();
+            Workbook workbook = excel.Workbooks.Add(Type.Missing);
+            ((Worksheet)workbook.Worksheets[1]).Range["A1"].Value2 = "Employees";
+            if (integrated)
+            {
+                WorkbookStartupInfo.EnableWorkbookForAdfdi(workbook);
+                WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(workbook);
+                startupInfo.Mode = StartupMode.Designtime;
+                startupInfo.AppRoot = "http://host/app";
+                Worksheet metadata = ExcelOMUtils.FindOrCreateHiddenWorksheet(workbook, DIConstants.AdfdiSheetMetadata, true);
+                metadata.Range["A2"].Value2 = "Table";
+                metadata.Range["C2"].Value2 = "<Table id=\"T1\"/>";
+            }
+            string path = Path.Combine(dir, integrated ? "in.xlsx" : "plain.xlsx");
+            workbook.SaveAs(path);
+            excel.Quit();
+            return path;
+        }
+
+        private static Workbook Open(string path)
+        {
+            return new ApplicationClass().Workbooks.Open(path, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
+                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+        }
+
+        /// <summary>Runs PublishTool.exe as the README does; returns its exit code and console.</summary>
+        private static int RunTool(string dir, out string console, params string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono",
+                Quote(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PublishTool.exe")) + " " + string.Join(" ", args.Select(Quote)));
+            start.WorkingDirectory = dir;
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            start.EnvironmentVariables["HOME"] = dir;
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "machine");
+            using (Process child = Process.Start(start))
+            {
+                Task<string> error = child.StandardError.ReadToEndAsync();
+                console = child.StandardOutput.ReadToEnd();
+                Assert.True(child.WaitForExit(120000), "PublishTool timed out");
+                console += error.Result;
+                return child.ExitCode;
+            }
+        }
+
+        private static string Quote(string arg)
+        {
+            return "\"" + arg + "\"";
+        }
+
+        private static string NewFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "publish-" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        private static byte[] Hash(string path)
+        {
+            using (SHA256 sha = SHA256.Create())
+            {
+                return sha.ComputeHash(File.ReadAllBytes(path));
+            }
+        }
+    }
+}
