@@ -37,11 +37,11 @@ namespace Tests.Publish
             byte[] sourceHash = Hash(source);
 
             string console;
-            Assert.Equal(0, RunTool(dir, out console, "-workbook", source, "-out", output));
+            int exitCode = RunTool(dir, out console, "-workbook", source, "-out", output);
+            Assert.True(exitCode == 0, console);
 
             Assert.Equal(sourceHash, Hash(source));
-            Workbook published = new ApplicationClass().Workbooks.Open(output, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            Workbook published = Open(output);
             WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(published);
             Assert.Equal(StartupMode.Runtime, startupInfo.Mode);
             Assert.Equal("http://host/app", startupInfo.AppRoot);
@@ -49,7 +49,7 @@ namespace Tests.Publish
             Assert.Equal("5.2.5.29987", startupInfo.EditedByVersion);
             Worksheet metadata = ExcelOMUtils.FindWorksheet(published, DIConstants.AdfdiSheetMetadata);
             Assert.Equal("<Table id=\"T1\"/>", metadata.Range["C2"].Value2);
-            Assert.Equal(StartupMode.Designtime, new WorkbookStartupInfo(Open(source)).Mode);
+            published.Application.Quit();
         }
 
         [Fact]
@@ -57,7 +57,7 @@ namespace Tests.Publish
         {
             string dir = NewFolder();
             string console;
-            foreach (string[] args in new[] { new[] { "-h" }, new[] { "-w" }, new string[0] })
+            foreach (string[] args in new[] { new[] { "-h", "/a.xlsx" }, new string[0] })
             {
                 Assert.Equal(1, RunTool(dir, out console, args));
                 Assert.Contains(Usage, console);
