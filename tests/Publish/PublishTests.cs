@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
-using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.common.workbook;
