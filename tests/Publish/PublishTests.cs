@@ -73,7 +73,7 @@ namespace Tests.Publish
         }
 
         [Fact]
-        public void A_relative_path_or_a_workbook_not_integrated_fails_with_its_error_and_no_output()
+        public void A_relative_path_a_workbook_not_integrated_or_missing_fails_with_its_error_and_no_output()
         {
             string dir = NewFolder();
             string output = Path.Combine(dir, "out.xlsx");
@@ -85,6 +85,11 @@ namespace Tests.Publish
             string plain = DesignWorkbook(dir, false);
             Assert.Equal(1, RunTool(dir, out console, "-workbook", plain, "-out", output));
             Assert.Contains("ADFDI-06000: The workbook \"" + plain + "\" is not enabled for Oracle ADF Desktop Integration", console);
+            Assert.False(File.Exists(output));
+
+            string missing = Path.Combine(dir, "missing.xlsx");
+            Assert.Equal(1, RunTool(dir, out console, "-workbook", missing, "-out", output));
+            Assert.Contains("ADFDI-07503: Cannot open file (" + missing + ") (", console);
             Assert.False(File.Exists(output));
         }
 

@@ -1305,7 +1305,7 @@ namespace oracle.adf.client.windows.excel.common.util
 					workbook.Close(true, Type.Missing, Type.Missing);
 					workbook = null;
 				}
-				throw new ExcelCommonErrors.CannotOpenXlsFileException(excep, workbookFilename);
+				throw new ExcelCommonErrors.CannotOpenXlsFileException(excep, workbookFilename, excep.Message);
 			}
 			finally
 			{
@@ -1366,7 +1366,7 @@ namespace oracle.adf.client.windows.excel.common.util
 				// caller never keeps a reference to it.
 				tempWorkbook.Close(false, Type.Missing, Type.Missing);
 				tempWorkbook = null;
-				throw new ExcelCommonErrors.CannotSaveXlsFileException(excep, workbookFilename);
+				throw new ExcelCommonErrors.CannotSaveXlsFileException(excep, workbookFilename, excep.Message);
 			}
 			tempWorkbook.Close(false, Type.Missing, Type.Missing);
 			tempWorkbook = null;
