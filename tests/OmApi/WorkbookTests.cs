@@ -35,7 +35,7 @@ namespace Tests.OmApi
         public WorkbookTests()
         {
             ExcelApplication.CreateHeadlessInstance(false);
-            var plain = ExcelApplication.Instance.InteropApplication.Workbooks.Add(Type.Missing);
+            var plain = ClientContext.Application.Workbooks.Add(Type.Missing);
             plain.SaveAs(m_path);
             plain.Close(false, Type.Missing, Type.Missing);
         }
@@ -120,7 +120,7 @@ namespace Tests.OmApi
             File.Delete(xmlPath);
             Assert.Contains(imported.Styles, style => style.Name == "_ADFDI_HeaderStyle");
 
-            ExcelApplication.Instance.InteropApplication.Workbooks.Add(Type.Missing);
+            ClientContext.Application.Workbooks.Add(Type.Missing);
             typeof(StyleSheet).GetMethod("GenerateNamedStyles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(imported, null);
             Excel.Style copy = ExcelApplication.Instance.ActiveWorkbook.InteropWorkbook.Styles["_ADFDI_LabelStyle"];
             Assert.Equal(label.HorizontalAlignment, copy.HorizontalAlignment);

@@ -128,9 +128,6 @@ namespace oracle.adf.client.windows.excel.om.api
         /// <summary>Raised when control passes from Excel to the add-in.</summary>
         public event EventHandler EnteredAddin;
 
-        /// <summary>The interop application this wraps.</summary>
-        public Excel.Application InteropApplication { get { return m_application; } }
-
         public ExcelWorkbook ActiveWorkbook { get { return ExcelWorkbook.Wrap(m_application.ActiveWorkbook); } }
 
         public ExcelWorksheet ActiveSheet { get { return ExcelWorksheet.Wrap(m_application.ActiveSheet as Excel.Worksheet); } }

@@ -23,9 +23,6 @@ namespace oracle.adf.client.windows.excel.om.api
             return sheet == null ? null : new ExcelWorksheet(sheet);
         }
 
-        /// <summary>The interop worksheet this wraps.</summary>
-        public Excel.Worksheet InteropWorksheet { get { return m_sheet; } }
-
         public string Name { get { return m_sheet.Name; } }
 
         public ExcelWorkbook Workbook { get { return ExcelWorkbook.Wrap((Excel.Workbook)m_sheet.Parent); } }
