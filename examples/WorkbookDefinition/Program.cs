@@ -30,7 +30,7 @@ namespace Examples
                 ExcelWorksheet firstSheet = workbook.ActiveSheet;
                 if (!integrated)
                 {
-                    WorkbookStartupInfo.EnableWorkbookForAdfdi(workbook);
+                    ParameterSheet.InitializeNewWorkbook(workbook);
                     new WorkbookStartupInfo(workbook).Mode = StartupMode.Designtime;
                 }
                 var manager = new CompDefCacheManager(workbook);

@@ -59,7 +59,7 @@ namespace Tests.OmApi
             ExcelWorkbook workbook = ExcelApplication.Instance.OpenWorkbook(m_path, true);
             Assert.False(WorkbookStartupInfo.IsAdfdiEnabledWorkbook(workbook));
 
-            WorkbookStartupInfo.EnableWorkbookForAdfdi(workbook);
+            ParameterSheet.InitializeNewWorkbook(workbook);
             var written = new WorkbookStartupInfo(workbook);
             written.Mode = StartupMode.Runtime;
             written.AppRoot = "http://host:7101/app";

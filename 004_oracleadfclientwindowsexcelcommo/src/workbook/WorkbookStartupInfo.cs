@@ -164,11 +164,6 @@ namespace oracle.adf.client.windows.excel.common.workbook
             ParameterSheet.InitializeSolutionVersion(workbook);
         }
 
-        public static void EnableWorkbookForAdfdi(ExcelWorkbook workbook)
-        {
-            EnableWorkbookForAdfdi(workbook.InteropWorkbook);
-        }
-
         public static bool IsAdfdiEnabledWorkbook(ExcelWorkbook workbook)
         {
             return IsAdfdiEnabledWorkbook(workbook.InteropWorkbook);
