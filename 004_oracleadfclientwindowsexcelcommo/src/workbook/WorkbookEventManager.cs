@@ -264,15 +264,25 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// <summary>
         /// Removes every workbook-level handler of the workbook (when it closes).
         /// </summary>
-        public void RemoveWorkbookEventHandlers(XLWorkbook workbook)
+        public void RemoveWorkbookEventHandlers(ExcelWorkbook workbook)
         {
             foreach (WorkbookEventType type in new[] { WorkbookEventType.Activate, WorkbookEventType.Deactivate, WorkbookEventType.Open, WorkbookEventType.BeforeClose })
             {
-                if (GetWorkbookHandlerList(type).Remove(workbook))
+                if (GetWorkbookHandlerList(type).Remove(workbook.InteropWorkbook))
                 {
                     Logger.CommonLogger.LogVerbose("Removed the workbook level handlers of {0}", type);
                 }
             }
+        }
+
+        public void AddWorkbookEventHandler(ExcelWorkbook workbook, WorkbookEventType type, System.EventHandler<WorkbookEventArgs> handler)
+        {
+            AddWorkbookEventHandler(workbook.InteropWorkbook, type, handler);
+        }
+
+        public void RaiseWorkbookEvent(ExcelWorkbook workbook, WorkbookEventType type)
+        {
+            RaiseWorkbookEvent(workbook.InteropWorkbook, type);
         }
 
         /// <summary>
@@ -281,21 +291,6 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// </summary>
         /// <param name="workbook">the workbook</param>
         /// <param name="type">the specific workbook event</param>
-        public void AddWorkbookEventHandler(ExcelWorkbook workbook, WorkbookEventType type, System.EventHandler<WorkbookEventArgs> handler)
-        {
-            AddWorkbookEventHandler(workbook.InteropWorkbook, type, handler);
-        }
-
-        public void RemoveWorkbookEventHandlers(ExcelWorkbook workbook)
-        {
-            RemoveWorkbookEventHandlers(workbook.InteropWorkbook);
-        }
-
-        public void RaiseWorkbookEvent(ExcelWorkbook workbook, WorkbookEventType type)
-        {
-            RaiseWorkbookEvent(workbook.InteropWorkbook, type);
-        }
-
         public void RaiseWorkbookEvent(XLWorkbook workbook, WorkbookEventType type)
         {
             string source = type.ToString();

@@ -39,16 +39,16 @@ namespace oracle.adf.client.windows.excel.common.workbook
             m_parameterSheet = new ParameterSheet(workbook);
         }
 
+        public WorkbookStartupInfo(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
+        {
+        }
+
         /// <summary>
         /// DT-only internal constructor. It gives the designtime addin capability
         /// of enabling new workbooks, which is something we are not going to give
         /// to a production runtime.
         /// </summary>
         /// <param name="workbook">the workbook</param>
-        public WorkbookStartupInfo(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
-        {
-        }
-
         internal WorkbookStartupInfo(XLWorkbook workbook, XLWorksheet parameterSheet)
         {
             m_parameterSheet = new ParameterSheet(workbook, parameterSheet);
