@@ -5,7 +5,6 @@ using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.common_internal.validation;
-using oracle.adf.client.windows.excel.common.res;
 
 namespace oracle.adf.client.windows.excel.common.expression {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1063:ImplementIDisposableCorrectly", Justification = "This class does not hold unmanaged resources.")]
