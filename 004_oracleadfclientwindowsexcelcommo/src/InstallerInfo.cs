@@ -1,12 +1,13 @@
 using Microsoft.Win32;
 using oracle.adf.client.windows.common.logging;
 using oracle.adf.client.windows.common.win32;
+using oracle.adf.client.windows.excel.common.res;
 
 namespace oracle.adf.client.windows.excel.common
 {
     /// <summary>
     /// How the add-in was installed, read from where Excel registers it: for all users (the local
-    /// machine's registry), for the current user, or not registered (started another way).
+    /// machine's registry), for the current user, or null when not registered (started another way).
     /// </summary>
     public sealed class InstallerInfo
     {
@@ -28,13 +29,13 @@ namespace oracle.adf.client.windows.excel.common
                 ? AddinConfiguration.AdfdiExcelAddinIdRuntime : AddinConfiguration.AdfdiExcelAddinIdDesigner);
             if (RegistryUtils.GetRegistryValue(Registry.LocalMachine, key, "Manifest") != null)
             {
-                return "All users";
+                return AboutResources.InstallTypeAllUsers;
             }
             if (RegistryUtils.GetRegistryValue(Registry.CurrentUser, key, "Manifest") != null)
             {
-                return "Current user";
+                return AboutResources.InstallTypeCurrentUser;
             }
-            return "Not registered";
+            return null;
         }
 
         public void LogInstallationType()
