@@ -19,11 +19,6 @@ namespace oracle.adf.client.windows.excel.designtime
 
 		protected PublishHelper(ExcelWorkbook workbook)
 		{
-			if (workbook == null)
-			{
-				throw new ArgumentNullException("workbook");
-			}
-
 			Workbook = workbook;
 		}
 
