@@ -11,25 +11,17 @@ using Microsoft.Office.Core;
 namespace Microsoft.Office.Interop.Excel
 {
     public delegate void AppEvents_WorkbookOpenEventHandler(Workbook Wb);
-    public delegate void AppEvents_NewWorkbookEventHandler(Workbook Wb);
     public delegate void AppEvents_WorkbookActivateEventHandler(Workbook Wb);
     public delegate void AppEvents_WorkbookDeactivateEventHandler(Workbook Wb);
     public delegate void AppEvents_WorkbookBeforeCloseEventHandler(Workbook Wb, ref bool Cancel);
-    public delegate void AppEvents_WorkbookBeforeSaveEventHandler(Workbook Wb, bool SaveAsUI, ref bool Cancel);
-    public delegate void AppEvents_WorkbookAfterSaveEventHandler(Workbook Wb, bool Success);
-    public delegate void AppEvents_SheetBeforeDoubleClickEventHandler(object Sh, Range Target, ref bool Cancel);
     public delegate void AppEvents_SheetBeforeRightClickEventHandler(object Sh, Range Target, ref bool Cancel);
 
     public interface AppEvents_Event
     {
         event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
-        event AppEvents_NewWorkbookEventHandler NewWorkbook;
         event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
         event AppEvents_WorkbookDeactivateEventHandler WorkbookDeactivate;
         event AppEvents_WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
-        event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
-        event AppEvents_WorkbookAfterSaveEventHandler WorkbookAfterSave;
-        event AppEvents_SheetBeforeDoubleClickEventHandler SheetBeforeDoubleClick;
         event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick;
     }
 
@@ -38,7 +30,6 @@ namespace Microsoft.Office.Interop.Excel
         Application Application { get; }
         string Name { get; }
         string Version { get; }
-        int Hwnd { get; }
         Workbooks Workbooks { get; }
         Workbook ActiveWorkbook { get; }
         object ActiveSheet { get; }
@@ -50,8 +41,6 @@ namespace Microsoft.Office.Interop.Excel
         bool DisplayAlerts { get; set; }
         bool Visible { get; set; }
         bool EnableEvents { get; set; }
-        bool ScreenUpdating { get; set; }
-        bool Interactive { get; set; }
         bool DisplayDocumentActionTaskPane { get; set; }
         MsoAutomationSecurity AutomationSecurity { get; set; }
         object get_International(object Index);
@@ -73,9 +62,6 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Workbooks : IEnumerable
     {
-        Application Application { get; }
-        int Count { get; }
-        Workbook this[object Index] { get; }
         Workbook Add(object Template);
         Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password, object WriteResPassword,
             object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable, object Notify, object Converter,
@@ -91,21 +77,15 @@ namespace Microsoft.Office.Interop.Excel
         private readonly CommandBarsObject m_commandBars = new CommandBarsObject();
 
         public event AppEvents_WorkbookOpenEventHandler WorkbookOpen;
-        public event AppEvents_NewWorkbookEventHandler NewWorkbook;
         public event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
         public event AppEvents_WorkbookDeactivateEventHandler WorkbookDeactivate;
         public event AppEvents_WorkbookBeforeCloseEventHandler WorkbookBeforeClose;
-        public event AppEvents_WorkbookBeforeSaveEventHandler WorkbookBeforeSave;
-        public event AppEvents_WorkbookAfterSaveEventHandler WorkbookAfterSave;
-        public event AppEvents_SheetBeforeDoubleClickEventHandler SheetBeforeDoubleClick;
         public event AppEvents_SheetBeforeRightClickEventHandler SheetBeforeRightClick;
 
         public Application Application { get { return this; } }
         public string Name { get { return "Microsoft Excel"; } }
         public string Version { get { return "16.0"; } }
 
-        /// <summary>The main window's handle: 0, the headless host has no window.</summary>
-        public int Hwnd { get { return 0; } }
         public Workbooks Workbooks { get { return this; } }
         public Workbook ActiveWorkbook { get { return m_active; } }
         public object ActiveSheet { get { return m_active == null ? null : m_active.ActiveSheetObject; } }
@@ -139,22 +119,17 @@ namespace Microsoft.Office.Interop.Excel
         public bool DisplayAlerts { get; set; } = true;
         public bool Visible { get; set; }
         public bool EnableEvents { get; set; } = true;
-        public bool ScreenUpdating { get; set; } = true;
-        public bool Interactive { get; set; } = true;
         public bool DisplayDocumentActionTaskPane { get; set; }
         public MsoAutomationSecurity AutomationSecurity { get; set; } = MsoAutomationSecurity.msoAutomationSecurityLow;
 
-        /// <summary>The regional settings Excel reports, from the current culture.</summary>
+        /// <summary>The regional setting Excel reports (the suite asks for the list separator), from the current culture.</summary>
         public object get_International(object Index)
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            switch ((XlApplicationInternational)Convert.ToInt32(Index))
+            if ((XlApplicationInternational)Convert.ToInt32(Index) != XlApplicationInternational.xlListSeparator)
             {
-                case XlApplicationInternational.xlListSeparator: return culture.TextInfo.ListSeparator;
-                case XlApplicationInternational.xlDecimalSeparator: return culture.NumberFormat.NumberDecimalSeparator;
-                case XlApplicationInternational.xlThousandsSeparator: return culture.NumberFormat.NumberGroupSeparator;
-                default: return culture.LCID;
+                throw new NotSupportedException("International " + Index);
             }
+            return CultureInfo.CurrentCulture.TextInfo.ListSeparator;
         }
 
         public FileDialog get_FileDialog(MsoFileDialogType fileDialogType)
@@ -210,32 +185,11 @@ namespace Microsoft.Office.Interop.Excel
 
         // ---- Workbooks ----
 
-        int Workbooks.Count { get { return m_workbooks.Count; } }
-
-        Workbook Workbooks.this[object Index]
-        {
-            get
-            {
-                string name = Index as string;
-                WorkbookObject wb = name != null
-                    ? m_workbooks.FirstOrDefault(w => string.Equals(w.Name, name, StringComparison.OrdinalIgnoreCase))
-                    : m_workbooks.ElementAtOrDefault(Convert.ToInt32(Index) - 1);
-                if (wb == null)
-                {
-                    throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
-                }
-                return wb;
-            }
-        }
-
-        /// <summary>A new workbook "BookN" (or a copy of the template file), which becomes active.</summary>
+        /// <summary>A new workbook "BookN", which becomes active.</summary>
         Workbook Workbooks.Add(object Template)
         {
-            string template = Template as string;
-            var wb = new WorkbookObject(this, template == null ? "Book" + (++m_newCount) : Path.GetFileNameWithoutExtension(template) + (++m_newCount), template, false);
-            if (template != null) wb.ForgetPath();
+            var wb = new WorkbookObject(this, "Book" + (++m_newCount), null, false);
             m_workbooks.Add(wb);
-            if (EnableEvents) NewWorkbook?.Invoke(wb);
             ActivateWorkbook(wb);
             return wb;
         }
@@ -298,16 +252,6 @@ namespace Microsoft.Office.Interop.Excel
         internal void OnWorkbookBeforeClose(WorkbookObject wb, ref bool cancel)
         {
             WorkbookBeforeClose?.Invoke(wb, ref cancel);
-        }
-
-        internal void OnWorkbookBeforeSave(WorkbookObject wb, bool saveAsUI, ref bool cancel)
-        {
-            WorkbookBeforeSave?.Invoke(wb, saveAsUI, ref cancel);
-        }
-
-        internal void OnWorkbookAfterSave(WorkbookObject wb, bool success)
-        {
-            WorkbookAfterSave?.Invoke(wb, success);
         }
     }
 }

@@ -61,10 +61,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public enum XlColorIndex { xlColorIndexAutomatic = -4105, xlColorIndexNone = -4142 }
 
-    public enum XlApplicationInternational
-    {
-        xlCountryCode = 1, xlCountrySetting = 2, xlDecimalSeparator = 3, xlThousandsSeparator = 4, xlListSeparator = 5
-    }
+    public enum XlApplicationInternational { xlListSeparator = 5 }
 
     public enum XlErrorChecks
     {

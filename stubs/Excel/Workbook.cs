@@ -168,11 +168,6 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        internal void ForgetPath()
-        {
-            m_path = null;
-        }
-
         internal void Dirty()
         {
             Saved = false;
@@ -242,7 +237,6 @@ namespace Microsoft.Office.Interop.Excel
             if (App.EnableEvents)
             {
                 BeforeSave?.Invoke(path != m_path, ref cancel);
-                App.OnWorkbookBeforeSave(this, path != m_path, ref cancel);
             }
             if (cancel)
             {
@@ -262,7 +256,6 @@ namespace Microsoft.Office.Interop.Excel
                 if (App.EnableEvents)
                 {
                     AfterSave?.Invoke(success);
-                    App.OnWorkbookAfterSave(this, success);
                 }
             }
         }
