@@ -411,13 +411,11 @@ namespace Microsoft.Office.Core
             else if (value is DateTime) Xl.Add(name, (DateTime)value);
             else if (value is string) Xl.Add(name, (string)value);
             else Xl.Add(name, Convert.ToDouble(value, CultureInfo.InvariantCulture));
-            m_book.Dirty();
         }
 
         internal void Delete(string name)
         {
             Xl.Delete(name);
-            m_book.Dirty();
         }
 
         public IEnumerator GetEnumerator()

@@ -209,7 +209,6 @@ namespace Microsoft.Office.Interop.Excel
                     }
                 }
             }
-            Sheet.Book.Dirty();
         }
 
         public object HasFormula
@@ -407,14 +406,12 @@ namespace Microsoft.Office.Interop.Excel
                 XlRange(a).Clear(XLClearOptions.All);
                 Sheet.ForgetStyles(a);
             }
-            Sheet.Book.Dirty();
             return null;
         }
 
         public object ClearContents()
         {
             foreach (Area a in List) XlRange(a).Clear(XLClearOptions.Contents);
-            Sheet.Book.Dirty();
             return null;
         }
 
@@ -437,7 +434,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 Sheet.ForgetStyles(a);
             }
-            Sheet.Book.Dirty();
             return null;
         }
 

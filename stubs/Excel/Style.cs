@@ -226,14 +226,12 @@ namespace Microsoft.Office.Interop.Excel
             var basedOn = BasedOn is Range ? (StyleObject)((Range)BasedOn).Style : List[0];
             StyleObject style = basedOn.Copy(Name);
             List.Add(style);
-            m_book.Dirty();
             return style;
         }
 
         internal void Remove(StyleObject style)
         {
             List.Remove(style);
-            m_book.Dirty();
         }
 
         public IEnumerator GetEnumerator()

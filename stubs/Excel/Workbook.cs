@@ -1,7 +1,6 @@
 // Stand-in for the spreadsheet host (Excel): Workbook, its events and its workbook-level Names,
 // over a ClosedXML workbook that is opened from and saved to an .xlsx file (see XlsxFile.cs).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -25,19 +24,15 @@ namespace Microsoft.Office.Interop.Excel
         Application Application { get; }
         string Name { get; }
         string FullName { get; }
-        string Path { get; }
         bool ReadOnly { get; }
         XlFileFormat FileFormat { get; }
         bool Final { get; set; }
-        bool Saved { get; set; }
         object ActiveSheet { get; }
         Sheets Worksheets { get; }
-        Sheets Sheets { get; }
         Styles Styles { get; }
         Names Names { get; }
         object CustomDocumentProperties { get; }
         Microsoft.Vbe.Interop.VBProject VBProject { get; }
-        void Activate();
         void Save();
         void SaveAs(object Filename);
         void SaveCopyAs(object Filename);
@@ -48,9 +43,8 @@ namespace Microsoft.Office.Interop.Excel
     {
     }
 
-    public interface Names : IEnumerable
+    public interface Names
     {
-        int Count { get; }
         Name Item(object Index, object IndexLocal, object RefersTo);
         Name Add(object Name, object RefersTo, object Visible, object MacroType, object ShortcutKey, object Category,
             object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local);
@@ -58,10 +52,8 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Name
     {
-        string Name { get; set; }
-        object RefersTo { get; set; }
+        string Name { get; }
         Range RefersToRange { get; }
-        bool Visible { get; set; }
         void Delete();
     }
 
@@ -102,7 +94,6 @@ namespace Microsoft.Office.Interop.Excel
             StylesObject.Load(extras.Styles);
             ActiveSheetObject = Sheets.FirstOrDefault(s => s.Xl.TabActive && s.Xl.Visibility == XLWorksheetVisibility.Visible)
                 ?? Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
-            Saved = true;
         }
 
         internal List<WorksheetObject> Sheets
@@ -129,7 +120,6 @@ namespace Microsoft.Office.Interop.Excel
             IXLWorksheet ws = Xl.Worksheets.Add("Sheet" + i, position);
             var sheet = new WorksheetObject(this, ws, NewCodeName());
             m_sheets[ws] = sheet;
-            Dirty();
             return sheet;
         }
 
@@ -147,7 +137,6 @@ namespace Microsoft.Office.Interop.Excel
             {
                 ActiveSheetObject = Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
             }
-            Dirty();
         }
 
         /// <summary>Formulas and names that pointed into a deleted sheet point to #REF! instead, as in Excel.</summary>
@@ -168,24 +157,17 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        internal void Dirty()
-        {
-            Saved = false;
-        }
-
         public Application Application { get { return App; } }
         public string Name { get { return m_name; } }
         public string FullName { get { return m_path ?? m_name; } }
-        public string Path { get { return m_path == null ? string.Empty : System.IO.Path.GetDirectoryName(m_path); } }
         public bool ReadOnly { get { return m_readOnly; } }
-        public bool Saved { get; set; }
 
         /// <summary>The stand-in writes every workbook as an Open XML workbook; one named .xlsm is macro-enabled.</summary>
         public XlFileFormat FileFormat
         {
             get
             {
-                return string.Equals(System.IO.Path.GetExtension(m_name), ".xlsm", StringComparison.OrdinalIgnoreCase)
+                return string.Equals(Path.GetExtension(m_name), ".xlsm", StringComparison.OrdinalIgnoreCase)
                     ? XlFileFormat.xlOpenXMLWorkbookMacroEnabled : XlFileFormat.xlOpenXMLWorkbook;
             }
         }
@@ -202,13 +184,11 @@ namespace Microsoft.Office.Interop.Excel
             {
                 if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
                 if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
-                Dirty();
             }
         }
 
         public object ActiveSheet { get { return ActiveSheetObject; } }
         public Sheets Worksheets { get { return new SheetsObject(this); } }
-        Sheets _Workbook.Sheets { get { return new SheetsObject(this); } }
         public Styles Styles { get { return StylesObject; } }
         public Names Names { get { return NamesObject; } }
 
@@ -226,13 +206,13 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Save()
         {
-            SaveAs(m_path ?? System.IO.Path.Combine(Environment.CurrentDirectory, m_name + ".xlsx"));
+            SaveAs(m_path ?? Path.Combine(Environment.CurrentDirectory, m_name + ".xlsx"));
         }
 
         /// <summary>Writes the file and takes its name, raising BeforeSave (which may cancel) and AfterSave.</summary>
         public void SaveAs(object Filename)
         {
-            string path = System.IO.Path.GetFullPath((string)Filename);
+            string path = Path.GetFullPath((string)Filename);
             bool cancel = false;
             if (App.EnableEvents)
             {
@@ -247,8 +227,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 XlsxFile.Save(this, path);
                 m_path = path;
-                m_name = System.IO.Path.GetFileName(path);
-                Saved = true;
+                m_name = Path.GetFileName(path);
                 success = true;
             }
             finally
@@ -263,7 +242,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Writes a copy to the file; the workbook keeps its own name and raises no event.</summary>
         public void SaveCopyAs(object Filename)
         {
-            XlsxFile.Save(this, System.IO.Path.GetFullPath((string)Filename));
+            XlsxFile.Save(this, Path.GetFullPath((string)Filename));
         }
 
         /// <summary>Raises BeforeClose (which may cancel), saves when asked to, then leaves the application.</summary>
@@ -302,20 +281,13 @@ namespace Microsoft.Office.Interop.Excel
             m_book = book;
         }
 
-        public int Count { get { return m_book.Xl.DefinedNames.Count(); } }
-
         /// <summary>The workbook-level name (any case); COMException DISP_E_BADINDEX when there is none.</summary>
         public Name Item(object Index, object IndexLocal, object RefersTo)
         {
             IXLDefinedName name;
-            if (Index is string && m_book.Xl.DefinedNames.TryGetValue((string)Index, out name))
+            if (m_book.Xl.DefinedNames.TryGetValue((string)Index, out name))
             {
                 return new NameObject(m_book, name);
-            }
-            if (!(Index is string) && !RangeObject.IsMissing(Index))
-            {
-                int i = Convert.ToInt32(Index);
-                if (i >= 1 && i <= Count) return new NameObject(m_book, m_book.Xl.DefinedNames.ElementAt(i - 1));
             }
             throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
         }
@@ -335,7 +307,6 @@ namespace Microsoft.Office.Interop.Excel
                 defined = m_book.Xl.DefinedNames.Add(name, refersTo);
             }
             defined.Visible = RangeObject.IsMissing(Visible) || Convert.ToBoolean(Visible);
-            m_book.Dirty();
             return new NameObject(m_book, defined);
         }
 
@@ -344,11 +315,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             IXLDefinedName defined;
             return m_book.Xl.DefinedNames.TryGetValue(name, out defined) ? NameObject.ToRange(m_book, defined.RefersTo) : null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_book.Xl.DefinedNames.Select(n => (Name)new NameObject(m_book, n)).ToList().GetEnumerator();
         }
     }
 
@@ -362,17 +328,7 @@ namespace Microsoft.Office.Interop.Excel
             m_book = book; m_name = name;
         }
 
-        public string Name
-        {
-            get { return m_name.Name; }
-            set { throw new NotSupportedException("renaming a name"); }
-        }
-
-        public object RefersTo
-        {
-            get { return "=" + m_name.RefersTo; }
-            set { m_name.RefersTo = ((string)value).TrimStart('='); m_book.Dirty(); }
-        }
+        public string Name { get { return m_name.Name; } }
 
         /// <summary>The range named by the reference; COMException when it names none (such as #REF!).</summary>
         public Range RefersToRange
@@ -408,16 +364,9 @@ namespace Microsoft.Office.Interop.Excel
             return new RangeObject(sheet, RangeKind.Cells, areas.ToArray());
         }
 
-        public bool Visible
-        {
-            get { return m_name.Visible; }
-            set { m_name.Visible = value; m_book.Dirty(); }
-        }
-
         public void Delete()
         {
             m_book.Xl.DefinedNames.Delete(m_name.Name);
-            m_book.Dirty();
         }
     }
 }

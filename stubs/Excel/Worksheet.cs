@@ -85,7 +85,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 try { Xl.Name = value; }
                 catch (ArgumentException e) { throw ComErrors.Exception(ComErrors.Failed, e.Message); }
-                Book.Dirty();
             }
         }
 
@@ -111,7 +110,6 @@ namespace Microsoft.Office.Interop.Excel
                 {
                     Book.ActiveSheetObject = Book.Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
                 }
-                Book.Dirty();
             }
         }
 
@@ -126,7 +124,6 @@ namespace Microsoft.Office.Interop.Excel
                 if (!value && Xl.AutoFilter.IsEnabled)
                 {
                     Xl.AutoFilter.Clear();
-                    Book.Dirty();
                 }
             }
         }
