@@ -1,7 +1,7 @@
 // Stand-in for the spreadsheet host's add-in runtime (VSTO: Microsoft.Office.Tools,
 // Microsoft.Office.Tools.Excel, Microsoft.Office.Tools.Ribbon, Microsoft.VisualStudio.Tools.Applications):
-// the add-in and ribbon base types the add-in derives from, the host items of workbooks and
-// worksheets, and a headless host that loads and unloads an add-in.
+// the ribbon types the add-in derives from, the factory of the host items of workbooks and
+// worksheets, the task pane collection's type and a document's customization.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,141 +11,9 @@ using XL = Microsoft.Office.Interop.Excel;
 
 namespace Microsoft.Office.Tools
 {
-    public interface CustomTaskPane
+    /// <summary>The add-in's task panes; the suite only names the type.</summary>
+    public interface CustomTaskPaneCollection
     {
-        System.Windows.Forms.UserControl Control { get; }
-        string Title { get; }
-        bool Visible { get; set; }
-        int Width { get; set; }
-    }
-
-    public interface CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
-    {
-        int Count { get; }
-        CustomTaskPane this[int index] { get; }
-        CustomTaskPane Add(System.Windows.Forms.UserControl control, string title);
-        bool Remove(CustomTaskPane customTaskPane);
-    }
-
-    internal sealed class CustomTaskPaneCollectionObject : List<CustomTaskPane>, CustomTaskPaneCollection
-    {
-        public CustomTaskPane Add(System.Windows.Forms.UserControl control, string title)
-        {
-            var pane = new CustomTaskPaneObject { Control = control, Title = title };
-            Add(pane);
-            return pane;
-        }
-
-        public void Dispose()
-        {
-            Clear();
-        }
-
-        private sealed class CustomTaskPaneObject : CustomTaskPane
-        {
-            public System.Windows.Forms.UserControl Control { get; set; }
-            public string Title { get; set; }
-            public bool Visible { get; set; }
-            public int Width { get; set; }
-        }
-    }
-
-    /// <summary>An Excel add-in, as the runtime drives it: Initialize, FinishInitialization (startup), then OnShutdown.</summary>
-    public abstract class AddInBase
-    {
-        private readonly Microsoft.Office.Tools.Excel.ApplicationFactory m_factory;
-        private readonly IServiceProvider m_services;
-
-        protected AddInBase(Microsoft.Office.Tools.Excel.ApplicationFactory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
-        {
-            m_factory = factory; m_services = serviceProvider;
-        }
-
-        public event EventHandler Startup;
-        public event EventHandler Shutdown;
-
-        protected virtual void Initialize()
-        {
-        }
-
-        protected virtual void FinishInitialization()
-        {
-            OnStartup();
-        }
-
-        protected virtual void OnStartup()
-        {
-            Startup?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected virtual void OnShutdown()
-        {
-            Shutdown?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected virtual Ribbon.IRibbonExtension[] CreateRibbonObjects()
-        {
-            return new Ribbon.IRibbonExtension[0];
-        }
-
-        protected virtual object RequestComAddInAutomationService()
-        {
-            return null;
-        }
-
-        /// <summary>The host's object of the type asked for (the Excel Application).</summary>
-        protected T GetHostItem<T>(Type type, string cookie)
-        {
-            return (T)m_services.GetService(type);
-        }
-
-        internal void Load()
-        {
-            Initialize();
-            CreateRibbonObjects();
-            FinishInitialization();
-        }
-
-        internal void Unload()
-        {
-            OnShutdown();
-        }
-
-        internal object AutomationObject { get { return RequestComAddInAutomationService(); } }
-    }
-
-    /// <summary>The headless host of an add-in: what Excel's add-in runtime does when it connects and disconnects one.</summary>
-    public static class AddInHost
-    {
-        private sealed class Services : IServiceProvider
-        {
-            internal XL.Application Application;
-
-            public object GetService(Type serviceType)
-            {
-                return serviceType.IsInstanceOfType(Application) ? Application : null;
-            }
-        }
-
-        /// <summary>Creates the add-in for the application (its constructor gets the factory and the host's services), then starts it.</summary>
-        public static T Load<T>(XL.Application application, Func<Microsoft.Office.Tools.Excel.ApplicationFactory, IServiceProvider, T> create) where T : AddInBase
-        {
-            T addIn = create(new Microsoft.Office.Tools.Excel.ApplicationFactoryObject(), new Services { Application = application });
-            addIn.Load();
-            return addIn;
-        }
-
-        /// <summary>Shuts the add-in down.</summary>
-        public static void Unload(AddInBase addIn)
-        {
-            addIn.Unload();
-        }
-
-        /// <summary>The add-in's automation object (what COMAddIn.Object gives other programs).</summary>
-        public static object GetAutomationObject(AddInBase addIn)
-        {
-            return addIn.AutomationObject;
-        }
     }
 }
 
@@ -223,8 +91,6 @@ namespace Microsoft.Office.Tools.Excel
         Workbook GetVstoObject(XL._Workbook workbook);
         Worksheet GetVstoObject(XL._Worksheet worksheet);
         Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory();
-        Microsoft.Office.Tools.CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider,
-            string primaryCookie, string identifier, object containerComponent);
     }
 
     internal sealed class ApplicationFactoryObject : ApplicationFactory
@@ -245,25 +111,17 @@ namespace Microsoft.Office.Tools.Excel
         {
             return m_ribbons;
         }
-
-        public Microsoft.Office.Tools.CustomTaskPaneCollection CreateCustomTaskPaneCollection(IServiceProvider serviceProvider, object hostItemProvider,
-            string primaryCookie, string identifier, object containerComponent)
-        {
-            return new Microsoft.Office.Tools.CustomTaskPaneCollectionObject();
-        }
     }
 
     /// <summary>A workbook's host item; Shutdown is raised when the workbook closes.</summary>
     public interface Workbook
     {
-        XL.Workbook InnerObject { get; }
         event EventHandler Shutdown;
     }
 
     /// <summary>A worksheet's host item with the add-in's controls on it.</summary>
     public interface Worksheet
     {
-        XL.Worksheet InnerObject { get; }
         ControlCollection Controls { get; }
     }
 
@@ -278,12 +136,11 @@ namespace Microsoft.Office.Tools.Excel
     {
         private static readonly ConditionalWeakTable<XL.WorkbookObject, WorkbookHostItem> Items = new ConditionalWeakTable<XL.WorkbookObject, WorkbookHostItem>();
 
-        public XL.Workbook InnerObject { get; private set; }
         public event EventHandler Shutdown;
 
         internal static WorkbookHostItem Get(XL.WorkbookObject workbook)
         {
-            return Items.GetValue(workbook, w => new WorkbookHostItem { InnerObject = w });
+            return Items.GetValue(workbook, w => new WorkbookHostItem());
         }
 
         internal static void Close(XL.WorkbookObject workbook)
@@ -302,7 +159,6 @@ namespace Microsoft.Office.Tools.Excel
         internal static readonly ConditionalWeakTable<XL._Worksheet, WorksheetHostItem> Items = new ConditionalWeakTable<XL._Worksheet, WorksheetHostItem>();
         internal readonly List<object> List = new List<object>();
 
-        public XL.Worksheet InnerObject { get; internal set; }
         public ControlCollection Controls { get { return this; } }
         public int Count { get { return List.Count; } }
         public object this[int index] { get { return List[index]; } }
@@ -329,7 +185,7 @@ namespace Microsoft.Office.Tools.Excel.Extensions
         /// <summary>The worksheet's host item, the same object each time.</summary>
         public static Worksheet GetVstoObject(this XL._Worksheet worksheet)
         {
-            return WorksheetHostItem.Items.GetValue(worksheet, w => new WorksheetHostItem { InnerObject = (XL.Worksheet)w });
+            return WorksheetHostItem.Items.GetValue(worksheet, w => new WorksheetHostItem());
         }
     }
 }
