@@ -11,51 +11,41 @@ using Microsoft.Win32;
 
 namespace Microsoft.Office.Core
 {
-    public enum MsoAutomationSecurity { msoAutomationSecurityLow = 1, msoAutomationSecurityByUI = 2, msoAutomationSecurityForceDisable = 3 }
+    public enum MsoAutomationSecurity { msoAutomationSecurityLow = 1, msoAutomationSecurityForceDisable = 3 }
 
-    public enum MsoAppLanguageID { msoLanguageIDInstall = 1, msoLanguageIDUI = 2, msoLanguageIDHelp = 3, msoLanguageIDExeMode = 4, msoLanguageIDUIPrevious = 5 }
+    public enum MsoAppLanguageID { msoLanguageIDInstall = 1, msoLanguageIDUI = 2, msoLanguageIDHelp = 3 }
 
-    public enum MsoControlType { msoControlCustom = 0, msoControlButton = 1, msoControlEdit = 2, msoControlDropdown = 3, msoControlComboBox = 4, msoControlPopup = 10 }
+    public enum MsoControlType { msoControlButton = 1 }
 
-    public enum MsoButtonStyle { msoButtonAutomatic = 0, msoButtonIcon = 1, msoButtonCaption = 2, msoButtonIconAndCaption = 3 }
+    public enum MsoButtonStyle { msoButtonCaption = 2 }
 
-    public enum MsoFileDialogType { msoFileDialogOpen = 1, msoFileDialogSaveAs = 2, msoFileDialogFilePicker = 3, msoFileDialogFolderPicker = 4 }
-
-    public enum MsoDocProperties { msoPropertyTypeNumber = 1, msoPropertyTypeBoolean = 2, msoPropertyTypeDate = 3, msoPropertyTypeString = 4, msoPropertyTypeFloat = 5 }
+    public enum MsoFileDialogType { msoFileDialogSaveAs = 2 }
 
     // ---- command bars: the menus the suite looks up and adds its buttons to ----
 
-    public interface CommandBars : IEnumerable
+    public interface CommandBars
     {
-        int Count { get; }
         CommandBar this[object Index] { get; }
     }
 
     public interface CommandBar
     {
-        string Name { get; }
         bool Visible { get; set; }
         CommandBarControls Controls { get; }
         CommandBarControl FindControl(object Type, object Id, object Tag, object Visible, object Recursive);
     }
 
-    public interface CommandBarControls : IEnumerable
+    public interface CommandBarControls
     {
-        int Count { get; }
-        CommandBarControl this[object Index] { get; }
         CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary);
     }
 
     public interface CommandBarControl
     {
-        int Id { get; }
-        MsoControlType Type { get; }
         string Tag { get; set; }
         string Caption { get; set; }
         bool Enabled { get; set; }
         bool Visible { get; set; }
-        void Execute();
-        void Delete(object Temporary);
     }
 
     public delegate void _CommandBarButtonEvents_ClickEventHandler(CommandBarButton Ctrl, ref bool CancelDefault);
@@ -66,7 +56,7 @@ namespace Microsoft.Office.Core
         event _CommandBarButtonEvents_ClickEventHandler Click;
     }
 
-    /// <summary>The host's command bars: the worksheet menu bar and the cell context menu, holding the controls added to them.</summary>
+    /// <summary>The host's command bars, by name: the worksheet menu bar and the cell context menu, holding the controls added to them.</summary>
     internal sealed class CommandBarsObject : CommandBars
     {
         private readonly List<CommandBarObject> m_bars = new List<CommandBarObject>
@@ -74,26 +64,17 @@ namespace Microsoft.Office.Core
             new CommandBarObject("Worksheet Menu Bar"), new CommandBarObject("Cell"),
         };
 
-        public int Count { get { return m_bars.Count; } }
-
         public CommandBar this[object Index]
         {
             get
             {
-                CommandBarObject bar = Index is string
-                    ? m_bars.FirstOrDefault(b => string.Equals(b.Name, (string)Index, StringComparison.OrdinalIgnoreCase))
-                    : m_bars.ElementAtOrDefault(Convert.ToInt32(Index) - 1);
+                CommandBarObject bar = m_bars.FirstOrDefault(b => string.Equals(b.Name, (string)Index, StringComparison.OrdinalIgnoreCase));
                 if (bar == null)
                 {
                     throw new ArgumentException("Value does not fall within the expected range.");
                 }
                 return bar;
             }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_bars.ToList().GetEnumerator();
         }
     }
 
@@ -118,41 +99,26 @@ namespace Microsoft.Office.Core
                 && (IsMissing(Visible) || !Convert.ToBoolean(Visible) || c.Visible));
         }
 
-        public int Count { get { return m_controls.Count; } }
-        public CommandBarControl this[object Index] { get { return m_controls[Convert.ToInt32(Index) - 1]; } }
-
+        /// <summary>A new button at the end of the bar.</summary>
         public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
         {
-            var control = new CommandBarButtonObject(this, IsMissing(Type) ? MsoControlType.msoControlButton : (MsoControlType)Convert.ToInt32(Type),
+            var control = new CommandBarButtonObject(IsMissing(Type) ? MsoControlType.msoControlButton : (MsoControlType)Convert.ToInt32(Type),
                 IsMissing(Id) ? 1 : Convert.ToInt32(Id));
-            int before = IsMissing(Before) ? m_controls.Count : Math.Min(m_controls.Count, Convert.ToInt32(Before) - 1);
-            m_controls.Insert(before, control);
+            m_controls.Add(control);
             return control;
         }
 
-        internal void Remove(CommandBarButtonObject control)
+        private static bool IsMissing(object o)
         {
-            m_controls.Remove(control);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_controls.ToList().GetEnumerator();
-        }
-
-        internal static bool IsMissing(object o)
-        {
-            return o == null || o is System.Reflection.Missing;
+            return Microsoft.Office.Interop.Excel.RangeObject.IsMissing(o);
         }
     }
 
     internal sealed class CommandBarButtonObject : CommandBarButton
     {
-        private readonly CommandBarObject m_bar;
-
-        internal CommandBarButtonObject(CommandBarObject bar, MsoControlType type, int id)
+        internal CommandBarButtonObject(MsoControlType type, int id)
         {
-            m_bar = bar; Type = type; Id = id;
+            Type = type; Id = id;
         }
 
         public int Id { get; private set; }
@@ -163,32 +129,18 @@ namespace Microsoft.Office.Core
         public bool Visible { get; set; } = true;
         public MsoButtonStyle Style { get; set; }
         public event _CommandBarButtonEvents_ClickEventHandler Click;
-
-        /// <summary>Runs the button as a click does.</summary>
-        public void Execute()
-        {
-            bool cancel = false;
-            if (Enabled) Click?.Invoke(this, ref cancel);
-        }
-
-        public void Delete(object Temporary)
-        {
-            m_bar.Remove(this);
-        }
     }
 
     // ---- COM add-ins: HKCU and HKLM Software\Microsoft\Office\Excel\Addins\<ProgId> ----
 
     public interface COMAddIns : IEnumerable
     {
-        int Count { get; }
-        COMAddIn Item(ref object Index);
     }
 
     public interface COMAddIn
     {
         string ProgId { get; }
-        string Description { get; set; }
+        string Description { get; }
         bool Connect { get; set; }
     }
 
@@ -218,21 +170,6 @@ namespace Microsoft.Office.Core
             }
         }
 
-        public int Count { get { return m_addins.Count; } }
-
-        public COMAddIn Item(ref object Index)
-        {
-            object index = Index;
-            COMAddInObject addin = index is string
-                ? m_addins.FirstOrDefault(a => string.Equals(a.ProgId, (string)index, StringComparison.OrdinalIgnoreCase))
-                : m_addins.ElementAtOrDefault(Convert.ToInt32(index) - 1);
-            if (addin == null)
-            {
-                throw new System.Runtime.InteropServices.COMException("Invalid index.", -2147352565);
-            }
-            return addin;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return m_addins.ToList().GetEnumerator();
@@ -249,7 +186,7 @@ namespace Microsoft.Office.Core
         }
 
         public string ProgId { get; private set; }
-        public string Description { get; set; }
+        public string Description { get; private set; }
 
         /// <summary>Read from and written to the add-in's LoadBehavior (3 connected, 2 not).</summary>
         public bool Connect
@@ -291,10 +228,9 @@ namespace Microsoft.Office.Core
     public interface FileDialog
     {
         FileDialogFilters Filters { get; }
-        string Title { get; set; }
     }
 
-    public interface FileDialogFilters : IEnumerable
+    public interface FileDialogFilters
     {
         int Count { get; }
         FileDialogFilter Item(int Index);
@@ -306,30 +242,17 @@ namespace Microsoft.Office.Core
         string Extensions { get; }
     }
 
-    /// <summary>A file dialog's filters: the file types the stand-in reads and writes (.xlsx and .xlsm).</summary>
+    /// <summary>The Save As dialog's filters: the file types the stand-in writes (.xlsx and .xlsm).</summary>
     internal sealed class FileDialogObject : FileDialog, FileDialogFilters
     {
-        private readonly List<FileDialogFilterObject> m_filters = new List<FileDialogFilterObject>();
-
-        internal FileDialogObject(MsoFileDialogType type)
+        private readonly List<FileDialogFilterObject> m_filters = new List<FileDialogFilterObject>
         {
-            if (type != MsoFileDialogType.msoFileDialogSaveAs)
-            {
-                m_filters.Add(new FileDialogFilterObject("All Excel Files", "*.xlsx, *.xlsm"));
-            }
-            m_filters.Add(new FileDialogFilterObject("Excel Workbook", "*.xlsx"));
-            m_filters.Add(new FileDialogFilterObject("Excel Macro-Enabled Workbook", "*.xlsm"));
-        }
+            new FileDialogFilterObject("Excel Workbook", "*.xlsx"), new FileDialogFilterObject("Excel Macro-Enabled Workbook", "*.xlsm"),
+        };
 
         public FileDialogFilters Filters { get { return this; } }
-        public string Title { get; set; }
         public int Count { get { return m_filters.Count; } }
         public FileDialogFilter Item(int Index) { return m_filters[Index - 1]; }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_filters.ToList().GetEnumerator();
-        }
     }
 
     internal sealed class FileDialogFilterObject : FileDialogFilter
@@ -345,22 +268,18 @@ namespace Microsoft.Office.Core
 
     // ---- custom document properties, kept in the workbook file ----
 
-    public interface DocumentProperties : IEnumerable
+    public interface DocumentProperties
     {
-        int Count { get; }
         DocumentProperty this[object Index] { get; }
-        DocumentProperty Add(string Name, bool LinkToContent, object Type, object Value, object LinkSource);
     }
 
     public interface DocumentProperty
     {
-        string Name { get; }
-        object Value { get; set; }
-        MsoDocProperties Type { get; }
+        object Value { get; }
         void Delete();
     }
 
-    /// <summary>A workbook's custom document properties; a missing name throws ArgumentException, as in Excel.</summary>
+    /// <summary>A workbook's custom document properties, by name; a missing name throws ArgumentException, as in Excel.</summary>
     internal sealed class DocumentPropertiesObject : DocumentProperties
     {
         private readonly Microsoft.Office.Interop.Excel.WorkbookObject m_book;
@@ -372,88 +291,35 @@ namespace Microsoft.Office.Core
 
         private IXLCustomProperties Xl { get { return m_book.Xl.CustomProperties; } }
 
-        public int Count { get { return Xl.Count(); } }
-
         public DocumentProperty this[object Index]
         {
             get
             {
-                IXLCustomProperty p = Index is string
-                    ? Xl.FirstOrDefault(x => string.Equals(x.Name, (string)Index, StringComparison.OrdinalIgnoreCase))
-                    : Xl.ElementAtOrDefault(Convert.ToInt32(Index) - 1);
+                IXLCustomProperty p = Xl.FirstOrDefault(x => string.Equals(x.Name, (string)Index, StringComparison.OrdinalIgnoreCase));
                 if (p == null)
                 {
                     throw new ArgumentException("Value does not fall within the expected range.");
                 }
-                return new DocumentPropertyObject(this, p.Name);
+                return new DocumentPropertyObject(Xl, p.Name);
             }
-        }
-
-        public DocumentProperty Add(string Name, bool LinkToContent, object Type, object Value, object LinkSource)
-        {
-            if (Xl.Any(x => string.Equals(x.Name, Name, StringComparison.OrdinalIgnoreCase)))
-            {
-                throw new ArgumentException("Value does not fall within the expected range.");
-            }
-            Set(Name, Value);
-            return new DocumentPropertyObject(this, Name);
-        }
-
-        internal object Get(string name)
-        {
-            return Xl.CustomProperty(name).Value;
-        }
-
-        internal void Set(string name, object value)
-        {
-            if (Xl.Any(x => x.Name == name)) Xl.Delete(name);
-            if (value is bool) Xl.Add(name, (bool)value);
-            else if (value is DateTime) Xl.Add(name, (DateTime)value);
-            else if (value is string) Xl.Add(name, (string)value);
-            else Xl.Add(name, Convert.ToDouble(value, CultureInfo.InvariantCulture));
-        }
-
-        internal void Delete(string name)
-        {
-            Xl.Delete(name);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Xl.Select(p => (DocumentProperty)new DocumentPropertyObject(this, p.Name)).ToList().GetEnumerator();
         }
     }
 
     internal sealed class DocumentPropertyObject : DocumentProperty
     {
-        private readonly DocumentPropertiesObject m_properties;
+        private readonly IXLCustomProperties m_properties;
+        private readonly string m_name;
 
-        internal DocumentPropertyObject(DocumentPropertiesObject properties, string name)
+        internal DocumentPropertyObject(IXLCustomProperties properties, string name)
         {
-            m_properties = properties; Name = name;
+            m_properties = properties; m_name = name;
         }
 
-        public string Name { get; private set; }
-
-        public object Value
-        {
-            get { return m_properties.Get(Name); }
-            set { m_properties.Set(Name, value); }
-        }
-
-        public MsoDocProperties Type
-        {
-            get
-            {
-                object v = Value;
-                return v is bool ? MsoDocProperties.msoPropertyTypeBoolean : v is DateTime ? MsoDocProperties.msoPropertyTypeDate
-                    : v is string ? MsoDocProperties.msoPropertyTypeString : MsoDocProperties.msoPropertyTypeFloat;
-            }
-        }
+        public object Value { get { return m_properties.CustomProperty(m_name).Value; } }
 
         public void Delete()
         {
-            m_properties.Delete(Name);
+            m_properties.Delete(m_name);
         }
     }
 }

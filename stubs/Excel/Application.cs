@@ -134,7 +134,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public FileDialog get_FileDialog(MsoFileDialogType fileDialogType)
         {
-            return new FileDialogObject(fileDialogType);
+            return new FileDialogObject();
         }
 
         public Range Intersect(Range Arg1, Range Arg2, object Arg3, object Arg4, object Arg5, object Arg6, object Arg7, object Arg8,

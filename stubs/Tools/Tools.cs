@@ -215,11 +215,10 @@ namespace Microsoft.VisualStudio.Tools.Applications
         public static void RemoveCustomization(string documentPath)
         {
             var app = new XL.ApplicationClass();
-            XL.Workbook wb = app.Workbooks.Open(documentPath, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
-            var properties = (Microsoft.Office.Core.DocumentProperties)wb.CustomDocumentProperties;
-            foreach (Microsoft.Office.Core.DocumentProperty p in properties.Cast<Microsoft.Office.Core.DocumentProperty>().ToList())
+            var wb = (XL.WorkbookObject)app.Workbooks.Open(documentPath, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            foreach (string name in new[] { "_AssemblyName", "_AssemblyLocation" })
             {
-                if (p.Name == "_AssemblyName" || p.Name == "_AssemblyLocation") p.Delete();
+                if (wb.Xl.CustomProperties.Any(p => p.Name == name)) wb.Xl.CustomProperties.Delete(name);
             }
             wb.SaveAs(documentPath);
             app.Quit();
