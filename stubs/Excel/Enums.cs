@@ -4,20 +4,15 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlSheetVisibility { xlSheetHidden = 0, xlSheetVeryHidden = 2, xlSheetVisible = -1 }
 
-    public enum XlFileFormat { xlOpenXMLWorkbook = 51, xlOpenXMLWorkbookMacroEnabled = 52, xlWorkbookDefault = 51 }
+    public enum XlFileFormat { xlOpenXMLWorkbook = 51, xlOpenXMLWorkbookMacroEnabled = 52 }
 
-    public enum XlSheetType { xlChart = -4109, xlDialogSheet = -4116, xlExcel4IntlMacroSheet = 4, xlExcel4MacroSheet = 3, xlWorksheet = -4167 }
+    public enum XlSheetType { xlWorksheet = -4167 }
 
     public enum XlDeleteShiftDirection { xlShiftToLeft = -4159, xlShiftUp = -4162 }
 
-    public enum XlReferenceStyle { xlA1 = 1, xlR1C1 = -4150 }
+    public enum XlReferenceStyle { xlA1 = 1 }
 
-    public enum XlCellType
-    {
-        xlCellTypeAllFormatConditions = -4172, xlCellTypeAllValidation = -4174, xlCellTypeBlanks = 4,
-        xlCellTypeComments = -4144, xlCellTypeConstants = 2, xlCellTypeFormulas = -4123, xlCellTypeLastCell = 11,
-        xlCellTypeSameFormatConditions = -4173, xlCellTypeSameValidation = -4175, xlCellTypeVisible = 12
-    }
+    public enum XlCellType { xlCellTypeConstants = 2 }
 
     public enum XlUnderlineStyle
     {
@@ -33,11 +28,8 @@ namespace Microsoft.Office.Interop.Excel
 
     public enum XlBorderWeight { xlHairline = 1, xlMedium = -4138, xlThick = 4, xlThin = 2 }
 
-    public enum XlBordersIndex
-    {
-        xlDiagonalDown = 5, xlDiagonalUp = 6, xlEdgeBottom = 9, xlEdgeLeft = 7, xlEdgeRight = 10, xlEdgeTop = 8,
-        xlInsideHorizontal = 12, xlInsideVertical = 11
-    }
+    // the suite casts its own 1-6 to it (left, right, top, bottom, diagonal down, diagonal up; see Style.cs)
+    public enum XlBordersIndex { }
 
     public enum XlOrientation { xlDownward = -4170, xlHorizontal = -4128, xlUpward = -4171, xlVertical = -4166 }
 

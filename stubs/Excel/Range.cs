@@ -12,8 +12,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public interface Range : IEnumerable
     {
-        Application Application { get; }
-        object Parent { get; }
         Worksheet Worksheet { get; }
         object Value2 { get; set; }
         object Formula { get; set; }
@@ -22,9 +20,8 @@ namespace Microsoft.Office.Interop.Excel
         object HasArray { get; }
         object Text { get; }
         object Locked { get; set; }
-        object NumberFormat { get; set; }
         object Style { get; set; }
-        object MergeCells { get; set; }
+        object MergeCells { get; }
         Range MergeArea { get; }
         int Row { get; }
         int Column { get; }
@@ -32,8 +29,6 @@ namespace Microsoft.Office.Interop.Excel
         Range Rows { get; }
         Range Columns { get; }
         Range Cells { get; }
-        Range EntireRow { get; }
-        Range EntireColumn { get; }
         Areas Areas { get; }
         Errors Errors { get; }
         [System.Runtime.CompilerServices.IndexerName("_Default")]
@@ -48,7 +43,6 @@ namespace Microsoft.Office.Interop.Excel
         object ClearContents();
         object Delete(object Shift);
         object Merge(object Across);
-        object UnMerge();
         object Select();
         object Activate();
     }
@@ -69,13 +63,11 @@ namespace Microsoft.Office.Interop.Excel
     public interface Error
     {
         bool Value { get; }
-        bool Ignore { get; set; }
     }
 
     public interface Characters
     {
-        string Text { get; set; }
-        int Count { get; }
+        string Text { get; }
     }
 
     internal enum RangeKind { Cells, Rows, Columns }
@@ -95,8 +87,6 @@ namespace Microsoft.Office.Interop.Excel
         private Area First { get { return List[0]; } }
         private IXLWorksheet Xl { get { return Sheet.Xl; } }
 
-        public Application Application { get { return Sheet.Application; } }
-        public object Parent { get { return Sheet; } }
         public Worksheet Worksheet { get { return Sheet; } }
         public int Row { get { return First.R1; } }
         public int Column { get { return First.C1; } }
@@ -114,15 +104,8 @@ namespace Microsoft.Office.Interop.Excel
         public Range Rows { get { return new RangeObject(Sheet, RangeKind.Rows, List); } }
         public Range Columns { get { return new RangeObject(Sheet, RangeKind.Columns, List); } }
         public Range Cells { get { return new RangeObject(Sheet, RangeKind.Cells, List); } }
-        public Range EntireRow { get { return Map(a => new Area(a.R1, 1, a.R2, Area.MaxColumn)); } }
-        public Range EntireColumn { get { return Map(a => new Area(1, a.C1, Area.MaxRow, a.C2)); } }
         public Areas Areas { get { return this; } }
         public Errors Errors { get { return this; } }
-
-        private RangeObject Map(Func<Area, Area> f)
-        {
-            return new RangeObject(Sheet, m_kind, List.Select(f).ToArray());
-        }
 
         private IEnumerable<IXLCell> EachCell()
         {
@@ -243,12 +226,6 @@ namespace Microsoft.Office.Interop.Excel
             set { foreach (Area a in List) XlRange(a).Style.Protection.Locked = Convert.ToBoolean(value); }
         }
 
-        public object NumberFormat
-        {
-            get { return FirstCell.Style.NumberFormat.Format; }
-            set { foreach (Area a in List) XlRange(a).Style.NumberFormat.Format = Convert.ToString(value, CultureInfo.InvariantCulture); }
-        }
-
         /// <summary>The named style of the first cell ("Normal" when none was applied); setting a name or Style applies it.</summary>
         public object Style
         {
@@ -276,11 +253,7 @@ namespace Microsoft.Office.Interop.Excel
 
         // ---- merged cells ----
 
-        public object MergeCells
-        {
-            get { return FirstCell.IsMerged(); }
-            set { if (Convert.ToBoolean(value)) Merge(null); else UnMerge(); }
-        }
+        public object MergeCells { get { return FirstCell.IsMerged(); } }
 
         public Range MergeArea
         {
@@ -294,12 +267,6 @@ namespace Microsoft.Office.Interop.Excel
         public object Merge(object Across)
         {
             foreach (Area a in List) XlRange(a).Merge();
-            return null;
-        }
-
-        public object UnMerge()
-        {
-            foreach (Area a in List) XlRange(a).Unmerge();
             return null;
         }
 
@@ -345,7 +312,7 @@ namespace Microsoft.Office.Interop.Excel
                     throw ComErrors.Exception(ComErrors.Failed, "Application-defined or object-defined error");
                 }
             }
-            return Map(a => new Area(a.R1 + dr, a.C1 + dc, a.R2 + dr, a.C2 + dc));
+            return new RangeObject(Sheet, m_kind, List.Select(a => new Area(a.R1 + dr, a.C1 + dc, a.R2 + dr, a.C2 + dc)).ToArray());
         }
 
         public Range get_Resize(object RowSize, object ColumnSize)
@@ -371,13 +338,14 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range SpecialCells(XlCellType Type, object Value)
         {
-            var found = new List<Area>();
-            foreach (IXLCell c in EachCellUsed())
+            if (Type != XlCellType.xlCellTypeConstants)
             {
-                bool take = Type == XlCellType.xlCellTypeConstants ? !c.HasFormula
-                    : Type == XlCellType.xlCellTypeFormulas ? c.HasFormula
-                    : throw new NotSupportedException("SpecialCells " + Type);
-                if (take) found.Add(new Area(c.Address.RowNumber, c.Address.ColumnNumber, c.Address.RowNumber, c.Address.ColumnNumber));
+                throw new NotSupportedException("SpecialCells " + Type);
+            }
+            var found = new List<Area>();
+            foreach (IXLCell c in EachCellUsed().Where(c => !c.HasFormula))
+            {
+                found.Add(new Area(c.Address.RowNumber, c.Address.ColumnNumber, c.Address.RowNumber, c.Address.ColumnNumber));
             }
             if (found.Count == 0)
             {
@@ -456,13 +424,7 @@ namespace Microsoft.Office.Interop.Excel
             return this;
         }
 
-        string Characters.Text
-        {
-            get { return Convert.ToString(Text, CultureInfo.CurrentCulture); }
-            set { Value2 = value; }
-        }
-
-        int Characters.Count { get { return ((Characters)this).Text.Length; } }
+        string Characters.Text { get { return Convert.ToString(Text, CultureInfo.CurrentCulture); } }
 
         // ---- Areas ----
 
@@ -493,7 +455,6 @@ namespace Microsoft.Office.Interop.Excel
         private sealed class ErrorCheck : Error
         {
             public bool Value { get; set; }
-            public bool Ignore { get; set; }
         }
 
         /// <summary>Each cell, row or column (by the range's kind), as Excel's For Each gives them.</summary>

@@ -12,7 +12,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public interface Styles : IEnumerable
     {
-        int Count { get; }
         Style this[object Index] { get; }
         Style Add(string Name, object BasedOn);
     }
@@ -20,7 +19,6 @@ namespace Microsoft.Office.Interop.Excel
     public interface Style
     {
         string Name { get; }
-        bool BuiltIn { get; }
         Font Font { get; }
         Borders Borders { get; }
         Interior Interior { get; }
@@ -195,8 +193,6 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public int Count { get { return List.Count; } }
-
         internal StyleObject Find(string name)
         {
             return List.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
@@ -282,7 +278,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public string Name { get { return m_name; } }
-        public bool BuiltIn { get { return m_builtIn; } }
+        internal bool BuiltIn { get { return m_builtIn; } }
         public Font Font { get { return this; } }
         public Borders Borders { get { return this; } }
         public Interior Interior { get { return this; } }
@@ -323,23 +319,19 @@ namespace Microsoft.Office.Interop.Excel
         object Font.Color { get { return FontColor.Color; } set { FontColor.SetColor(value); } }
         object Font.ColorIndex { get { return FontColor.ColorIndex; } set { FontColor.SetColorIndex(value); } }
 
-        // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonals) and Excel's xlEdge* 7-10 ----
+        // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonal down, diagonal up) ----
         int Borders.Count { get { return Edges.Length; } }
 
         Border Borders.this[XlBordersIndex Index]
         {
             get
             {
-                switch ((int)Index)
+                int i = (int)Index;
+                if (i < 1 || i > Edges.Length)
                 {
-                    case 1: case 7: return Edges[0];
-                    case 2: case 10: return Edges[1];
-                    case 3: case 8: return Edges[2];
-                    case 4: case 9: return Edges[3];
-                    case 5: return Edges[4];
-                    case 6: return Edges[5];
-                    default: throw ComErrors.Exception(ComErrors.Failed, "Unable to get the Item property of the Borders class");
+                    throw ComErrors.Exception(ComErrors.Failed, "Unable to get the Item property of the Borders class");
                 }
+                return Edges[i - 1];
             }
         }
 

@@ -21,7 +21,6 @@ namespace Microsoft.Office.Interop.Excel
         Range UsedRange { get; }
         Range Cells { get; }
         Range Rows { get; }
-        Range Columns { get; }
         RangeIndexer Range { get; }
         Range get_Range(object Cell1, object Cell2 = null);
         void Delete();
@@ -140,7 +139,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range Cells { get { return new RangeObject(this, RangeKind.Cells, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
         public Range Rows { get { return new RangeObject(this, RangeKind.Rows, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
-        public Range Columns { get { return new RangeObject(this, RangeKind.Columns, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
         public RangeIndexer Range { get { return new RangeIndexer(this); } }
 
         internal Range Cell(int row, int column)
