@@ -167,5 +167,11 @@ namespace Microsoft.Office.Interop.Excel
         {
             return new COMException(message, code);
         }
+
+        /// <summary>No item of a collection by the name or index given.</summary>
+        internal static COMException NoItem()
+        {
+            return Exception(BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+        }
     }
 }

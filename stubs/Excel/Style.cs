@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using ClosedXML.Excel;
 
@@ -198,16 +197,15 @@ namespace Microsoft.Office.Interop.Excel
             return List.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>By name or 1-based position; COMException DISP_E_BADINDEX when there is none.</summary>
-        public Style this[object Index] { get { return Get(Index); } }
+        /// <summary>By name; COMException DISP_E_BADINDEX when there is none.</summary>
+        public Style this[object Index] { get { return Get((string)Index); } }
 
-        internal StyleObject Get(object index)
+        internal StyleObject Get(string name)
         {
-            StyleObject s = index is string ? Find((string)index)
-                : List.ElementAtOrDefault(Convert.ToInt32(index, CultureInfo.InvariantCulture) - 1);
+            StyleObject s = Find(name);
             if (s == null)
             {
-                throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+                throw ComErrors.NoItem();
             }
             return s;
         }

@@ -125,18 +125,26 @@ namespace Microsoft.Office.Interop.Excel
 
         internal void DeleteSheet(WorksheetObject sheet)
         {
-            if (Sheets.Count(s => s != sheet && s.Xl.Visibility == XLWorksheetVisibility.Visible) == 0)
-            {
-                throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
-            }
+            WorksheetObject other = OtherVisibleSheet(sheet);
             string name = sheet.Name;
             Xl.Worksheets.Delete(name);
             m_sheets.Remove(sheet.Xl);
             BreakReferences(name);
             if (ActiveSheetObject == sheet)
             {
-                ActiveSheetObject = Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+                ActiveSheetObject = other;
             }
+        }
+
+        /// <summary>The first visible sheet besides the one given; COMException when there is none, as a workbook keeps one visible.</summary>
+        internal WorksheetObject OtherVisibleSheet(WorksheetObject sheet)
+        {
+            WorksheetObject other = Sheets.FirstOrDefault(s => s != sheet && s.Xl.Visibility == XLWorksheetVisibility.Visible);
+            if (other == null)
+            {
+                throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
+            }
+            return other;
         }
 
         /// <summary>Formulas and names that pointed into a deleted sheet point to #REF! instead, as in Excel.</summary>
@@ -289,7 +297,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 return new NameObject(m_book, name);
             }
-            throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+            throw ComErrors.NoItem();
         }
 
         /// <summary>Adds the name, or points an existing one at the new reference, as Excel does.</summary>

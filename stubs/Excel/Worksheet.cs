@@ -99,15 +99,12 @@ namespace Microsoft.Office.Interop.Excel
             }
             set
             {
-                if (value != XlSheetVisibility.xlSheetVisible && Book.Sheets.Count(s => s != this && s.Xl.Visibility == XLWorksheetVisibility.Visible) == 0)
-                {
-                    throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
-                }
+                WorksheetObject other = value == XlSheetVisibility.xlSheetVisible ? null : Book.OtherVisibleSheet(this);
                 Xl.Visibility = value == XlSheetVisibility.xlSheetVisible ? XLWorksheetVisibility.Visible
                     : value == XlSheetVisibility.xlSheetHidden ? XLWorksheetVisibility.Hidden : XLWorksheetVisibility.VeryHidden;
-                if (value != XlSheetVisibility.xlSheetVisible && Book.ActiveSheetObject == this)
+                if (other != null && Book.ActiveSheetObject == this)
                 {
-                    Book.ActiveSheetObject = Book.Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+                    Book.ActiveSheetObject = other;
                 }
             }
         }
@@ -290,7 +287,7 @@ namespace Microsoft.Office.Interop.Excel
             }
             if (sheet == null)
             {
-                throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+                throw ComErrors.NoItem();
             }
             return sheet;
         }
