@@ -52,7 +52,6 @@ namespace Microsoft.Office.Interop.Excel
         int Count { get; }
         [System.Runtime.CompilerServices.IndexerName("_Default")]
         Range this[int Index] { get; }
-        Range Item(int Index);
     }
 
     public interface Errors
@@ -73,7 +72,7 @@ namespace Microsoft.Office.Interop.Excel
     internal enum RangeKind { Cells, Rows, Columns }
 
     /// <summary>A range of one worksheet: one or more areas; Rows and Columns are the same cells counted by row or column.</summary>
-    internal sealed class RangeObject : Range, Areas, Errors, Characters
+    internal sealed class RangeObject : Range, Errors, Characters
     {
         internal readonly WorksheetObject Sheet;
         internal readonly Area[] List;
@@ -104,7 +103,7 @@ namespace Microsoft.Office.Interop.Excel
         public Range Rows { get { return new RangeObject(Sheet, RangeKind.Rows, List); } }
         public Range Columns { get { return new RangeObject(Sheet, RangeKind.Columns, List); } }
         public Range Cells { get { return new RangeObject(Sheet, RangeKind.Cells, List); } }
-        public Areas Areas { get { return this; } }
+        public Areas Areas { get { return new AreasObject(this); } }
         public Errors Errors { get { return this; } }
 
         private IEnumerable<IXLCell> EachCell()
@@ -426,11 +425,24 @@ namespace Microsoft.Office.Interop.Excel
 
         string Characters.Text { get { return Convert.ToString(Text, CultureInfo.CurrentCulture); } }
 
-        // ---- Areas ----
+        /// <summary>The areas of a range, each a range of its own (enumerating the range itself gives its cells).</summary>
+        private sealed class AreasObject : Areas
+        {
+            private readonly RangeObject m_range;
 
-        int Areas.Count { get { return List.Length; } }
-        Range Areas.this[int Index] { get { return ((Areas)this).Item(Index); } }
-        Range Areas.Item(int Index) { return new RangeObject(Sheet, RangeKind.Cells, List[Index - 1]); }
+            internal AreasObject(RangeObject range)
+            {
+                m_range = range;
+            }
+
+            public int Count { get { return m_range.List.Length; } }
+            public Range this[int Index] { get { return new RangeObject(m_range.Sheet, RangeKind.Cells, m_range.List[Index - 1]); } }
+
+            public IEnumerator GetEnumerator()
+            {
+                return m_range.List.Select(a => new RangeObject(m_range.Sheet, RangeKind.Cells, a)).ToList().GetEnumerator();
+            }
+        }
 
         // ---- Errors: the error checks Excel's green triangles show ----
 
