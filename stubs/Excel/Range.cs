@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.InteropServices;
 using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
@@ -43,8 +42,6 @@ namespace Microsoft.Office.Interop.Excel
         object ClearContents();
         object Delete(object Shift);
         object Merge(object Across);
-        object Select();
-        object Activate();
     }
 
     public interface Areas : IEnumerable
@@ -401,20 +398,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 Sheet.ForgetStyles(a);
             }
-            return null;
-        }
-
-        public object Select()
-        {
-            Xl.SelectedRanges.RemoveAll();
-            foreach (Area a in List) Xl.SelectedRanges.Add(XlRange(a));
-            return Activate();
-        }
-
-        public object Activate()
-        {
-            Sheet.Activate();
-            Xl.ActiveCell = FirstCell;
             return null;
         }
 

@@ -36,7 +36,6 @@ namespace Microsoft.Office.Interop.Excel
         bool IncludeAlignment { get; set; }
         bool IncludeNumber { get; set; }
         bool IncludeProtection { get; set; }
-        void Delete();
     }
 
     public interface Font
@@ -55,9 +54,8 @@ namespace Microsoft.Office.Interop.Excel
         object ColorIndex { get; set; }
     }
 
-    public interface Borders : IEnumerable
+    public interface Borders
     {
-        int Count { get; }
         Border this[XlBordersIndex Index] { get; }
     }
 
@@ -94,7 +92,7 @@ namespace Microsoft.Office.Interop.Excel
         ColorStops ColorStops { get; }
     }
 
-    public interface ColorStops : IEnumerable
+    public interface ColorStops
     {
         int Count { get; }
         ColorStop this[object Index] { get; }
@@ -174,14 +172,7 @@ namespace Microsoft.Office.Interop.Excel
 
     internal sealed class StylesObject : Styles
     {
-        private readonly WorkbookObject m_book;
-        internal readonly List<StyleObject> List = new List<StyleObject>();
-
-        internal StylesObject(WorkbookObject book)
-        {
-            m_book = book;
-            List.Add(new StyleObject(book, "Normal", true));
-        }
+        internal readonly List<StyleObject> List = new List<StyleObject> { new StyleObject("Normal", true) };
 
         /// <summary>Takes the named styles read from the file (Normal is the stand-in's own).</summary>
         internal void Load(IEnumerable<StyleObject> styles)
@@ -223,11 +214,6 @@ namespace Microsoft.Office.Interop.Excel
             return style;
         }
 
-        internal void Remove(StyleObject style)
-        {
-            List.Remove(style);
-        }
-
         public IEnumerator GetEnumerator()
         {
             return List.ToList().GetEnumerator();
@@ -236,7 +222,6 @@ namespace Microsoft.Office.Interop.Excel
 
     internal sealed class StyleObject : Style, Font, Borders, Interior
     {
-        private readonly WorkbookObject m_book;
         private string m_name;
         private bool m_builtIn;
 
@@ -270,9 +255,9 @@ namespace Microsoft.Office.Interop.Excel
         public bool IncludeNumber { get; set; } = true;
         public bool IncludeProtection { get; set; } = true;
 
-        internal StyleObject(WorkbookObject book, string name, bool builtIn)
+        internal StyleObject(string name, bool builtIn)
         {
-            m_book = book; m_name = name; m_builtIn = builtIn;
+            m_name = name; m_builtIn = builtIn;
         }
 
         public string Name { get { return m_name; } }
@@ -280,15 +265,6 @@ namespace Microsoft.Office.Interop.Excel
         public Font Font { get { return this; } }
         public Borders Borders { get { return this; } }
         public Interior Interior { get { return this; } }
-
-        public void Delete()
-        {
-            if (m_builtIn)
-            {
-                throw ComErrors.Exception(ComErrors.Failed, "Delete method of Style class failed");
-            }
-            m_book.StylesObject.Remove(this);
-        }
 
         internal StyleObject Copy(string name)
         {
@@ -318,8 +294,6 @@ namespace Microsoft.Office.Interop.Excel
         object Font.ColorIndex { get { return FontColor.ColorIndex; } set { FontColor.SetColorIndex(value); } }
 
         // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonal down, diagonal up) ----
-        int Borders.Count { get { return Edges.Length; } }
-
         Border Borders.this[XlBordersIndex Index]
         {
             get
@@ -331,11 +305,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 return Edges[i - 1];
             }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return Edges.GetEnumerator();
         }
 
         // ---- Interior ----
@@ -511,11 +480,6 @@ namespace Microsoft.Office.Interop.Excel
         public void Clear()
         {
             Stops.Clear();
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Stops.ToList().GetEnumerator();
         }
 
         internal GradientObject Copy()

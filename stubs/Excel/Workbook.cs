@@ -8,13 +8,11 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public delegate void WorkbookEvents_BeforeCloseEventHandler(ref bool Cancel);
     public delegate void WorkbookEvents_BeforeSaveEventHandler(bool SaveAsUI, ref bool Cancel);
     public delegate void WorkbookEvents_AfterSaveEventHandler(bool Success);
 
     public interface WorkbookEvents_Event
     {
-        event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
         event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
         event WorkbookEvents_AfterSaveEventHandler AfterSave;
     }
@@ -52,7 +50,6 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Name
     {
-        string Name { get; }
         Range RefersToRange { get; }
         void Delete();
     }
@@ -69,7 +66,6 @@ namespace Microsoft.Office.Interop.Excel
         internal WorksheetObject ActiveSheetObject;
         private Microsoft.Office.Core.DocumentPropertiesObject m_properties;
 
-        public event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
         public event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
         public event WorkbookEvents_AfterSaveEventHandler AfterSave;
 
@@ -78,8 +74,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             App = app; m_name = name; m_path = path; m_readOnly = readOnly;
             var extras = new XlsxFile.Extras();
-            Xl = path == null ? new XLWorkbook() : XlsxFile.Load(this, path, extras);
-            StylesObject = new StylesObject(this);
+            Xl = path == null ? new XLWorkbook() : XlsxFile.Load(path, extras);
+            StylesObject = new StylesObject();
             NamesObject = new NamesObject(this);
             if (path == null)
             {
@@ -259,7 +255,6 @@ namespace Microsoft.Office.Interop.Excel
             bool cancel = false;
             if (App.EnableEvents)
             {
-                BeforeClose?.Invoke(ref cancel);
                 App.OnWorkbookBeforeClose(this, ref cancel);
             }
             if (cancel)
@@ -335,8 +330,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             m_book = book; m_name = name;
         }
-
-        public string Name { get { return m_name.Name; } }
 
         /// <summary>The range named by the reference; COMException when it names none (such as #REF!).</summary>
         public Range RefersToRange

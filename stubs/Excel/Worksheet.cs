@@ -25,7 +25,6 @@ namespace Microsoft.Office.Interop.Excel
         Range get_Range(object Cell1, object Cell2 = null);
         void Delete();
         void Activate();
-        void Select(object Replace);
     }
 
     public interface Worksheet : _Worksheet
@@ -245,11 +244,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             Book.Activate();
             Book.ActiveSheetObject = this;
-        }
-
-        public void Select(object Replace)
-        {
-            Activate();
         }
 
         public override string ToString()

@@ -30,7 +30,7 @@ namespace Microsoft.Office.Interop.Excel
             internal readonly List<StyleObject> Styles = new List<StyleObject>();
         }
 
-        internal static XLWorkbook Load(WorkbookObject book, string path, Extras extras)
+        internal static XLWorkbook Load(string path, Extras extras)
         {
             var data = new MemoryStream(File.ReadAllBytes(path));
             using (SpreadsheetDocument doc = SpreadsheetDocument.Open(data, false))
@@ -42,7 +42,7 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 if (wb.WorkbookStylesPart != null)
                 {
-                    extras.Styles.AddRange(ReadStyles(book, Read(wb.WorkbookStylesPart)));
+                    extras.Styles.AddRange(ReadStyles(Read(wb.WorkbookStylesPart)));
                 }
             }
             data.Position = 0;
@@ -227,7 +227,7 @@ namespace Microsoft.Office.Interop.Excel
                 pattern == "none" || solid ? null : ColorXml("bgColor", s.FillColor)));
         }
 
-        private static IEnumerable<StyleObject> ReadStyles(WorkbookObject book, XDocument xml)
+        private static IEnumerable<StyleObject> ReadStyles(XDocument xml)
         {
             XElement root = xml.Root;
             Func<string, List<XElement>> list = name => (root.Element(Main + name) ?? new XElement(name)).Elements().ToList();
@@ -239,7 +239,7 @@ namespace Microsoft.Office.Interop.Excel
                 int id = (int?)named.Attribute("xfId") ?? 0;
                 if (named.Attribute("builtinId") != null || id >= xfs.Count) continue;
                 XElement xf = xfs[id];
-                var s = new StyleObject(book, (string)named.Attribute("name"), false);
+                var s = new StyleObject((string)named.Attribute("name"), false);
                 Func<string, bool> flag = n => (string)xf.Attribute(n) != "0" && (string)xf.Attribute(n) != "false";
                 s.IncludeNumber = flag("applyNumberFormat"); s.IncludeBorder = flag("applyBorder"); s.IncludeFont = flag("applyFont");
                 s.IncludePatterns = flag("applyFill"); s.IncludeAlignment = flag("applyAlignment"); s.IncludeProtection = flag("applyProtection");

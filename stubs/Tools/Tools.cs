@@ -125,7 +125,7 @@ namespace Microsoft.Office.Tools.Excel
         ControlCollection Controls { get; }
     }
 
-    public interface ControlCollection : IEnumerable
+    public interface ControlCollection
     {
         int Count { get; }
         object this[int index] { get; }
@@ -162,11 +162,6 @@ namespace Microsoft.Office.Tools.Excel
         public ControlCollection Controls { get { return this; } }
         public int Count { get { return List.Count; } }
         public object this[int index] { get { return List[index]; } }
-
-        public IEnumerator GetEnumerator()
-        {
-            return List.ToList().GetEnumerator();
-        }
     }
 }
 

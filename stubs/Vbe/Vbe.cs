@@ -1,8 +1,6 @@
 // Stand-in for the spreadsheet host's VBA project library (Microsoft.Vbe.Interop): a workbook's
 // project components, which the suite only touches to have the sheets' code names filled in.
-using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
+using System;
 using Microsoft.Office.Interop.Excel;
 
 namespace Microsoft.Vbe.Interop
@@ -12,49 +10,41 @@ namespace Microsoft.Vbe.Interop
         VBComponents VBComponents { get; }
     }
 
-    public interface VBComponents : IEnumerable
+    public interface VBComponents
     {
-        int Count { get; }
         VBComponent Item(object index);
     }
 
     public interface VBComponent
     {
-        string Name { get; }
     }
 
-    /// <summary>The components Excel gives every workbook: ThisWorkbook, then one per sheet under its code name.</summary>
+    /// <summary>The components Excel gives every workbook: ThisWorkbook, then one per sheet. The stand-in gives
+    /// each sheet its code name when the sheet is made, so touching them changes nothing.</summary>
     internal sealed class VBProjectObject : VBProject, VBComponents
     {
-        private readonly List<VBComponentObject> m_components;
+        private readonly int m_count;
 
         internal VBProjectObject(WorkbookObject book)
         {
-            m_components = new[] { "ThisWorkbook" }.Concat(book.Sheets.Select(s => s.Code)).Select(n => new VBComponentObject(n)).ToList();
+            m_count = 1 + book.Sheets.Count;
         }
 
         public VBComponents VBComponents { get { return this; } }
-        public int Count { get { return m_components.Count; } }
 
+        /// <summary>By 1-based position; COMException DISP_E_BADINDEX past the last.</summary>
         public VBComponent Item(object index)
         {
-            string name = index as string;
-            return name != null ? m_components.First(c => c.Name == name) : m_components[System.Convert.ToInt32(index) - 1];
+            int i = Convert.ToInt32(index);
+            if (i < 1 || i > m_count)
+            {
+                throw ComErrors.NoItem();
+            }
+            return new VBComponentObject();
         }
 
-        public IEnumerator GetEnumerator()
+        private sealed class VBComponentObject : VBComponent
         {
-            return m_components.ToList().GetEnumerator();
         }
-    }
-
-    internal sealed class VBComponentObject : VBComponent
-    {
-        internal VBComponentObject(string name)
-        {
-            Name = name;
-        }
-
-        public string Name { get; private set; }
     }
 }
