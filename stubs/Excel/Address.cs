@@ -142,19 +142,6 @@ namespace Microsoft.Office.Interop.Excel
             }
             return sheet;
         }
-
-        /// <summary>The sheet name as Excel writes it in a reference: quoted unless plain letters and digits.</summary>
-        internal static string QuoteSheet(string sheet)
-        {
-            foreach (char ch in sheet)
-            {
-                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '.')
-                {
-                    return "'" + sheet.Replace("'", "''") + "'";
-                }
-            }
-            return char.IsDigit(sheet[0]) ? "'" + sheet + "'" : sheet;
-        }
     }
 
     /// <summary>The COM errors Excel raises, as the callers test them (COMException.ErrorCode).</summary>

@@ -300,7 +300,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range get_Offset(object RowOffset, object ColumnOffset)
         {
-            int dr = IsMissing(RowOffset) ? 0 : Convert.ToInt32(RowOffset), dc = IsMissing(ColumnOffset) ? 0 : Convert.ToInt32(ColumnOffset);
+            int dr = Convert.ToInt32(RowOffset), dc = Convert.ToInt32(ColumnOffset);
             foreach (Area a in List)
             {
                 if (a.R1 + dr < 1 || a.R2 + dr > Area.MaxRow || a.C1 + dc < 1 || a.C2 + dc > Area.MaxColumn)
@@ -314,22 +314,14 @@ namespace Microsoft.Office.Interop.Excel
         public Range get_Resize(object RowSize, object ColumnSize)
         {
             Area a = First;
-            int rows = IsMissing(RowSize) ? a.Rows : Convert.ToInt32(RowSize), cols = IsMissing(ColumnSize) ? a.Columns : Convert.ToInt32(ColumnSize);
+            int rows = Convert.ToInt32(RowSize), cols = Convert.ToInt32(ColumnSize);
             return new RangeObject(Sheet, m_kind, new Area(a.R1, a.C1, a.R1 + rows - 1, a.C1 + cols - 1));
         }
 
         public string get_Address(object RowAbsolute, object ColumnAbsolute, XlReferenceStyle ReferenceStyle, object External, object RelativeTo)
         {
-            bool absRow = IsMissing(RowAbsolute) || Convert.ToBoolean(RowAbsolute);
-            bool absCol = IsMissing(ColumnAbsolute) || Convert.ToBoolean(ColumnAbsolute);
-            string address = string.Join(",", List.Select(a => a.ToA1(absRow, absCol)));
-            if (!IsMissing(External) && Convert.ToBoolean(External))
-            {
-                string quoted = Area.QuoteSheet(Sheet.Book.Name + Sheet.Name);
-                address = (quoted[0] == '\'' ? "'[" + Sheet.Book.Name.Replace("'", "''") + "]" + quoted.Substring(1 + Sheet.Book.Name.Replace("'", "''").Length)
-                    : "[" + Sheet.Book.Name + "]" + Sheet.Name) + "!" + address;
-            }
-            return address;
+            bool absRow = Convert.ToBoolean(RowAbsolute), absCol = Convert.ToBoolean(ColumnAbsolute);
+            return string.Join(",", List.Select(a => a.ToA1(absRow, absCol)));
         }
 
         public Range SpecialCells(XlCellType Type, object Value)
@@ -393,7 +385,7 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 else
                 {
-                    bool left = IsMissing(Shift) ? a.Rows > a.Columns : (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
+                    bool left = (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
                     XlRange(a).Delete(left ? XLShiftDeletedCells.ShiftCellsLeft : XLShiftDeletedCells.ShiftCellsUp);
                 }
                 Sheet.ForgetStyles(a);

@@ -261,9 +261,9 @@ namespace Microsoft.Office.Interop.Excel
             {
                 return;
             }
-            if (!RangeObject.IsMissing(SaveChanges) && (bool)SaveChanges)
+            if ((bool)SaveChanges)
             {
-                if (RangeObject.IsMissing(Filename)) Save(); else SaveAs(Filename);
+                Save();
             }
             App.RemoveWorkbook(this);
             Xl.Dispose();

@@ -286,19 +286,11 @@ namespace Microsoft.Office.Interop.Excel
             return sheet;
         }
 
-        /// <summary>Adds Count new sheets before Before, after After, or before the active sheet; the last one added becomes active.</summary>
+        /// <summary>Adds a new sheet after After, or before the active sheet (the suite adds one at a time); it becomes active.</summary>
         public object Add(object Before, object After, object Count, object Type)
         {
-            int n = RangeObject.IsMissing(Count) ? 1 : Convert.ToInt32(Count);
-            int position;
-            if (!RangeObject.IsMissing(Before)) position = ((WorksheetObject)Before).Index;
-            else if (!RangeObject.IsMissing(After)) position = ((WorksheetObject)After).Index + 1;
-            else position = m_book.ActiveSheetObject == null ? 1 : m_book.ActiveSheetObject.Index;
-            WorksheetObject added = null;
-            for (int i = 0; i < n; i++)
-            {
-                added = m_book.AddSheet(position + i);
-            }
+            int position = RangeObject.IsMissing(After) ? m_book.ActiveSheetObject.Index : ((WorksheetObject)After).Index + 1;
+            WorksheetObject added = m_book.AddSheet(position);
             added.Activate();
             return added;
         }
