@@ -133,9 +133,10 @@ namespace Microsoft.Office.Interop.Excel
             else { Index = 0; Bgr = Palette[i - 1]; }
         }
 
-        internal XLColor ToXl()
+        /// <summary>The RGB color, or the one given for automatic and none.</summary>
+        internal XLColor ToXl(XLColor unset)
         {
-            return Index != 0 ? XLColor.NoColor : XLColor.FromArgb(Bgr & 0xFF, (Bgr >> 8) & 0xFF, (Bgr >> 16) & 0xFF);
+            return Index != 0 ? unset : XLColor.FromArgb(Bgr & 0xFF, (Bgr >> 8) & 0xFF, (Bgr >> 16) & 0xFF);
         }
 
         internal ColorValue Copy()
@@ -363,7 +364,7 @@ namespace Microsoft.Office.Interop.Excel
                 s.Font.Underline = Parse<XLFontUnderlineValues>(StyleNames.Underline(Underline));
                 s.Font.VerticalAlignment = Superscript ? XLFontVerticalTextAlignmentValues.Superscript
                     : Subscript ? XLFontVerticalTextAlignmentValues.Subscript : XLFontVerticalTextAlignmentValues.Baseline;
-                s.Font.FontColor = FontColor.Index != 0 ? XLColor.FromIndex(64) : FontColor.ToXl();
+                s.Font.FontColor = FontColor.ToXl(XLColor.FromIndex(64));
             }
             if (IncludeAlignment)
             {
@@ -391,8 +392,8 @@ namespace Microsoft.Office.Interop.Excel
                 s.Fill.PatternType = Parse<XLFillPatternValues>(pattern);
                 if (pattern != "none")
                 {
-                    s.Fill.PatternColor = PatternColorValue.Index != 0 ? XLColor.FromIndex(64) : PatternColorValue.ToXl();
-                    s.Fill.BackgroundColor = FillColor.ToXl();
+                    s.Fill.PatternColor = PatternColorValue.ToXl(XLColor.FromIndex(64));
+                    s.Fill.BackgroundColor = FillColor.ToXl(XLColor.NoColor);
                 }
             }
             if (IncludeNumber)
@@ -409,7 +410,7 @@ namespace Microsoft.Office.Interop.Excel
         private static void SetEdge(BorderObject edge, Action<XLBorderStyleValues> style, Action<XLColor> color)
         {
             style(Parse<XLBorderStyleValues>(edge.Style ?? "none"));
-            if (edge.Style != null) color(edge.ColorValue.Index != 0 ? XLColor.FromIndex(64) : edge.ColorValue.ToXl());
+            if (edge.Style != null) color(edge.ColorValue.ToXl(XLColor.FromIndex(64)));
         }
 
         private static T Parse<T>(string name)
