@@ -14,12 +14,12 @@ namespace Microsoft.Office.Interop.Excel
         Worksheet Worksheet { get; }
         object Value2 { get; set; }
         object Formula { get; set; }
-        object FormulaLocal { get; set; }
+        object FormulaLocal { get; }
         object HasFormula { get; }
         object HasArray { get; }
         object Text { get; }
-        object Locked { get; set; }
-        object Style { get; set; }
+        object Locked { get; }
+        object Style { set; }
         object MergeCells { get; }
         Range MergeArea { get; }
         int Row { get; }
@@ -135,11 +135,7 @@ namespace Microsoft.Office.Interop.Excel
             set { Write(value, true); }
         }
 
-        public object FormulaLocal
-        {
-            get { return Formula; }
-            set { Formula = value; }
-        }
+        public object FormulaLocal { get { return Formula; } }
 
         // a single cell gives its value; more cells give a 1-based object[,] of the first area, as Excel does
         private object Read(Func<IXLCell, object> read)
@@ -216,34 +212,15 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public object Locked
-        {
-            get { return FirstCell.Style.Protection.Locked; }
-            set { foreach (Area a in List) XlRange(a).Style.Protection.Locked = Convert.ToBoolean(value); }
-        }
+        public object Locked { get { return FirstCell.Style.Protection.Locked; } }
 
-        /// <summary>The named style of the first cell ("Normal" when none was applied); setting a name or Style applies it.</summary>
+        /// <summary>Setting a style's name or Style applies its formats to the cells.</summary>
         public object Style
         {
-            get
-            {
-                string name;
-                Sheet.CellStyles.TryGetValue(Tuple.Create(First.R1, First.C1), out name);
-                return Sheet.Book.StylesObject.Find(name ?? "Normal");
-            }
             set
             {
                 StyleObject style = value as StyleObject ?? Sheet.Book.StylesObject.Get(Convert.ToString(value));
-                foreach (Area a in List)
-                {
-                    style.ApplyTo(XlRange(a).Style);
-                    if (a.Cells <= 1 << 16)
-                    {
-                        for (int r = a.R1; r <= a.R2; r++)
-                            for (int c = a.C1; c <= a.C2; c++)
-                                Sheet.CellStyles[Tuple.Create(r, c)] = style.Name;
-                    }
-                }
+                foreach (Area a in List) style.ApplyTo(XlRange(a).Style);
             }
         }
 
@@ -357,11 +334,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public object Clear()
         {
-            foreach (Area a in List)
-            {
-                XlRange(a).Clear(XLClearOptions.All);
-                Sheet.ForgetStyles(a);
-            }
+            foreach (Area a in List) XlRange(a).Clear(XLClearOptions.All);
             return null;
         }
 
@@ -388,7 +361,6 @@ namespace Microsoft.Office.Interop.Excel
                     bool left = (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
                     XlRange(a).Delete(left ? XLShiftDeletedCells.ShiftCellsLeft : XLShiftDeletedCells.ShiftCellsUp);
                 }
-                Sheet.ForgetStyles(a);
             }
             return null;
         }

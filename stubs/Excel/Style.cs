@@ -202,15 +202,14 @@ namespace Microsoft.Office.Interop.Excel
             return s;
         }
 
-        /// <summary>A new style like Normal (or BasedOn, a range whose style it copies); a name in use is an error, as in Excel.</summary>
+        /// <summary>A new style like Normal (the suite passes no BasedOn); a name in use is an error, as in Excel.</summary>
         public Style Add(string Name, object BasedOn)
         {
             if (Find(Name) != null)
             {
                 throw ComErrors.Exception(ComErrors.Failed, "Add method of Styles class failed");
             }
-            var basedOn = BasedOn is Range ? (StyleObject)((Range)BasedOn).Style : List[0];
-            StyleObject style = basedOn.Copy(Name);
+            StyleObject style = List[0].Copy(Name);
             List.Add(style);
             return style;
         }

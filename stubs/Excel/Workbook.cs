@@ -24,7 +24,7 @@ namespace Microsoft.Office.Interop.Excel
         string FullName { get; }
         bool ReadOnly { get; }
         XlFileFormat FileFormat { get; }
-        bool Final { get; set; }
+        bool Final { get; }
         object ActiveSheet { get; }
         Sheets Worksheets { get; }
         Styles Styles { get; }
@@ -183,11 +183,6 @@ namespace Microsoft.Office.Interop.Excel
             {
                 IXLCustomProperty p = Xl.CustomProperties.FirstOrDefault(x => x.Name == "_MarkAsFinal");
                 return p != null && p.Value is bool && (bool)p.Value;
-            }
-            set
-            {
-                if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
-                if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
             }
         }
 

@@ -61,8 +61,6 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly WorkbookObject Book;
         internal readonly IXLWorksheet Xl;
         internal string Code;
-        /// <summary>The named style applied to each cell, by (row, column).</summary>
-        internal readonly Dictionary<Tuple<int, int>, string> CellStyles = new Dictionary<Tuple<int, int>, string>();
 
         internal WorksheetObject(WorkbookObject book, IXLWorksheet xl, string codeName)
         {
@@ -225,14 +223,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
             }
             return blocks.OrderBy(a => a.R1).ThenBy(a => a.C1).ToArray();
-        }
-
-        internal void ForgetStyles(Area a)
-        {
-            foreach (var key in CellStyles.Keys.Where(k => k.Item1 >= a.R1 && k.Item1 <= a.R2 && k.Item2 >= a.C1 && k.Item2 <= a.C2).ToList())
-            {
-                CellStyles.Remove(key);
-            }
         }
 
         public void Delete()
