@@ -304,7 +304,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 defined = m_book.Xl.DefinedNames.Add(name, refersTo);
             }
-            defined.Visible = RangeObject.IsMissing(Visible) || Convert.ToBoolean(Visible);
+            defined.Visible = Convert.ToBoolean(Visible);
             return new NameObject(m_book, defined);
         }
 
