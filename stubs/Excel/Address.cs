@@ -142,19 +142,6 @@ namespace Microsoft.Office.Interop.Excel
             }
             return sheet;
         }
-
-        /// <summary>The sheet name as Excel writes it in a reference: quoted unless plain letters and digits.</summary>
-        internal static string QuoteSheet(string sheet)
-        {
-            foreach (char ch in sheet)
-            {
-                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '.')
-                {
-                    return "'" + sheet.Replace("'", "''") + "'";
-                }
-            }
-            return char.IsDigit(sheet[0]) ? "'" + sheet + "'" : sheet;
-        }
     }
 
     /// <summary>The COM errors Excel raises, as the callers test them (COMException.ErrorCode).</summary>
@@ -166,6 +153,12 @@ namespace Microsoft.Office.Interop.Excel
         internal static COMException Exception(int code, string message)
         {
             return new COMException(message, code);
+        }
+
+        /// <summary>No item of a collection by the name or index given.</summary>
+        internal static COMException NoItem()
+        {
+            return Exception(BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
         }
     }
 }

@@ -5,26 +5,22 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.InteropServices;
 using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
     public interface Range : IEnumerable
     {
-        Application Application { get; }
-        object Parent { get; }
         Worksheet Worksheet { get; }
         object Value2 { get; set; }
         object Formula { get; set; }
-        object FormulaLocal { get; set; }
+        object FormulaLocal { get; }
         object HasFormula { get; }
         object HasArray { get; }
         object Text { get; }
-        object Locked { get; set; }
-        object NumberFormat { get; set; }
-        object Style { get; set; }
-        object MergeCells { get; set; }
+        object Locked { get; }
+        object Style { set; }
+        object MergeCells { get; }
         Range MergeArea { get; }
         int Row { get; }
         int Column { get; }
@@ -32,8 +28,6 @@ namespace Microsoft.Office.Interop.Excel
         Range Rows { get; }
         Range Columns { get; }
         Range Cells { get; }
-        Range EntireRow { get; }
-        Range EntireColumn { get; }
         Areas Areas { get; }
         Errors Errors { get; }
         [System.Runtime.CompilerServices.IndexerName("_Default")]
@@ -48,9 +42,6 @@ namespace Microsoft.Office.Interop.Excel
         object ClearContents();
         object Delete(object Shift);
         object Merge(object Across);
-        object UnMerge();
-        object Select();
-        object Activate();
     }
 
     public interface Areas : IEnumerable
@@ -58,7 +49,6 @@ namespace Microsoft.Office.Interop.Excel
         int Count { get; }
         [System.Runtime.CompilerServices.IndexerName("_Default")]
         Range this[int Index] { get; }
-        Range Item(int Index);
     }
 
     public interface Errors
@@ -69,19 +59,17 @@ namespace Microsoft.Office.Interop.Excel
     public interface Error
     {
         bool Value { get; }
-        bool Ignore { get; set; }
     }
 
     public interface Characters
     {
-        string Text { get; set; }
-        int Count { get; }
+        string Text { get; }
     }
 
     internal enum RangeKind { Cells, Rows, Columns }
 
     /// <summary>A range of one worksheet: one or more areas; Rows and Columns are the same cells counted by row or column.</summary>
-    internal sealed class RangeObject : Range, Areas, Errors, Characters
+    internal sealed class RangeObject : Range, Errors, Characters
     {
         internal readonly WorksheetObject Sheet;
         internal readonly Area[] List;
@@ -95,8 +83,6 @@ namespace Microsoft.Office.Interop.Excel
         private Area First { get { return List[0]; } }
         private IXLWorksheet Xl { get { return Sheet.Xl; } }
 
-        public Application Application { get { return Sheet.Application; } }
-        public object Parent { get { return Sheet; } }
         public Worksheet Worksheet { get { return Sheet; } }
         public int Row { get { return First.R1; } }
         public int Column { get { return First.C1; } }
@@ -114,15 +100,8 @@ namespace Microsoft.Office.Interop.Excel
         public Range Rows { get { return new RangeObject(Sheet, RangeKind.Rows, List); } }
         public Range Columns { get { return new RangeObject(Sheet, RangeKind.Columns, List); } }
         public Range Cells { get { return new RangeObject(Sheet, RangeKind.Cells, List); } }
-        public Range EntireRow { get { return Map(a => new Area(a.R1, 1, a.R2, Area.MaxColumn)); } }
-        public Range EntireColumn { get { return Map(a => new Area(1, a.C1, Area.MaxRow, a.C2)); } }
-        public Areas Areas { get { return this; } }
+        public Areas Areas { get { return new AreasObject(this); } }
         public Errors Errors { get { return this; } }
-
-        private RangeObject Map(Func<Area, Area> f)
-        {
-            return new RangeObject(Sheet, m_kind, List.Select(f).ToArray());
-        }
 
         private IEnumerable<IXLCell> EachCell()
         {
@@ -156,11 +135,7 @@ namespace Microsoft.Office.Interop.Excel
             set { Write(value, true); }
         }
 
-        public object FormulaLocal
-        {
-            get { return Formula; }
-            set { Formula = value; }
-        }
+        public object FormulaLocal { get { return Formula; } }
 
         // a single cell gives its value; more cells give a 1-based object[,] of the first area, as Excel does
         private object Read(Func<IXLCell, object> read)
@@ -209,7 +184,6 @@ namespace Microsoft.Office.Interop.Excel
                     }
                 }
             }
-            Sheet.Book.Dirty();
         }
 
         public object HasFormula
@@ -238,50 +212,21 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public object Locked
-        {
-            get { return FirstCell.Style.Protection.Locked; }
-            set { foreach (Area a in List) XlRange(a).Style.Protection.Locked = Convert.ToBoolean(value); }
-        }
+        public object Locked { get { return FirstCell.Style.Protection.Locked; } }
 
-        public object NumberFormat
-        {
-            get { return FirstCell.Style.NumberFormat.Format; }
-            set { foreach (Area a in List) XlRange(a).Style.NumberFormat.Format = Convert.ToString(value, CultureInfo.InvariantCulture); }
-        }
-
-        /// <summary>The named style of the first cell ("Normal" when none was applied); setting a name or Style applies it.</summary>
+        /// <summary>Setting a style's name or Style applies its formats to the cells.</summary>
         public object Style
         {
-            get
-            {
-                string name;
-                Sheet.CellStyles.TryGetValue(Tuple.Create(First.R1, First.C1), out name);
-                return Sheet.Book.StylesObject.Find(name ?? "Normal");
-            }
             set
             {
                 StyleObject style = value as StyleObject ?? Sheet.Book.StylesObject.Get(Convert.ToString(value));
-                foreach (Area a in List)
-                {
-                    style.ApplyTo(XlRange(a).Style);
-                    if (a.Cells <= 1 << 16)
-                    {
-                        for (int r = a.R1; r <= a.R2; r++)
-                            for (int c = a.C1; c <= a.C2; c++)
-                                Sheet.CellStyles[Tuple.Create(r, c)] = style.Name;
-                    }
-                }
+                foreach (Area a in List) style.ApplyTo(XlRange(a).Style);
             }
         }
 
         // ---- merged cells ----
 
-        public object MergeCells
-        {
-            get { return FirstCell.IsMerged(); }
-            set { if (Convert.ToBoolean(value)) Merge(null); else UnMerge(); }
-        }
+        public object MergeCells { get { return FirstCell.IsMerged(); } }
 
         public Range MergeArea
         {
@@ -295,12 +240,6 @@ namespace Microsoft.Office.Interop.Excel
         public object Merge(object Across)
         {
             foreach (Area a in List) XlRange(a).Merge();
-            return null;
-        }
-
-        public object UnMerge()
-        {
-            foreach (Area a in List) XlRange(a).Unmerge();
             return null;
         }
 
@@ -338,7 +277,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range get_Offset(object RowOffset, object ColumnOffset)
         {
-            int dr = IsMissing(RowOffset) ? 0 : Convert.ToInt32(RowOffset), dc = IsMissing(ColumnOffset) ? 0 : Convert.ToInt32(ColumnOffset);
+            int dr = Convert.ToInt32(RowOffset), dc = Convert.ToInt32(ColumnOffset);
             foreach (Area a in List)
             {
                 if (a.R1 + dr < 1 || a.R2 + dr > Area.MaxRow || a.C1 + dc < 1 || a.C2 + dc > Area.MaxColumn)
@@ -346,39 +285,32 @@ namespace Microsoft.Office.Interop.Excel
                     throw ComErrors.Exception(ComErrors.Failed, "Application-defined or object-defined error");
                 }
             }
-            return Map(a => new Area(a.R1 + dr, a.C1 + dc, a.R2 + dr, a.C2 + dc));
+            return new RangeObject(Sheet, m_kind, List.Select(a => new Area(a.R1 + dr, a.C1 + dc, a.R2 + dr, a.C2 + dc)).ToArray());
         }
 
         public Range get_Resize(object RowSize, object ColumnSize)
         {
             Area a = First;
-            int rows = IsMissing(RowSize) ? a.Rows : Convert.ToInt32(RowSize), cols = IsMissing(ColumnSize) ? a.Columns : Convert.ToInt32(ColumnSize);
+            int rows = Convert.ToInt32(RowSize), cols = Convert.ToInt32(ColumnSize);
             return new RangeObject(Sheet, m_kind, new Area(a.R1, a.C1, a.R1 + rows - 1, a.C1 + cols - 1));
         }
 
         public string get_Address(object RowAbsolute, object ColumnAbsolute, XlReferenceStyle ReferenceStyle, object External, object RelativeTo)
         {
-            bool absRow = IsMissing(RowAbsolute) || Convert.ToBoolean(RowAbsolute);
-            bool absCol = IsMissing(ColumnAbsolute) || Convert.ToBoolean(ColumnAbsolute);
-            string address = string.Join(",", List.Select(a => a.ToA1(absRow, absCol)));
-            if (!IsMissing(External) && Convert.ToBoolean(External))
-            {
-                string quoted = Area.QuoteSheet(Sheet.Book.Name + Sheet.Name);
-                address = (quoted[0] == '\'' ? "'[" + Sheet.Book.Name.Replace("'", "''") + "]" + quoted.Substring(1 + Sheet.Book.Name.Replace("'", "''").Length)
-                    : "[" + Sheet.Book.Name + "]" + Sheet.Name) + "!" + address;
-            }
-            return address;
+            bool absRow = Convert.ToBoolean(RowAbsolute), absCol = Convert.ToBoolean(ColumnAbsolute);
+            return string.Join(",", List.Select(a => a.ToA1(absRow, absCol)));
         }
 
         public Range SpecialCells(XlCellType Type, object Value)
         {
-            var found = new List<Area>();
-            foreach (IXLCell c in EachCellUsed())
+            if (Type != XlCellType.xlCellTypeConstants)
             {
-                bool take = Type == XlCellType.xlCellTypeConstants ? !c.HasFormula
-                    : Type == XlCellType.xlCellTypeFormulas ? c.HasFormula
-                    : throw new NotSupportedException("SpecialCells " + Type);
-                if (take) found.Add(new Area(c.Address.RowNumber, c.Address.ColumnNumber, c.Address.RowNumber, c.Address.ColumnNumber));
+                throw new NotSupportedException("SpecialCells " + Type);
+            }
+            var found = new List<Area>();
+            foreach (IXLCell c in EachCellUsed().Where(c => !c.HasFormula))
+            {
+                found.Add(new Area(c.Address.RowNumber, c.Address.ColumnNumber, c.Address.RowNumber, c.Address.ColumnNumber));
             }
             if (found.Count == 0)
             {
@@ -402,19 +334,13 @@ namespace Microsoft.Office.Interop.Excel
 
         public object Clear()
         {
-            foreach (Area a in List)
-            {
-                XlRange(a).Clear(XLClearOptions.All);
-                Sheet.ForgetStyles(a);
-            }
-            Sheet.Book.Dirty();
+            foreach (Area a in List) XlRange(a).Clear(XLClearOptions.All);
             return null;
         }
 
         public object ClearContents()
         {
             foreach (Area a in List) XlRange(a).Clear(XLClearOptions.Contents);
-            Sheet.Book.Dirty();
             return null;
         }
 
@@ -432,26 +358,10 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 else
                 {
-                    bool left = IsMissing(Shift) ? a.Rows > a.Columns : (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
+                    bool left = (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
                     XlRange(a).Delete(left ? XLShiftDeletedCells.ShiftCellsLeft : XLShiftDeletedCells.ShiftCellsUp);
                 }
-                Sheet.ForgetStyles(a);
             }
-            Sheet.Book.Dirty();
-            return null;
-        }
-
-        public object Select()
-        {
-            Xl.SelectedRanges.RemoveAll();
-            foreach (Area a in List) Xl.SelectedRanges.Add(XlRange(a));
-            return Activate();
-        }
-
-        public object Activate()
-        {
-            Sheet.Activate();
-            Xl.ActiveCell = FirstCell;
             return null;
         }
 
@@ -460,19 +370,26 @@ namespace Microsoft.Office.Interop.Excel
             return this;
         }
 
-        string Characters.Text
+        string Characters.Text { get { return Convert.ToString(Text, CultureInfo.CurrentCulture); } }
+
+        /// <summary>The areas of a range, each a range of its own (enumerating the range itself gives its cells).</summary>
+        private sealed class AreasObject : Areas
         {
-            get { return Convert.ToString(Text, CultureInfo.CurrentCulture); }
-            set { Value2 = value; }
+            private readonly RangeObject m_range;
+
+            internal AreasObject(RangeObject range)
+            {
+                m_range = range;
+            }
+
+            public int Count { get { return m_range.List.Length; } }
+            public Range this[int Index] { get { return new RangeObject(m_range.Sheet, RangeKind.Cells, m_range.List[Index - 1]); } }
+
+            public IEnumerator GetEnumerator()
+            {
+                return m_range.List.Select(a => new RangeObject(m_range.Sheet, RangeKind.Cells, a)).ToList().GetEnumerator();
+            }
         }
-
-        int Characters.Count { get { return ((Characters)this).Text.Length; } }
-
-        // ---- Areas ----
-
-        int Areas.Count { get { return List.Length; } }
-        Range Areas.this[int Index] { get { return ((Areas)this).Item(Index); } }
-        Range Areas.Item(int Index) { return new RangeObject(Sheet, RangeKind.Cells, List[Index - 1]); }
 
         // ---- Errors: the error checks Excel's green triangles show ----
 
@@ -497,7 +414,6 @@ namespace Microsoft.Office.Interop.Excel
         private sealed class ErrorCheck : Error
         {
             public bool Value { get; set; }
-            public bool Ignore { get; set; }
         }
 
         /// <summary>Each cell, row or column (by the range's kind), as Excel's For Each gives them.</summary>

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using ClosedXML.Excel;
 
@@ -12,7 +11,6 @@ namespace Microsoft.Office.Interop.Excel
 {
     public interface Styles : IEnumerable
     {
-        int Count { get; }
         Style this[object Index] { get; }
         Style Add(string Name, object BasedOn);
     }
@@ -20,7 +18,6 @@ namespace Microsoft.Office.Interop.Excel
     public interface Style
     {
         string Name { get; }
-        bool BuiltIn { get; }
         Font Font { get; }
         Borders Borders { get; }
         Interior Interior { get; }
@@ -39,7 +36,6 @@ namespace Microsoft.Office.Interop.Excel
         bool IncludeAlignment { get; set; }
         bool IncludeNumber { get; set; }
         bool IncludeProtection { get; set; }
-        void Delete();
     }
 
     public interface Font
@@ -58,9 +54,8 @@ namespace Microsoft.Office.Interop.Excel
         object ColorIndex { get; set; }
     }
 
-    public interface Borders : IEnumerable
+    public interface Borders
     {
-        int Count { get; }
         Border this[XlBordersIndex Index] { get; }
     }
 
@@ -97,7 +92,7 @@ namespace Microsoft.Office.Interop.Excel
         ColorStops ColorStops { get; }
     }
 
-    public interface ColorStops : IEnumerable
+    public interface ColorStops
     {
         int Count { get; }
         ColorStop this[object Index] { get; }
@@ -138,9 +133,10 @@ namespace Microsoft.Office.Interop.Excel
             else { Index = 0; Bgr = Palette[i - 1]; }
         }
 
-        internal XLColor ToXl()
+        /// <summary>The RGB color, or the one given for automatic and none.</summary>
+        internal XLColor ToXl(XLColor unset)
         {
-            return Index != 0 ? XLColor.NoColor : XLColor.FromArgb(Bgr & 0xFF, (Bgr >> 8) & 0xFF, (Bgr >> 16) & 0xFF);
+            return Index != 0 ? unset : XLColor.FromArgb(Bgr & 0xFF, (Bgr >> 8) & 0xFF, (Bgr >> 16) & 0xFF);
         }
 
         internal ColorValue Copy()
@@ -177,14 +173,7 @@ namespace Microsoft.Office.Interop.Excel
 
     internal sealed class StylesObject : Styles
     {
-        private readonly WorkbookObject m_book;
-        internal readonly List<StyleObject> List = new List<StyleObject>();
-
-        internal StylesObject(WorkbookObject book)
-        {
-            m_book = book;
-            List.Add(new StyleObject(book, "Normal", true));
-        }
+        internal readonly List<StyleObject> List = new List<StyleObject> { new StyleObject("Normal", true) };
 
         /// <summary>Takes the named styles read from the file (Normal is the stand-in's own).</summary>
         internal void Load(IEnumerable<StyleObject> styles)
@@ -195,45 +184,34 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public int Count { get { return List.Count; } }
-
         internal StyleObject Find(string name)
         {
             return List.FirstOrDefault(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>By name or 1-based position; COMException DISP_E_BADINDEX when there is none.</summary>
-        public Style this[object Index] { get { return Get(Index); } }
+        /// <summary>By name; COMException DISP_E_BADINDEX when there is none.</summary>
+        public Style this[object Index] { get { return Get((string)Index); } }
 
-        internal StyleObject Get(object index)
+        internal StyleObject Get(string name)
         {
-            StyleObject s = index is string ? Find((string)index)
-                : List.ElementAtOrDefault(Convert.ToInt32(index, CultureInfo.InvariantCulture) - 1);
+            StyleObject s = Find(name);
             if (s == null)
             {
-                throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+                throw ComErrors.NoItem();
             }
             return s;
         }
 
-        /// <summary>A new style like Normal (or BasedOn, a range whose style it copies); a name in use is an error, as in Excel.</summary>
+        /// <summary>A new style like Normal (the suite passes no BasedOn); a name in use is an error, as in Excel.</summary>
         public Style Add(string Name, object BasedOn)
         {
             if (Find(Name) != null)
             {
                 throw ComErrors.Exception(ComErrors.Failed, "Add method of Styles class failed");
             }
-            var basedOn = BasedOn is Range ? (StyleObject)((Range)BasedOn).Style : List[0];
-            StyleObject style = basedOn.Copy(Name);
+            StyleObject style = List[0].Copy(Name);
             List.Add(style);
-            m_book.Dirty();
             return style;
-        }
-
-        internal void Remove(StyleObject style)
-        {
-            List.Remove(style);
-            m_book.Dirty();
         }
 
         public IEnumerator GetEnumerator()
@@ -244,7 +222,6 @@ namespace Microsoft.Office.Interop.Excel
 
     internal sealed class StyleObject : Style, Font, Borders, Interior
     {
-        private readonly WorkbookObject m_book;
         private string m_name;
         private bool m_builtIn;
 
@@ -278,25 +255,16 @@ namespace Microsoft.Office.Interop.Excel
         public bool IncludeNumber { get; set; } = true;
         public bool IncludeProtection { get; set; } = true;
 
-        internal StyleObject(WorkbookObject book, string name, bool builtIn)
+        internal StyleObject(string name, bool builtIn)
         {
-            m_book = book; m_name = name; m_builtIn = builtIn;
+            m_name = name; m_builtIn = builtIn;
         }
 
         public string Name { get { return m_name; } }
-        public bool BuiltIn { get { return m_builtIn; } }
+        internal bool BuiltIn { get { return m_builtIn; } }
         public Font Font { get { return this; } }
         public Borders Borders { get { return this; } }
         public Interior Interior { get { return this; } }
-
-        public void Delete()
-        {
-            if (m_builtIn)
-            {
-                throw ComErrors.Exception(ComErrors.Failed, "Delete method of Style class failed");
-            }
-            m_book.StylesObject.Remove(this);
-        }
 
         internal StyleObject Copy(string name)
         {
@@ -325,29 +293,18 @@ namespace Microsoft.Office.Interop.Excel
         object Font.Color { get { return FontColor.Color; } set { FontColor.SetColor(value); } }
         object Font.ColorIndex { get { return FontColor.ColorIndex; } set { FontColor.SetColorIndex(value); } }
 
-        // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonals) and Excel's xlEdge* 7-10 ----
-        int Borders.Count { get { return Edges.Length; } }
-
+        // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonal down, diagonal up) ----
         Border Borders.this[XlBordersIndex Index]
         {
             get
             {
-                switch ((int)Index)
+                int i = (int)Index;
+                if (i < 1 || i > Edges.Length)
                 {
-                    case 1: case 7: return Edges[0];
-                    case 2: case 10: return Edges[1];
-                    case 3: case 8: return Edges[2];
-                    case 4: case 9: return Edges[3];
-                    case 5: return Edges[4];
-                    case 6: return Edges[5];
-                    default: throw ComErrors.Exception(ComErrors.Failed, "Unable to get the Item property of the Borders class");
+                    throw ComErrors.Exception(ComErrors.Failed, "Unable to get the Item property of the Borders class");
                 }
+                return Edges[i - 1];
             }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return Edges.GetEnumerator();
         }
 
         // ---- Interior ----
@@ -406,7 +363,7 @@ namespace Microsoft.Office.Interop.Excel
                 s.Font.Underline = Parse<XLFontUnderlineValues>(StyleNames.Underline(Underline));
                 s.Font.VerticalAlignment = Superscript ? XLFontVerticalTextAlignmentValues.Superscript
                     : Subscript ? XLFontVerticalTextAlignmentValues.Subscript : XLFontVerticalTextAlignmentValues.Baseline;
-                s.Font.FontColor = FontColor.Index != 0 ? XLColor.FromIndex(64) : FontColor.ToXl();
+                s.Font.FontColor = FontColor.ToXl(XLColor.FromIndex(64));
             }
             if (IncludeAlignment)
             {
@@ -434,8 +391,8 @@ namespace Microsoft.Office.Interop.Excel
                 s.Fill.PatternType = Parse<XLFillPatternValues>(pattern);
                 if (pattern != "none")
                 {
-                    s.Fill.PatternColor = PatternColorValue.Index != 0 ? XLColor.FromIndex(64) : PatternColorValue.ToXl();
-                    s.Fill.BackgroundColor = FillColor.ToXl();
+                    s.Fill.PatternColor = PatternColorValue.ToXl(XLColor.FromIndex(64));
+                    s.Fill.BackgroundColor = FillColor.ToXl(XLColor.NoColor);
                 }
             }
             if (IncludeNumber)
@@ -452,7 +409,7 @@ namespace Microsoft.Office.Interop.Excel
         private static void SetEdge(BorderObject edge, Action<XLBorderStyleValues> style, Action<XLColor> color)
         {
             style(Parse<XLBorderStyleValues>(edge.Style ?? "none"));
-            if (edge.Style != null) color(edge.ColorValue.Index != 0 ? XLColor.FromIndex(64) : edge.ColorValue.ToXl());
+            if (edge.Style != null) color(edge.ColorValue.ToXl(XLColor.FromIndex(64)));
         }
 
         private static T Parse<T>(string name)
@@ -523,11 +480,6 @@ namespace Microsoft.Office.Interop.Excel
         public void Clear()
         {
             Stops.Clear();
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return Stops.ToList().GetEnumerator();
         }
 
         internal GradientObject Copy()

@@ -1,7 +1,6 @@
 // Stand-in for the spreadsheet host (Excel): Workbook, its events and its workbook-level Names,
 // over a ClosedXML workbook that is opened from and saved to an .xlsx file (see XlsxFile.cs).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -9,13 +8,11 @@ using ClosedXML.Excel;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public delegate void WorkbookEvents_BeforeCloseEventHandler(ref bool Cancel);
     public delegate void WorkbookEvents_BeforeSaveEventHandler(bool SaveAsUI, ref bool Cancel);
     public delegate void WorkbookEvents_AfterSaveEventHandler(bool Success);
 
     public interface WorkbookEvents_Event
     {
-        event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
         event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
         event WorkbookEvents_AfterSaveEventHandler AfterSave;
     }
@@ -25,19 +22,15 @@ namespace Microsoft.Office.Interop.Excel
         Application Application { get; }
         string Name { get; }
         string FullName { get; }
-        string Path { get; }
         bool ReadOnly { get; }
         XlFileFormat FileFormat { get; }
-        bool Final { get; set; }
-        bool Saved { get; set; }
+        bool Final { get; }
         object ActiveSheet { get; }
         Sheets Worksheets { get; }
-        Sheets Sheets { get; }
         Styles Styles { get; }
         Names Names { get; }
         object CustomDocumentProperties { get; }
         Microsoft.Vbe.Interop.VBProject VBProject { get; }
-        void Activate();
         void Save();
         void SaveAs(object Filename);
         void SaveCopyAs(object Filename);
@@ -48,9 +41,8 @@ namespace Microsoft.Office.Interop.Excel
     {
     }
 
-    public interface Names : IEnumerable
+    public interface Names
     {
-        int Count { get; }
         Name Item(object Index, object IndexLocal, object RefersTo);
         Name Add(object Name, object RefersTo, object Visible, object MacroType, object ShortcutKey, object Category,
             object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local);
@@ -58,10 +50,7 @@ namespace Microsoft.Office.Interop.Excel
 
     public interface Name
     {
-        string Name { get; set; }
-        object RefersTo { get; set; }
         Range RefersToRange { get; }
-        bool Visible { get; set; }
         void Delete();
     }
 
@@ -77,7 +66,6 @@ namespace Microsoft.Office.Interop.Excel
         internal WorksheetObject ActiveSheetObject;
         private Microsoft.Office.Core.DocumentPropertiesObject m_properties;
 
-        public event WorkbookEvents_BeforeCloseEventHandler BeforeClose;
         public event WorkbookEvents_BeforeSaveEventHandler BeforeSave;
         public event WorkbookEvents_AfterSaveEventHandler AfterSave;
 
@@ -86,8 +74,8 @@ namespace Microsoft.Office.Interop.Excel
         {
             App = app; m_name = name; m_path = path; m_readOnly = readOnly;
             var extras = new XlsxFile.Extras();
-            Xl = path == null ? new XLWorkbook() : XlsxFile.Load(this, path, extras);
-            StylesObject = new StylesObject(this);
+            Xl = path == null ? new XLWorkbook() : XlsxFile.Load(path, extras);
+            StylesObject = new StylesObject();
             NamesObject = new NamesObject(this);
             if (path == null)
             {
@@ -102,7 +90,6 @@ namespace Microsoft.Office.Interop.Excel
             StylesObject.Load(extras.Styles);
             ActiveSheetObject = Sheets.FirstOrDefault(s => s.Xl.TabActive && s.Xl.Visibility == XLWorksheetVisibility.Visible)
                 ?? Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
-            Saved = true;
         }
 
         internal List<WorksheetObject> Sheets
@@ -129,25 +116,31 @@ namespace Microsoft.Office.Interop.Excel
             IXLWorksheet ws = Xl.Worksheets.Add("Sheet" + i, position);
             var sheet = new WorksheetObject(this, ws, NewCodeName());
             m_sheets[ws] = sheet;
-            Dirty();
             return sheet;
         }
 
         internal void DeleteSheet(WorksheetObject sheet)
         {
-            if (Sheets.Count(s => s != sheet && s.Xl.Visibility == XLWorksheetVisibility.Visible) == 0)
-            {
-                throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
-            }
+            WorksheetObject other = OtherVisibleSheet(sheet);
             string name = sheet.Name;
             Xl.Worksheets.Delete(name);
             m_sheets.Remove(sheet.Xl);
             BreakReferences(name);
             if (ActiveSheetObject == sheet)
             {
-                ActiveSheetObject = Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+                ActiveSheetObject = other;
             }
-            Dirty();
+        }
+
+        /// <summary>The first visible sheet besides the one given; COMException when there is none, as a workbook keeps one visible.</summary>
+        internal WorksheetObject OtherVisibleSheet(WorksheetObject sheet)
+        {
+            WorksheetObject other = Sheets.FirstOrDefault(s => s != sheet && s.Xl.Visibility == XLWorksheetVisibility.Visible);
+            if (other == null)
+            {
+                throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
+            }
+            return other;
         }
 
         /// <summary>Formulas and names that pointed into a deleted sheet point to #REF! instead, as in Excel.</summary>
@@ -168,29 +161,17 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        internal void ForgetPath()
-        {
-            m_path = null;
-        }
-
-        internal void Dirty()
-        {
-            Saved = false;
-        }
-
         public Application Application { get { return App; } }
         public string Name { get { return m_name; } }
         public string FullName { get { return m_path ?? m_name; } }
-        public string Path { get { return m_path == null ? string.Empty : System.IO.Path.GetDirectoryName(m_path); } }
         public bool ReadOnly { get { return m_readOnly; } }
-        public bool Saved { get; set; }
 
         /// <summary>The stand-in writes every workbook as an Open XML workbook; one named .xlsm is macro-enabled.</summary>
         public XlFileFormat FileFormat
         {
             get
             {
-                return string.Equals(System.IO.Path.GetExtension(m_name), ".xlsm", StringComparison.OrdinalIgnoreCase)
+                return string.Equals(Path.GetExtension(m_name), ".xlsm", StringComparison.OrdinalIgnoreCase)
                     ? XlFileFormat.xlOpenXMLWorkbookMacroEnabled : XlFileFormat.xlOpenXMLWorkbook;
             }
         }
@@ -203,17 +184,10 @@ namespace Microsoft.Office.Interop.Excel
                 IXLCustomProperty p = Xl.CustomProperties.FirstOrDefault(x => x.Name == "_MarkAsFinal");
                 return p != null && p.Value is bool && (bool)p.Value;
             }
-            set
-            {
-                if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
-                if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
-                Dirty();
-            }
         }
 
         public object ActiveSheet { get { return ActiveSheetObject; } }
         public Sheets Worksheets { get { return new SheetsObject(this); } }
-        Sheets _Workbook.Sheets { get { return new SheetsObject(this); } }
         public Styles Styles { get { return StylesObject; } }
         public Names Names { get { return NamesObject; } }
 
@@ -231,18 +205,17 @@ namespace Microsoft.Office.Interop.Excel
 
         public void Save()
         {
-            SaveAs(m_path ?? System.IO.Path.Combine(Environment.CurrentDirectory, m_name + ".xlsx"));
+            SaveAs(m_path ?? Path.Combine(Environment.CurrentDirectory, m_name + ".xlsx"));
         }
 
         /// <summary>Writes the file and takes its name, raising BeforeSave (which may cancel) and AfterSave.</summary>
         public void SaveAs(object Filename)
         {
-            string path = System.IO.Path.GetFullPath((string)Filename);
+            string path = Path.GetFullPath((string)Filename);
             bool cancel = false;
             if (App.EnableEvents)
             {
                 BeforeSave?.Invoke(path != m_path, ref cancel);
-                App.OnWorkbookBeforeSave(this, path != m_path, ref cancel);
             }
             if (cancel)
             {
@@ -253,8 +226,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 XlsxFile.Save(this, path);
                 m_path = path;
-                m_name = System.IO.Path.GetFileName(path);
-                Saved = true;
+                m_name = Path.GetFileName(path);
                 success = true;
             }
             finally
@@ -262,7 +234,6 @@ namespace Microsoft.Office.Interop.Excel
                 if (App.EnableEvents)
                 {
                     AfterSave?.Invoke(success);
-                    App.OnWorkbookAfterSave(this, success);
                 }
             }
         }
@@ -270,7 +241,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Writes a copy to the file; the workbook keeps its own name and raises no event.</summary>
         public void SaveCopyAs(object Filename)
         {
-            XlsxFile.Save(this, System.IO.Path.GetFullPath((string)Filename));
+            XlsxFile.Save(this, Path.GetFullPath((string)Filename));
         }
 
         /// <summary>Raises BeforeClose (which may cancel), saves when asked to, then leaves the application.</summary>
@@ -279,16 +250,15 @@ namespace Microsoft.Office.Interop.Excel
             bool cancel = false;
             if (App.EnableEvents)
             {
-                BeforeClose?.Invoke(ref cancel);
                 App.OnWorkbookBeforeClose(this, ref cancel);
             }
             if (cancel)
             {
                 return;
             }
-            if (!RangeObject.IsMissing(SaveChanges) && (bool)SaveChanges)
+            if ((bool)SaveChanges)
             {
-                if (RangeObject.IsMissing(Filename)) Save(); else SaveAs(Filename);
+                Save();
             }
             App.RemoveWorkbook(this);
             Xl.Dispose();
@@ -309,22 +279,15 @@ namespace Microsoft.Office.Interop.Excel
             m_book = book;
         }
 
-        public int Count { get { return m_book.Xl.DefinedNames.Count(); } }
-
         /// <summary>The workbook-level name (any case); COMException DISP_E_BADINDEX when there is none.</summary>
         public Name Item(object Index, object IndexLocal, object RefersTo)
         {
             IXLDefinedName name;
-            if (Index is string && m_book.Xl.DefinedNames.TryGetValue((string)Index, out name))
+            if (m_book.Xl.DefinedNames.TryGetValue((string)Index, out name))
             {
                 return new NameObject(m_book, name);
             }
-            if (!(Index is string) && !RangeObject.IsMissing(Index))
-            {
-                int i = Convert.ToInt32(Index);
-                if (i >= 1 && i <= Count) return new NameObject(m_book, m_book.Xl.DefinedNames.ElementAt(i - 1));
-            }
-            throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+            throw ComErrors.NoItem();
         }
 
         /// <summary>Adds the name, or points an existing one at the new reference, as Excel does.</summary>
@@ -341,8 +304,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 defined = m_book.Xl.DefinedNames.Add(name, refersTo);
             }
-            defined.Visible = RangeObject.IsMissing(Visible) || Convert.ToBoolean(Visible);
-            m_book.Dirty();
+            defined.Visible = Convert.ToBoolean(Visible);
             return new NameObject(m_book, defined);
         }
 
@@ -351,11 +313,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             IXLDefinedName defined;
             return m_book.Xl.DefinedNames.TryGetValue(name, out defined) ? NameObject.ToRange(m_book, defined.RefersTo) : null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_book.Xl.DefinedNames.Select(n => (Name)new NameObject(m_book, n)).ToList().GetEnumerator();
         }
     }
 
@@ -367,18 +324,6 @@ namespace Microsoft.Office.Interop.Excel
         internal NameObject(WorkbookObject book, IXLDefinedName name)
         {
             m_book = book; m_name = name;
-        }
-
-        public string Name
-        {
-            get { return m_name.Name; }
-            set { throw new NotSupportedException("renaming a name"); }
-        }
-
-        public object RefersTo
-        {
-            get { return "=" + m_name.RefersTo; }
-            set { m_name.RefersTo = ((string)value).TrimStart('='); m_book.Dirty(); }
         }
 
         /// <summary>The range named by the reference; COMException when it names none (such as #REF!).</summary>
@@ -415,16 +360,9 @@ namespace Microsoft.Office.Interop.Excel
             return new RangeObject(sheet, RangeKind.Cells, areas.ToArray());
         }
 
-        public bool Visible
-        {
-            get { return m_name.Visible; }
-            set { m_name.Visible = value; m_book.Dirty(); }
-        }
-
         public void Delete()
         {
             m_book.Xl.DefinedNames.Delete(m_name.Name);
-            m_book.Dirty();
         }
     }
 }

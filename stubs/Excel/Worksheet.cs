@@ -21,12 +21,10 @@ namespace Microsoft.Office.Interop.Excel
         Range UsedRange { get; }
         Range Cells { get; }
         Range Rows { get; }
-        Range Columns { get; }
         RangeIndexer Range { get; }
         Range get_Range(object Cell1, object Cell2 = null);
         void Delete();
         void Activate();
-        void Select(object Replace);
     }
 
     public interface Worksheet : _Worksheet
@@ -63,8 +61,6 @@ namespace Microsoft.Office.Interop.Excel
         internal readonly WorkbookObject Book;
         internal readonly IXLWorksheet Xl;
         internal string Code;
-        /// <summary>The named style applied to each cell, by (row, column).</summary>
-        internal readonly Dictionary<Tuple<int, int>, string> CellStyles = new Dictionary<Tuple<int, int>, string>();
 
         internal WorksheetObject(WorkbookObject book, IXLWorksheet xl, string codeName)
         {
@@ -85,7 +81,6 @@ namespace Microsoft.Office.Interop.Excel
                 }
                 try { Xl.Name = value; }
                 catch (ArgumentException e) { throw ComErrors.Exception(ComErrors.Failed, e.Message); }
-                Book.Dirty();
             }
         }
 
@@ -101,17 +96,13 @@ namespace Microsoft.Office.Interop.Excel
             }
             set
             {
-                if (value != XlSheetVisibility.xlSheetVisible && Book.Sheets.Count(s => s != this && s.Xl.Visibility == XLWorksheetVisibility.Visible) == 0)
-                {
-                    throw ComErrors.Exception(ComErrors.Failed, "A workbook must contain at least one visible worksheet.");
-                }
+                WorksheetObject other = value == XlSheetVisibility.xlSheetVisible ? null : Book.OtherVisibleSheet(this);
                 Xl.Visibility = value == XlSheetVisibility.xlSheetVisible ? XLWorksheetVisibility.Visible
                     : value == XlSheetVisibility.xlSheetHidden ? XLWorksheetVisibility.Hidden : XLWorksheetVisibility.VeryHidden;
-                if (value != XlSheetVisibility.xlSheetVisible && Book.ActiveSheetObject == this)
+                if (other != null && Book.ActiveSheetObject == this)
                 {
-                    Book.ActiveSheetObject = Book.Sheets.First(s => s.Xl.Visibility == XLWorksheetVisibility.Visible);
+                    Book.ActiveSheetObject = other;
                 }
-                Book.Dirty();
             }
         }
 
@@ -126,7 +117,6 @@ namespace Microsoft.Office.Interop.Excel
                 if (!value && Xl.AutoFilter.IsEnabled)
                 {
                     Xl.AutoFilter.Clear();
-                    Book.Dirty();
                 }
             }
         }
@@ -143,7 +133,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range Cells { get { return new RangeObject(this, RangeKind.Cells, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
         public Range Rows { get { return new RangeObject(this, RangeKind.Rows, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
-        public Range Columns { get { return new RangeObject(this, RangeKind.Columns, new Area(1, 1, Area.MaxRow, Area.MaxColumn)); } }
         public RangeIndexer Range { get { return new RangeIndexer(this); } }
 
         internal Range Cell(int row, int column)
@@ -236,14 +225,6 @@ namespace Microsoft.Office.Interop.Excel
             return blocks.OrderBy(a => a.R1).ThenBy(a => a.C1).ToArray();
         }
 
-        internal void ForgetStyles(Area a)
-        {
-            foreach (var key in CellStyles.Keys.Where(k => k.Item1 >= a.R1 && k.Item1 <= a.R2 && k.Item2 >= a.C1 && k.Item2 <= a.C2).ToList())
-            {
-                CellStyles.Remove(key);
-            }
-        }
-
         public void Delete()
         {
             Book.DeleteSheet(this);
@@ -253,11 +234,6 @@ namespace Microsoft.Office.Interop.Excel
         {
             Book.Activate();
             Book.ActiveSheetObject = this;
-        }
-
-        public void Select(object Replace)
-        {
-            Activate();
         }
 
         public override string ToString()
@@ -295,24 +271,16 @@ namespace Microsoft.Office.Interop.Excel
             }
             if (sheet == null)
             {
-                throw ComErrors.Exception(ComErrors.BadIndex, "Invalid index. (Exception from HRESULT: 0x8002000B (DISP_E_BADINDEX))");
+                throw ComErrors.NoItem();
             }
             return sheet;
         }
 
-        /// <summary>Adds Count new sheets before Before, after After, or before the active sheet; the last one added becomes active.</summary>
+        /// <summary>Adds a new sheet after After, or before the active sheet (the suite adds one at a time); it becomes active.</summary>
         public object Add(object Before, object After, object Count, object Type)
         {
-            int n = RangeObject.IsMissing(Count) ? 1 : Convert.ToInt32(Count);
-            int position;
-            if (!RangeObject.IsMissing(Before)) position = ((WorksheetObject)Before).Index;
-            else if (!RangeObject.IsMissing(After)) position = ((WorksheetObject)After).Index + 1;
-            else position = m_book.ActiveSheetObject == null ? 1 : m_book.ActiveSheetObject.Index;
-            WorksheetObject added = null;
-            for (int i = 0; i < n; i++)
-            {
-                added = m_book.AddSheet(position + i);
-            }
+            int position = RangeObject.IsMissing(After) ? m_book.ActiveSheetObject.Index : ((WorksheetObject)After).Index + 1;
+            WorksheetObject added = m_book.AddSheet(position);
             added.Activate();
             return added;
         }
