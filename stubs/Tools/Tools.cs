@@ -1,6 +1,6 @@
 // Stand-in for the spreadsheet host's add-in runtime (VSTO: Microsoft.Office.Tools,
 // Microsoft.Office.Tools.Excel, Microsoft.Office.Tools.Ribbon, Microsoft.VisualStudio.Tools.Applications):
-// the ribbon types the add-in derives from, the factory of the host items of workbooks and
+// the add-in and ribbon base types the add-in derives from, the factory of the host items of workbooks and
 // worksheets, the task pane collection's type and a document's customization.
 using System;
 using System.Collections;
@@ -14,6 +14,48 @@ namespace Microsoft.Office.Tools
     /// <summary>The add-in's task panes; the suite only names the type.</summary>
     public interface CustomTaskPaneCollection
     {
+    }
+
+    /// <summary>
+    /// An Excel add-in as the runtime starts it (Initialize, FinishInitialization, then OnShutdown);
+    /// the add-in's generated part derives from it.
+    /// </summary>
+    public abstract class AddInBase
+    {
+        private readonly IServiceProvider m_services;
+
+        protected AddInBase(Microsoft.Office.Tools.Excel.ApplicationFactory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
+        {
+            m_services = serviceProvider;
+        }
+
+        public event EventHandler Startup;
+        public event EventHandler Shutdown;
+
+        protected virtual void Initialize()
+        {
+        }
+
+        protected virtual void FinishInitialization()
+        {
+            Startup?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnShutdown()
+        {
+            Shutdown?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual Ribbon.IRibbonExtension[] CreateRibbonObjects()
+        {
+            return new Ribbon.IRibbonExtension[0];
+        }
+
+        /// <summary>The host's object of the type asked for (the Excel Application).</summary>
+        protected T GetHostItem<T>(Type type, string cookie)
+        {
+            return (T)m_services.GetService(type);
+        }
     }
 }
 
