@@ -39,25 +39,37 @@ namespace Tests.HealthCheck
                 driver.SetEntryPoint(main);
                 driver.Save("HealthCheckChild.exe");
 
-                ProcessStartInfo start = new ProcessStartInfo("mono", "HealthCheckChild.exe " + bodyName + " \"" + (owner ?? typeof(HealthCheckTests)).AssemblyQualifiedName + "\"");
-                start.WorkingDirectory = dir;
-                start.UseShellExecute = false;
-                start.RedirectStandardOutput = true;
-                start.RedirectStandardError = true;
-                start.EnvironmentVariables["HOME"] = dir;
-                start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "machine");
-                start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
-                using (Process child = Process.Start(start))
-                {
-                    Task<string> error = child.StandardError.ReadToEndAsync();
-                    string output = child.StandardOutput.ReadToEnd();
-                    Assert.True(child.WaitForExit(120000), bodyName + " timed out");
-                    Assert.True(child.ExitCode == 0, output + error.Result);
-                }
+                string output;
+                int exitCode = Mono(dir, "HealthCheckChild.exe " + bodyName + " \"" + (owner ?? typeof(HealthCheckTests)).AssemblyQualifiedName + "\"", out output);
+                Assert.True(exitCode == 0, output);
             }
             finally
             {
                 Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs mono with the arguments in the folder, on a HOME and a machine registry of the
+        /// folder's own; returns the exit code, and the console output and errors.
+        /// </summary>
+        internal static int Mono(string dir, string arguments, out string output)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", arguments);
+            start.WorkingDirectory = dir;
+            start.UseShellExecute = false;
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            start.EnvironmentVariables["HOME"] = dir;
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "machine");
+            start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+            using (Process child = Process.Start(start))
+            {
+                Task<string> error = child.StandardError.ReadToEndAsync();
+                output = child.StandardOutput.ReadToEnd();
+                Assert.True(child.WaitForExit(120000), arguments + " timed out");
+                output += error.Result;
+                return child.ExitCode;
             }
         }
 

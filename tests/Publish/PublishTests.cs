@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Threading.Tasks;
 using Microsoft.Office.Interop.Excel;
 using Microsoft.Win32;
 using oracle.adf.client.windows.excel.common;
@@ -145,22 +143,7 @@ namespace Tests.Publish
         /// <summary>Runs PublishTool.exe as the README does; returns its exit code and console.</summary>
         private static int RunTool(string dir, out string console, params string[] args)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono",
-                Quote(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PublishTool.exe")) + " " + string.Join(" ", args.Select(Quote)));
-            start.WorkingDirectory = dir;
-            start.UseShellExecute = false;
-            start.RedirectStandardOutput = true;
-            start.RedirectStandardError = true;
-            start.EnvironmentVariables["HOME"] = dir;
-            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(dir, "machine");
-            using (Process child = Process.Start(start))
-            {
-                Task<string> error = child.StandardError.ReadToEndAsync();
-                console = child.StandardOutput.ReadToEnd();
-                Assert.True(child.WaitForExit(120000), "PublishTool timed out");
-                console += error.Result;
-                return child.ExitCode;
-            }
+            return Child.Mono(dir, Quote(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PublishTool.exe")) + " " + string.Join(" ", args.Select(Quote)), out console);
         }
 
         private static string Quote(string arg)

@@ -25,8 +25,8 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
         }
     }
 
-    /// <summary>An expression as its text: typed text becomes a new expression of TargetType.</summary>
-    internal abstract class BaseExpressionConverter : CompDefStringConverter
+    /// <summary>A definition as its text: typed text becomes a new definition of TargetType.</summary>
+    internal abstract class TextCompDefConverter : CompDefStringConverter
     {
         protected abstract Type TargetType { get; }
 
@@ -42,32 +42,29 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
             {
                 return base.ConvertFrom(context, culture, value);
             }
-            ExpressionBase expression = (ExpressionBase)Activator.CreateInstance(TargetType);
-            expression.Value = text;
-            return expression;
+            object definition = Activator.CreateInstance(TargetType);
+            SetText(definition, text);
+            return definition;
+        }
+
+        protected abstract void SetText(object definition, string text);
+    }
+
+    /// <summary>An expression as its text.</summary>
+    internal abstract class BaseExpressionConverter : TextCompDefConverter
+    {
+        protected override void SetText(object definition, string text)
+        {
+            ((ExpressionBase)definition).Value = text;
         }
     }
 
-    /// <summary>A binding id as its text: typed text becomes a new binding id of TargetType.</summary>
-    internal abstract class BindingIdConverter : CompDefStringConverter
+    /// <summary>A binding id as its text.</summary>
+    internal abstract class BindingIdConverter : TextCompDefConverter
     {
-        protected abstract Type TargetType { get; }
-
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
+        protected override void SetText(object definition, string text)
         {
-            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-        }
-
-        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
-        {
-            string text = value as string;
-            if (text == null)
-            {
-                return base.ConvertFrom(context, culture, value);
-            }
-            BindingID bindingId = (BindingID)Activator.CreateInstance(TargetType);
-            bindingId.ID = text;
-            return bindingId;
+            ((BindingID)definition).ID = text;
         }
     }
 
