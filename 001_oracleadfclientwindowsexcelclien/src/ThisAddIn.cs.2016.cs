@@ -21,10 +21,7 @@ using oracle.adf.client.windows.excel.common.res;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.ui;
 using oracle.adf.client.windows.excel.common.compdef.compatibility;
-using oracle.adf.client.windows.excel.common.beans.business;
 using oracle.adf.client.windows.excel.common.compdef;
-using oracle.adf.client.windows.excel.common.setup.business;
-using oracle.adf.client.windows.excel.common.setup;
 using oracle.adf.client.windows.excel.runtime.res;
 using oracle.adf.client.windows.excel.designtime;
 
@@ -42,8 +39,8 @@ namespace oracle.adf.client.windows.excel.client
         private WorkbookDesigner m_designer = null;
 
         private WorkbookStartupInfo m_startupInfo = null;
-        private Action m_enterTestModeCallback = null;
-        private Action m_exitTestModeCallback = null;
+        private System.Action m_enterTestModeCallback = null;
+        private System.Action m_exitTestModeCallback = null;
         private bool m_haveMarkedWorkbookIfNeeded = false;
 
         internal AdfdiWorkbook(ExcelWorkbook workbook)

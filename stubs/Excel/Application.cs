@@ -174,14 +174,18 @@ namespace Microsoft.Office.Interop.Excel
             return ranges;
         }
 
-        /// <summary>Closes every workbook without saving.</summary>
+        /// <summary>Closes every workbook without saving, then shuts the loaded add-ins down.</summary>
         public void Quit()
         {
             foreach (WorkbookObject wb in m_workbooks.ToList())
             {
                 wb.Close(false, Type.Missing, Type.Missing);
             }
+            Quitting?.Invoke();
         }
+
+        /// <summary>Raised when Excel quits, after its workbooks closed: the add-in runtime shuts the add-ins down.</summary>
+        internal event System.Action Quitting;
 
         // ---- Workbooks ----
 

@@ -24,13 +24,14 @@ namespace Microsoft.Office.Interop.Excel
         string FullName { get; }
         bool ReadOnly { get; }
         XlFileFormat FileFormat { get; }
-        bool Final { get; }
+        bool Final { get; set; }
         object ActiveSheet { get; }
         Sheets Worksheets { get; }
         Styles Styles { get; }
         Names Names { get; }
         object CustomDocumentProperties { get; }
         Microsoft.Vbe.Interop.VBProject VBProject { get; }
+        void Activate();
         void Save();
         void SaveAs(object Filename);
         void SaveCopyAs(object Filename);
@@ -183,6 +184,11 @@ namespace Microsoft.Office.Interop.Excel
             {
                 IXLCustomProperty p = Xl.CustomProperties.FirstOrDefault(x => x.Name == "_MarkAsFinal");
                 return p != null && p.Value is bool && (bool)p.Value;
+            }
+            set
+            {
+                if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
+                if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
             }
         }
 

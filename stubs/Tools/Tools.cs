@@ -32,29 +32,83 @@ namespace Microsoft.Office.Tools
         public event EventHandler Startup;
         public event EventHandler Shutdown;
 
-        protected virtual void Initialize()
+        protected internal virtual void Initialize()
         {
         }
 
-        protected virtual void FinishInitialization()
+        protected internal virtual void FinishInitialization()
         {
             Startup?.Invoke(this, EventArgs.Empty);
         }
 
-        protected virtual void OnShutdown()
+        protected internal virtual void OnShutdown()
         {
             Shutdown?.Invoke(this, EventArgs.Empty);
         }
 
-        protected virtual Ribbon.IRibbonExtension[] CreateRibbonObjects()
+        protected internal virtual Ribbon.IRibbonExtension[] CreateRibbonObjects()
         {
             return new Ribbon.IRibbonExtension[0];
+        }
+
+        /// <summary>The object a COM client gets from the add-in (COMAddIn.Object); none by default.</summary>
+        protected internal virtual object RequestComAddInAutomationService()
+        {
+            return null;
         }
 
         /// <summary>The host's object of the type asked for (the Excel Application).</summary>
         protected T GetHostItem<T>(Type type, string cookie)
         {
             return (T)m_services.GetService(type);
+        }
+    }
+
+    /// <summary>
+    /// The add-in runtime as Excel uses it: loads an add-in (constructs it with the factory and the host's
+    /// Application, Initialize, CreateRibbonObjects, FinishInitialization, then the ribbons' Load), hands a
+    /// COM client its automation object, and shuts it down (OnShutdown) when Excel quits.
+    /// </summary>
+    public sealed class AddInRuntime : IServiceProvider
+    {
+        private readonly XL.Application m_application;
+
+        private AddInRuntime(XL.Application application)
+        {
+            m_application = application;
+        }
+
+        public AddInBase AddIn { get; private set; }
+
+        public IList<Ribbon.RibbonBase> Ribbons { get; private set; }
+
+        public static AddInRuntime Load(Type addInType, XL.Application application)
+        {
+            var runtime = new AddInRuntime(application);
+            var factory = new Microsoft.Office.Tools.Excel.ApplicationFactoryObject();
+            AddInBase addIn = (AddInBase)Activator.CreateInstance(addInType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
+                null, new object[] { factory, runtime }, null);
+            runtime.AddIn = addIn;
+            addIn.Initialize();
+            runtime.Ribbons = addIn.CreateRibbonObjects().OfType<Ribbon.RibbonBase>().ToList();
+            addIn.FinishInitialization();
+            foreach (Ribbon.RibbonBase ribbon in runtime.Ribbons)
+            {
+                ribbon.OnLoad();
+            }
+            ((XL.ApplicationClass)application).Quitting += addIn.OnShutdown;
+            return runtime;
+        }
+
+        /// <summary>What a COM client gets as the add-in's Object.</summary>
+        public object GetAutomationObject()
+        {
+            return AddIn.RequestComAddInAutomationService();
+        }
+
+        public object GetService(Type serviceType)
+        {
+            return serviceType == typeof(XL.Application) ? m_application : null;
         }
     }
 }
@@ -81,8 +135,73 @@ namespace Microsoft.Office.Tools.Ribbon
         internal readonly List<IRibbonExtension> Ribbons = new List<IRibbonExtension>();
     }
 
+    public delegate void RibbonUIEventHandler(object sender, RibbonUIEventArgs e);
+
+    public delegate void RibbonControlEventHandler(object sender, RibbonControlEventArgs e);
+
+    public sealed class RibbonUIEventArgs : EventArgs
+    {
+    }
+
+    public sealed class RibbonControlEventArgs : EventArgs
+    {
+        internal RibbonControlEventArgs(RibbonControl control)
+        {
+            Control = control;
+        }
+
+        public RibbonControl Control { get; private set; }
+    }
+
+    /// <summary>The ribbon as Office shows it; ActivateTab selects a tab.</summary>
+    public interface IRibbonUI
+    {
+        void ActivateTab(string controlID);
+    }
+
+    internal sealed class RibbonUIObject : IRibbonUI
+    {
+        internal string ActiveTab;
+
+        public void ActivateTab(string controlID)
+        {
+            ActiveTab = controlID;
+        }
+    }
+
+    public abstract class RibbonControl
+    {
+        public string Name { get; set; }
+        public string Label { get; set; }
+        public bool Enabled { get; set; } = true;
+        public bool Visible { get; set; } = true;
+    }
+
+    public sealed class RibbonButton : RibbonControl
+    {
+        public event RibbonControlEventHandler Click;
+
+        /// <summary>A user's click, as Office delivers it: only on a visible, enabled button.</summary>
+        public void PerformClick()
+        {
+            if (!Visible || !Enabled)
+            {
+                throw new InvalidOperationException("The control " + Name + " is not visible and enabled.");
+            }
+            Click?.Invoke(this, new RibbonControlEventArgs(this));
+        }
+    }
+
+    /// <summary>A ribbon tab and the controls on it.</summary>
+    public sealed class RibbonTab : RibbonControl
+    {
+        public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
+    }
+
     public abstract class RibbonBase : IRibbonExtension
     {
+        private readonly RibbonUIObject m_ui = new RibbonUIObject();
+
         protected RibbonBase(RibbonFactory factory)
         {
             Factory = factory;
@@ -91,6 +210,20 @@ namespace Microsoft.Office.Tools.Ribbon
         }
 
         public RibbonFactory Factory { get; private set; }
+
+        public IList<RibbonTab> Tabs { get; } = new List<RibbonTab>();
+
+        public IRibbonUI RibbonUI { get { return m_ui; } }
+
+        /// <summary>The tab last activated (ActivateTab).</summary>
+        public string ActiveTab { get { return m_ui.ActiveTab; } }
+
+        public event RibbonUIEventHandler Load;
+
+        internal void OnLoad()
+        {
+            Load?.Invoke(this, new RibbonUIEventArgs());
+        }
     }
 
     public abstract class RibbonCollectionBase : RibbonReadOnlyCollection

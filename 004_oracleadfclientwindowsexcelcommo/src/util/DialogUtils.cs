@@ -4,6 +4,7 @@ using System.Threading;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 using Microsoft.Office.Core;
@@ -84,6 +85,26 @@ namespace oracle.adf.client.windows.excel.common.util
             // A null first list is allowed here, because DumpKVPList writes only the tab title and
             // no rows for it.
             LogAboutInfo(null, versions, properties);
+        }
+
+        /// <summary>
+        /// Displays the About dialog in its runtime form: the server info and branding items of the
+        /// AboutInfo on the About tab, then its versions and properties.
+        /// </summary>
+        public static void DisplayAboutBox(string title, AboutInfo info)
+        {
+            info.Log();
+            var aboutItems = new List<KeyValuePair<string, string>>();
+            foreach (AboutItem item in info.GetServerInfo().Concat(info.GetBrandingItems()))
+            {
+                aboutItems.Add(new KeyValuePair<string, string>(item.Label, item.Value));
+            }
+            using (AboutDialog about = new AboutDialog(title, aboutItems,
+                info.GetAllVersions().Select(i => new KeyValuePair<string, string>(i.Label, i.Value)).ToList(),
+                info.GetAllProperties().Select(i => new KeyValuePair<string, string>(i.Label, i.Value)).ToList()))
+            {
+                about.ShowDialog(ParentWindow.GetInstance);
+            }
         }
 
         public static void PopulateVersions(Assembly assy, Workbook workbook, 

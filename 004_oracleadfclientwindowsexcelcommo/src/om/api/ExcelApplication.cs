@@ -22,6 +22,19 @@ namespace oracle.adf.client.windows.excel.om.api
     }
 
     /// <summary>
+    /// Carries the cell of a cell event.
+    /// </summary>
+    public class RangeEventArgs : EventArgs
+    {
+        public RangeEventArgs(ExcelRange range)
+        {
+            Range = range;
+        }
+
+        public ExcelRange Range { get; private set; }
+    }
+
+    /// <summary>
     /// A COM add-in registered for Excel.
     /// </summary>
     public sealed class OfficeComAddin
@@ -63,8 +76,17 @@ namespace oracle.adf.client.windows.excel.om.api
             m_application = application;
             m_factory = factory;
             m_headless = headless;
-            m_application.WorkbookActivate += wb => WorkbookActivated?.Invoke(this, new WorkbookEventArgs(wb));
-            m_application.WorkbookDeactivate += wb => WorkbookDeactivated?.Invoke(this, new WorkbookEventArgs(wb));
+            // the workbook context follows the active workbook
+            m_application.WorkbookActivate += wb =>
+            {
+                WorkbookContext.Current = new WorkbookContext(wb);
+                WorkbookActivated?.Invoke(this, new WorkbookEventArgs(wb));
+            };
+            m_application.WorkbookDeactivate += wb =>
+            {
+                WorkbookDeactivated?.Invoke(this, new WorkbookEventArgs(wb));
+                if (WorkbookContext.Workbook == wb) WorkbookContext.Current = new WorkbookContext(null);
+            };
             m_application.WorkbookOpen += wb => WorkbookOpened?.Invoke(this, new WorkbookEventArgs(wb));
             m_application.WorkbookBeforeClose += (Excel.Workbook wb, ref bool cancel) =>
             {
@@ -114,6 +136,7 @@ namespace oracle.adf.client.windows.excel.om.api
         {
             s_instance = instance;
             ClientContext.Current = new ClientContext(instance.m_application);
+            WorkbookContext.Current = new WorkbookContext(instance.m_application.ActiveWorkbook);
             return instance;
         }
 
@@ -127,6 +150,20 @@ namespace oracle.adf.client.windows.excel.om.api
 
         /// <summary>Raised when control passes from Excel to the add-in.</summary>
         public event EventHandler EnteredAddin;
+
+        /// <summary>Raised when a cell is double-clicked.</summary>
+        public event EventHandler<RangeEventArgs> CellDoubleClick;
+
+        /// <summary>Raises the double-click on the cell, as a user's double-click does.</summary>
+        public void RaiseCellDoubleClickEvent(ExcelRange range)
+        {
+            CellDoubleClick?.Invoke(this, new RangeEventArgs(range));
+        }
+
+        internal void RaiseEnteredAddin()
+        {
+            EnteredAddin?.Invoke(this, EventArgs.Empty);
+        }
 
         public ExcelWorkbook ActiveWorkbook { get { return ExcelWorkbook.Wrap(m_application.ActiveWorkbook); } }
 

@@ -1,0 +1,25 @@
+using System;
+using oracle.adf.client.windows.common;
+
+namespace oracle.adf.client.windows.excel.runtime.res
+{
+    /// <summary>
+    /// The runtime's error codes, in the pattern of ExcelCommonErrors: each exception class passes
+    /// its code and the text of RTErrorResources to XmrException with the args.
+    /// </summary>
+    public static class RTErrors
+    {
+        /// <summary>
+        /// The single arg is the detail shown as {0}.
+        /// </summary>
+        public sealed class UnexpectedAutomationErrorException : XmrException
+        {
+            internal const string Code = "ADFDI-05600";
+            internal const string Key = "ErrorUnexpectedAutomationError";
+
+            public UnexpectedAutomationErrorException(params object[] args)
+                : base("ADFDI-05600", RTErrorResources.ErrorUnexpectedAutomationError, null, args)
+            { }
+        }
+    }
+}
