@@ -2,6 +2,7 @@ namespace oracle.adf.client.windows.excel.client
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using Microsoft.Office.Tools.Ribbon;
     using oracle.adf.client.windows.common.ui;
     using oracle.adf.client.windows.excel.common.compdef;
@@ -155,17 +156,17 @@ namespace oracle.adf.client.windows.excel.client
             }
         }
 
-        /// <summary>Runs the handler of a ribbon control, as a click does; an automation client gets
-        /// its errors.
+        /// <summary>Runs the handler of a control the ribbon shows enabled, as a click does; an
+        /// automation client gets its errors.
         /// </summary>
         internal void InvokeRibbonControlEventHandler(string controlId)
         {
-            System.Action handler;
-            if (!m_handlers.TryGetValue(controlId, out handler))
+            bool shown = Tabs.Any(t => t.Visible && t.Items.Any(c => c.Name == controlId && c.Visible && c.Enabled));
+            if (!shown || !m_handlers.ContainsKey(controlId))
             {
-                throw new RTErrors.UnexpectedAutomationErrorException("Unknown ribbon control: " + controlId);
+                throw new RTErrors.UnexpectedAutomationErrorException("Ribbon control not available: " + controlId);
             }
-            handler();
+            m_handlers[controlId]();
         }
 
         /// <summary>Runs the active worksheet's ribbon command of that id.

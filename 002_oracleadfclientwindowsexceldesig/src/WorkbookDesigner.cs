@@ -29,8 +29,8 @@ namespace oracle.adf.client.windows.excel.designtime
             m_workbook = workbook;
             m_enterTestMode = enterTestMode;
             m_startupInfo = startupInfo;
-            Interlocked.Increment(ref s_count);
             Reinitialize();
+            Interlocked.Increment(ref s_count);
         }
 
         /// <summary>The number of live designers.</summary>

@@ -10,7 +10,8 @@ namespace Examples
 {
     /// <summary>
     /// Opens a workbook through om.api on the stand-in Excel, integrates it when it is not yet
-    /// (parameter sheet and a workbook definition with one for its first sheet in _ADFDI_Metadata),
+    /// (parameter sheet and a workbook definition with one for its first sheet in _ADFDI_Metadata:
+    /// a ribbon command Refresh, and a cell B2 whose double-click saves),
     /// prints whether it was integrated, its mode and its definition as XML, and saves it.
     /// </summary>
     internal static class Program
@@ -37,7 +38,10 @@ namespace Examples
                 if (manager.WorkbookDefCache == null)
                 {
                     manager.GetOrCreateWorkbookDefCache();
-                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New));
+                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New) { MenuItems = new[] { Command("Refresh", WorksheetMethodType.DownSync) } });
+                    var cell = new CellOutputText(CompDefInit.New);
+                    cell.OutputText.DoubleClickActionSet = Command("Save", WorksheetMethodType.UpSync).SelectActionSet;
+                    manager.AddNewComponentToStorage(cell, firstSheet.GetRange("B2"));
                 }
                 Console.WriteLine("Integrated: {0}", integrated ? "yes" : "no");
                 Console.WriteLine("Mode: {0}", new WorkbookStartupInfo(workbook).Mode);
@@ -50,6 +54,14 @@ namespace Examples
             {
                 ExcelApplication.QuitInstance();
             }
+        }
+
+        /// <summary>A worksheet ribbon command whose action set runs the worksheet method.</summary>
+        private static WorksheetMenuItem Command(string id, WorksheetMethodType method)
+        {
+            var command = new WorksheetMenuItem(CompDefInit.New) { ID = id, Label = new LabelExpression(id) };
+            command.SelectActionSet.Actions = new oracle.adf.client.windows.excel.common.compdef.Action[] { new WorksheetMethod(method) };
+            return command;
         }
 
         /// <summary>The library's exporter, writing the definition to a temporary file that is read back.</summary>

@@ -8,7 +8,6 @@ using oracle.adf.client.windows.common.ui;
 using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.compdef.cache;
-using oracle.adf.client.windows.excel.common.compdef.compatibility;
 using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.common.workbook;
 using oracle.adf.client.windows.excel.om.api;
@@ -48,7 +47,8 @@ namespace oracle.adf.client.windows.excel.runtime
             Interlocked.Increment(ref s_count);
         }
 
-        /// <summary>Raised when the workbook can't be used any more.</summary>
+        /// <summary>Raised when the workbook can't be used any more; none of this runtime's errors is
+        /// fatal: its definition is read whole at start, where a failure stops the start.</summary>
         internal event EventHandler FatalRuntimeErrorEvent;
 
         /// <summary>Raised when the runtime tab must be laid out again.</summary>
@@ -75,19 +75,12 @@ namespace oracle.adf.client.windows.excel.runtime
             get { return m_session != null && m_session.LoggedIn ? WebAppSession.Version : null; }
         }
 
-        /// <summary>Reads the workbook's definition: metadata that is incompatible or can't be read
-        /// throws. Then the runtime tab is laid out for it.</summary>
+        /// <summary>Reads the workbook's definition with its worksheets and components: metadata that
+        /// is incompatible or can't be read throws. Then the runtime tab is laid out for it.</summary>
         internal void Initialize()
         {
             m_cacheManager = new CompDefCacheManager(m_workbook);
             m_definition = m_cacheManager.WorkbookDefCache == null ? new Workbook(CompDefInit.New) : m_cacheManager.GetPopulatedWorkbookDef();
-            foreach (WorksheetDefCache sheet in m_cacheManager.WorkbookDefCache == null ? Enumerable.Empty<WorksheetDefCache>() : m_cacheManager.WorkbookDefCache.ValidWorksheets)
-            {
-                foreach (CellComponentDefCache component in sheet.ValidComponents)
-                {
-                    component.GetLoadedCompDef();
-                }
-            }
             ExcelApplication.Instance.CellDoubleClick += HandleCellDoubleClick;
             Logger.CommonLogger.LogVerbose("runtime initialized for: {0}, app root: {1}", m_workbook, m_startupInfo.AppRoot);
             RibbonRefreshRequest?.Invoke(this, EventArgs.Empty);
@@ -263,11 +256,6 @@ namespace oracle.adf.client.windows.excel.runtime
                 m_connectionFailure = ex;
                 m_statusMessages.Add(new StatusMessage(sheet.Name, row, ex.Message));
                 TryReportConnectionFailure(actionSet.Annotation ?? "Action set", actionSet.FailureMessage == null ? null : actionSet.FailureMessage.Value);
-            }
-            catch (IncompatibleWorkbookMetadataException ex)
-            {
-                MsgUtils.ReportError(ex);
-                FatalRuntimeErrorEvent?.Invoke(this, EventArgs.Empty);
             }
         }
 

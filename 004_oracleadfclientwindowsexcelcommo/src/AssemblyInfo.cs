@@ -1,0 +1,4 @@
+using System.Reflection;
+
+// The About dialog shows the library's copyright.
+[assembly: AssemblyCopyright(oracle.adf.client.windows.common.CommonConstants.Copyright)]
