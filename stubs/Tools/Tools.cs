@@ -159,13 +159,11 @@ namespace Microsoft.Office.Tools.Ribbon
         void ActivateTab(string controlID);
     }
 
+    /// <summary>The headless host draws no ribbon: selecting a tab changes nothing it shows.</summary>
     internal sealed class RibbonUIObject : IRibbonUI
     {
-        internal string ActiveTab;
-
         public void ActivateTab(string controlID)
         {
-            ActiveTab = controlID;
         }
     }
 
@@ -214,9 +212,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public IList<RibbonTab> Tabs { get; } = new List<RibbonTab>();
 
         public IRibbonUI RibbonUI { get { return m_ui; } }
-
-        /// <summary>The tab last activated (ActivateTab).</summary>
-        public string ActiveTab { get { return m_ui.ActiveTab; } }
 
         public event RibbonUIEventHandler Load;
 

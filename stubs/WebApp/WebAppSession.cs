@@ -78,7 +78,6 @@ namespace WebApp
         /// <summary>Runs a server action (a table, worksheet or ADFm action) on a component.</summary>
         public string Run(string kind, string target, string method)
         {
-            CheckLoggedIn();
             return string.Format("{0} {1} on {2}: succeeded", kind, method, target);
         }
 
@@ -86,19 +85,10 @@ namespace WebApp
         /// dialog left with no click is cancelled.</summary>
         public string ShowDialog(string page, IList<DialogAnswer> answers)
         {
-            CheckLoggedIn();
             string typed = string.Join(", ", answers.Where(a => a.Text != null).Select(a => a.ElementId + "=" + a.Text).ToArray());
             DialogAnswer click = answers.LastOrDefault(a => a.Text == null);
             return string.Format("Dialog {0}: {1}{2}", page, typed.Length == 0 ? string.Empty : typed + "; ",
                 click == null ? "cancelled" : "closed by " + click.ElementId);
-        }
-
-        private void CheckLoggedIn()
-        {
-            if (!LoggedIn)
-            {
-                throw new InvalidOperationException("Not logged in to the web application.");
-            }
         }
     }
 }
