@@ -140,7 +140,7 @@ namespace oracle.adf.client.windows.excel.client
                     string id = item.Method.ToString();
                     if (m_handlers.ContainsKey(id))
                     {
-                        m_runtimeTab.Items.Add(CreateButton(id, item.Label == null || string.IsNullOrEmpty(item.Label.Value) ? id : item.Label.Value));
+                        m_runtimeTab.Items.Add(CreateButton(id, LabelOf(item.Label, id)));
                     }
                 }
             }
@@ -150,9 +150,7 @@ namespace oracle.adf.client.windows.excel.client
             foreach (WorksheetMenuItem item in controller.GetWorksheetCommands(ExcelApplication.Instance.ActiveSheet))
             {
                 string id = item.ID;
-                RibbonButton button = new RibbonButton { Name = id, Label = item.Label == null || string.IsNullOrEmpty(item.Label.Value) ? id : item.Label.Value };
-                button.Click += (sender, e) => SafeClick(() => InvokeWorksheetAction(id));
-                m_runtimeTab.Items.Add(button);
+                m_runtimeTab.Items.Add(CreateButton(id, LabelOf(item.Label, id), () => InvokeWorksheetAction(id)));
             }
         }
 
@@ -176,11 +174,18 @@ namespace oracle.adf.client.windows.excel.client
             Controller.InvokeWorksheetCommand(commandId);
         }
 
-        private RibbonButton CreateButton(string id, string label)
+        /// <summary>A button whose click runs its handler (by default the control's own).
+        /// </summary>
+        private RibbonButton CreateButton(string id, string label, System.Action handler = null)
         {
             RibbonButton button = new RibbonButton { Name = id, Label = label };
-            button.Click += (sender, e) => SafeClick(() => InvokeRibbonControlEventHandler(id));
+            button.Click += (sender, e) => SafeClick(handler ?? (() => InvokeRibbonControlEventHandler(id)));
             return button;
+        }
+
+        private static string LabelOf(LabelExpression label, string id)
+        {
+            return label == null || string.IsNullOrEmpty(label.Value) ? id : label.Value;
         }
 
         /// <summary>A click is an Excel event: its errors are reported, not thrown into Excel.

@@ -13,11 +13,7 @@ namespace oracle.adf.client.windows.excel.common.omui
     {
         public static void Invoke(Action handler)
         {
-            ExcelApplication application = ExcelApplication.Instance;
-            if (application != null)
-            {
-                application.RaiseEnteredAddin();
-            }
+            ExcelApplication.Instance.RaiseEnteredAddin();
             try
             {
                 handler();

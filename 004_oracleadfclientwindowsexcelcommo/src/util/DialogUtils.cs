@@ -94,14 +94,10 @@ namespace oracle.adf.client.windows.excel.common.util
         public static void DisplayAboutBox(string title, AboutInfo info)
         {
             info.Log();
-            var aboutItems = new List<KeyValuePair<string, string>>();
-            foreach (AboutItem item in info.GetServerInfo().Concat(info.GetBrandingItems()))
-            {
-                aboutItems.Add(new KeyValuePair<string, string>(item.Label, item.Value));
-            }
-            using (AboutDialog about = new AboutDialog(title, aboutItems,
-                info.GetAllVersions().Select(i => new KeyValuePair<string, string>(i.Label, i.Value)).ToList(),
-                info.GetAllProperties().Select(i => new KeyValuePair<string, string>(i.Label, i.Value)).ToList()))
+            Func<IEnumerable<AboutItem>, List<KeyValuePair<string, string>>> pairs =
+                items => items.Select(i => new KeyValuePair<string, string>(i.Label, i.Value)).ToList();
+            using (AboutDialog about = new AboutDialog(title, pairs(info.GetServerInfo().Concat(info.GetBrandingItems())),
+                pairs(info.GetAllVersions()), pairs(info.GetAllProperties())))
             {
                 about.ShowDialog(ParentWindow.GetInstance);
             }
