@@ -32,7 +32,9 @@ namespace Examples
             {
                 string step = args[i++];
                 var operands = new List<string>();
-                while (i < args.Length && !Steps.Contains(args[i]))
+                // an auto step's values may be named like a step: it takes as many as its method has parameters
+                int count = step != "auto" ? int.MaxValue : i < args.Length ? 1 + Values(AutomationMethod(args[i])) : 0;
+                while (i < args.Length && operands.Count < count && (step == "auto" || !Steps.Contains(args[i])))
                 {
                     operands.Add(args[i++]);
                 }
@@ -87,14 +89,14 @@ namespace Examples
         /// <summary>A COM client's call: a method of the interface the automation object shows.</summary>
         private static void Auto(object automation, string name, string[] values)
         {
-            MethodInfo method = typeof(IAdfdiAutomationProxy).GetMethod(name);
+            MethodInfo method = AutomationMethod(name);
             if (method == null)
             {
                 throw new ArgumentException("no automation method " + name);
             }
             ParameterInfo[] parameters = method.GetParameters();
             object[] arguments;
-            if (parameters.Length == 1 && parameters[0].ParameterType == typeof(AutoLoginInfo))
+            if (Values(method) != parameters.Length)
             {
                 arguments = new object[] { new AutoLoginInfo { FormElement = values[0], UsernameElement = values[1], Username = values[2], PasswordElement = values[3], Password = values[4] } };
             }
@@ -108,6 +110,22 @@ namespace Examples
             {
                 Console.WriteLine("= {0}", list != null ? string.Join(" | ", list) : Convert.ToString(result));
             }
+        }
+
+        private static MethodInfo AutomationMethod(string name)
+        {
+            return typeof(IAdfdiAutomationProxy).GetMethod(name);
+        }
+
+        /// <summary>The values a call takes: one a parameter, the five fields of an AutoLoginInfo.</summary>
+        private static int Values(MethodInfo method)
+        {
+            if (method == null)
+            {
+                return 0;
+            }
+            ParameterInfo[] parameters = method.GetParameters();
+            return parameters.Length == 1 && parameters[0].ParameterType == typeof(AutoLoginInfo) ? 5 : parameters.Length;
         }
 
         private static IEnumerable<RibbonControl> Controls(AddInRuntime runtime)

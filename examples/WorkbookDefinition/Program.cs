@@ -11,7 +11,7 @@ namespace Examples
     /// <summary>
     /// Opens a workbook through om.api on the stand-in Excel, integrates it when it is not yet
     /// (parameter sheet and a workbook definition with one for its first sheet in _ADFDI_Metadata:
-    /// a ribbon command Refresh, and a cell B2 whose double-click saves),
+    /// ribbon commands Refresh and Edit (the web page edit.jspx in a dialog), and a cell B2 whose double-click saves),
     /// prints whether it was integrated, its mode and its definition as XML, and saves it.
     /// </summary>
     internal static class Program
@@ -38,7 +38,7 @@ namespace Examples
                 if (manager.WorkbookDefCache == null)
                 {
                     manager.GetOrCreateWorkbookDefCache();
-                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New) { MenuItems = new[] { Command("Refresh", WorksheetMethodType.DownSync) } });
+                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New) { MenuItems = new[] { Command("Refresh", WorksheetMethodType.DownSync), WebDialog("Edit", "edit.jspx") } });
                     var cell = new CellOutputText(CompDefInit.New);
                     cell.OutputText.DoubleClickActionSet = Command("Save", WorksheetMethodType.UpSync).SelectActionSet;
                     manager.AddNewComponentToStorage(cell, firstSheet.GetRange("B2"));
@@ -61,6 +61,14 @@ namespace Examples
         {
             var command = new WorksheetMenuItem(CompDefInit.New) { ID = id, Label = new LabelExpression(id) };
             command.SelectActionSet.Actions = new oracle.adf.client.windows.excel.common.compdef.Action[] { new WorksheetMethod(method) };
+            return command;
+        }
+
+        /// <summary>A worksheet ribbon command whose action set opens the web page in a dialog.</summary>
+        private static WorksheetMenuItem WebDialog(string id, string page)
+        {
+            var command = new WorksheetMenuItem(CompDefInit.New) { ID = id, Label = new LabelExpression(id) };
+            command.SelectActionSet.Actions = new oracle.adf.client.windows.excel.common.compdef.Action[] { new Dialog(CompDefInit.New) { Page = new DialogPage { Page = page } } };
             return command;
         }
 

@@ -241,13 +241,15 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
+        /// <summary>As Excel: a closing active workbook is deactivated while it is still listed.</summary>
         internal void RemoveWorkbook(WorkbookObject wb)
         {
+            bool active = m_active == wb;
+            if (active && EnableEvents) WorkbookDeactivate?.Invoke(wb);
             m_workbooks.Remove(wb);
             Microsoft.Office.Tools.Excel.WorkbookHostItem.Close(wb);
-            if (m_active == wb)
+            if (active)
             {
-                if (EnableEvents) WorkbookDeactivate?.Invoke(wb);
                 m_active = null;
                 if (m_workbooks.Count > 0) ActivateWorkbook(m_workbooks[m_workbooks.Count - 1]);
             }

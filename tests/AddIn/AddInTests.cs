@@ -171,6 +171,7 @@ namespace Tests.AddIn
         {
             string design = Host.Integrated("design.xlsx", StartupMode.Designtime);
             string runtime = Host.Integrated("runtime.xlsx", StartupMode.Runtime);
+            string plain = Host.Plain("plain.xlsx");
             Host host = new Host(openFirst: design);
             host.Open(runtime);
             SessionManager.SetAutoLoginInfo("f", "u", "scott", "p", "tiger");
@@ -189,6 +190,18 @@ namespace Tests.AddIn
             host.Active.Close(false, Type.Missing, Type.Missing);
             Assert.Equal(NoWorkbook, host.Ribbon);
             Assert.Equal(0, WorkbookDesigner.GlobalCount);
+
+            // the last workbook left untracked: a plain one, then an ignored one
+            host.Open(plain);
+            host.Open(runtime).Close(false, Type.Missing, Type.Missing);
+            Assert.Equal(NonIntegrated, host.Ribbon);
+            host.Active.Close(false, Type.Missing, Type.Missing);
+            Assert.Equal(NoWorkbook, host.Ribbon);
+            Workbook final = host.Open(runtime);
+            final.Final = true;
+            final.Save();
+            final.Close(false, Type.Missing, Type.Missing);
+            Assert.Equal(NoWorkbook, host.Ribbon);
             Assert.Equal(string.Empty, host.TakeErrors());
             host.Quit();
         }
