@@ -33,7 +33,7 @@ namespace Examples
                 string step = args[i++];
                 var operands = new List<string>();
                 // an auto step's values may be named like a step: it takes as many as its method has parameters
-                int count = step != "auto" ? int.MaxValue : i < args.Length ? 1 + Values(AutomationMethod(args[i])) : 0;
+                int count = step != "auto" ? int.MaxValue : i < args.Length ? 1 + Values(args[i]) : 0;
                 while (i < args.Length && operands.Count < count && (step == "auto" || !Steps.Contains(args[i])))
                 {
                     operands.Add(args[i++]);
@@ -89,14 +89,14 @@ namespace Examples
         /// <summary>A COM client's call: a method of the interface the automation object shows.</summary>
         private static void Auto(object automation, string name, string[] values)
         {
-            MethodInfo method = AutomationMethod(name);
+            MethodInfo method = typeof(IAdfdiAutomationProxy).GetMethod(name);
             if (method == null)
             {
                 throw new ArgumentException("no automation method " + name);
             }
             ParameterInfo[] parameters = method.GetParameters();
             object[] arguments;
-            if (Values(method) != parameters.Length)
+            if (parameters.Length == 1 && parameters[0].ParameterType == typeof(AutoLoginInfo))
             {
                 arguments = new object[] { new AutoLoginInfo { FormElement = values[0], UsernameElement = values[1], Username = values[2], PasswordElement = values[3], Password = values[4] } };
             }
@@ -112,19 +112,12 @@ namespace Examples
             }
         }
 
-        private static MethodInfo AutomationMethod(string name)
+        /// <summary>The values a call of the automation method takes: one a parameter, the five fields
+        /// of an AutoLoginInfo; none when there is no such method.</summary>
+        private static int Values(string name)
         {
-            return typeof(IAdfdiAutomationProxy).GetMethod(name);
-        }
-
-        /// <summary>The values a call takes: one a parameter, the five fields of an AutoLoginInfo.</summary>
-        private static int Values(MethodInfo method)
-        {
-            if (method == null)
-            {
-                return 0;
-            }
-            ParameterInfo[] parameters = method.GetParameters();
+            MethodInfo method = typeof(IAdfdiAutomationProxy).GetMethod(name);
+            ParameterInfo[] parameters = method == null ? new ParameterInfo[0] : method.GetParameters();
             return parameters.Length == 1 && parameters[0].ParameterType == typeof(AutoLoginInfo) ? 5 : parameters.Length;
         }
 

@@ -38,9 +38,9 @@ namespace Examples
                 if (manager.WorkbookDefCache == null)
                 {
                     manager.GetOrCreateWorkbookDefCache();
-                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New) { MenuItems = new[] { Command("Refresh", WorksheetMethodType.DownSync), WebDialog("Edit", "edit.jspx") } });
+                    manager.InsertWorksheetDefCache(firstSheet, new Worksheet(CompDefInit.New) { MenuItems = new[] { Command("Refresh", new WorksheetMethod(WorksheetMethodType.DownSync)), Command("Edit", new Dialog(CompDefInit.New) { Page = new DialogPage { Page = "edit.jspx" } }) } });
                     var cell = new CellOutputText(CompDefInit.New);
-                    cell.OutputText.DoubleClickActionSet = Command("Save", WorksheetMethodType.UpSync).SelectActionSet;
+                    cell.OutputText.DoubleClickActionSet = Command("Save", new WorksheetMethod(WorksheetMethodType.UpSync)).SelectActionSet;
                     manager.AddNewComponentToStorage(cell, firstSheet.GetRange("B2"));
                 }
                 Console.WriteLine("Integrated: {0}", integrated ? "yes" : "no");
@@ -56,19 +56,11 @@ namespace Examples
             }
         }
 
-        /// <summary>A worksheet ribbon command whose action set runs the worksheet method.</summary>
-        private static WorksheetMenuItem Command(string id, WorksheetMethodType method)
+        /// <summary>A worksheet ribbon command whose action set runs the action.</summary>
+        private static WorksheetMenuItem Command(string id, oracle.adf.client.windows.excel.common.compdef.Action action)
         {
             var command = new WorksheetMenuItem(CompDefInit.New) { ID = id, Label = new LabelExpression(id) };
-            command.SelectActionSet.Actions = new oracle.adf.client.windows.excel.common.compdef.Action[] { new WorksheetMethod(method) };
-            return command;
-        }
-
-        /// <summary>A worksheet ribbon command whose action set opens the web page in a dialog.</summary>
-        private static WorksheetMenuItem WebDialog(string id, string page)
-        {
-            var command = new WorksheetMenuItem(CompDefInit.New) { ID = id, Label = new LabelExpression(id) };
-            command.SelectActionSet.Actions = new oracle.adf.client.windows.excel.common.compdef.Action[] { new Dialog(CompDefInit.New) { Page = new DialogPage { Page = page } } };
+            command.SelectActionSet.Actions = new[] { action };
             return command;
         }
 
