@@ -19,8 +19,6 @@ namespace oracle.adf.client.windows.excel.designtime
         private readonly ExcelWorkbook m_workbook;
         private readonly Action m_enterTestMode;
         private readonly WorkbookStartupInfo m_startupInfo;
-        private CompDefCacheManager m_cacheManager;
-        private bool m_disposed;
 
         /// <summary>The restart callback is for designer screens that need the add-in to start the
         /// designer again; none is part of this client.</summary>
@@ -42,8 +40,7 @@ namespace oracle.adf.client.windows.excel.designtime
         /// <summary>Reads the workbook's definition again, as after returning from test mode.</summary>
         internal void Reinitialize()
         {
-            m_cacheManager = new CompDefCacheManager(m_workbook);
-            m_cacheManager.GetOrCreateWorkbookDefCache();
+            new CompDefCacheManager(m_workbook).GetOrCreateWorkbookDefCache();
             Logger.CommonLogger.LogVerbose("designer initialized for: {0}", m_workbook);
         }
 
@@ -54,27 +51,19 @@ namespace oracle.adf.client.windows.excel.designtime
             m_enterTestMode();
         }
 
-        /// <summary>The workbook is gone: the definition is released.</summary>
+        /// <summary>The workbook is gone; the designer holds nothing of it but the workbook.</summary>
         internal void CleanupOrphan()
         {
-            m_cacheManager = null;
         }
 
-        /// <summary>A final workbook can't be edited: the definition is released.</summary>
+        /// <summary>A final workbook can't be edited.</summary>
         internal void ProcessMarkedAsFinal()
         {
-            Logger.CommonLogger.LogVerbose("workbook marked as final, releasing its definition: {0}", m_workbook);
-            m_cacheManager = null;
+            Logger.CommonLogger.LogVerbose("workbook marked as final: {0}", m_workbook);
         }
 
         public void Dispose()
         {
-            if (m_disposed)
-            {
-                return;
-            }
-            m_disposed = true;
-            m_cacheManager = null;
             Interlocked.Decrement(ref s_count);
         }
     }

@@ -107,7 +107,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             foreach (Area a in List)
             {
-                foreach (IXLCell c in Xl.Range(a.R1, a.C1, a.R2, a.C2).Cells(false))
+                foreach (IXLCell c in XlRange(a).Cells(false))
                 {
                     yield return c;
                 }
@@ -126,13 +126,13 @@ namespace Microsoft.Office.Interop.Excel
         public object Value2
         {
             get { return Read(CellValues.Value2); }
-            set { Write(value, false); }
+            set { Write(value); }
         }
 
         public object Formula
         {
             get { return Read(CellValues.Formula); }
-            set { Write(value, true); }
+            set { Write(value); }
         }
 
         public object FormulaLocal { get { return Formula; } }
@@ -146,7 +146,7 @@ namespace Microsoft.Office.Interop.Excel
                 return read(FirstCell);
             }
             var values = (object[,])Array.CreateInstance(typeof(object), new[] { a.Rows, a.Columns }, new[] { 1, 1 });
-            foreach (IXLCell c in Xl.Range(a.R1, a.C1, a.R2, a.C2).CellsUsed(XLCellsUsedOptions.Contents))
+            foreach (IXLCell c in XlRange(a).CellsUsed(XLCellsUsedOptions.Contents))
             {
                 values[c.Address.RowNumber - a.R1 + 1, c.Address.ColumnNumber - a.C1 + 1] = read(c);
             }
@@ -160,7 +160,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         // an array fills the area from its first element (cells past its end get #N/A); any other value fills every cell
-        private void Write(object value, bool formula)
+        private void Write(object value)
         {
             var array = value as Array;
             foreach (Area a in List)
@@ -233,7 +233,7 @@ namespace Microsoft.Office.Interop.Excel
             get
             {
                 IXLRange merged = FirstCell.MergedRange();
-                return merged == null ? new RangeObject(Sheet, RangeKind.Cells, new Area(First.R1, First.C1, First.R1, First.C1)) : Sheet.FromXl(merged);
+                return merged == null ? Sheet.Cell(First.R1, First.C1) : Sheet.FromXl(merged);
             }
         }
 
@@ -272,7 +272,7 @@ namespace Microsoft.Office.Interop.Excel
             {
                 r = a.R1 + i - 1; c = a.C1 + Convert.ToInt32(ColumnIndex) - 1;
             }
-            return new RangeObject(Sheet, RangeKind.Cells, new Area(r, c, r, c));
+            return Sheet.Cell(r, c);
         }
 
         public Range get_Offset(object RowOffset, object ColumnOffset)
@@ -427,7 +427,7 @@ namespace Microsoft.Office.Interop.Excel
                     for (int c = a.C1; c <= a.C2; c++) yield return new RangeObject(Sheet, RangeKind.Cells, new Area(a.R1, c, a.R2, c));
                 else
                     for (int r = a.R1; r <= a.R2; r++)
-                        for (int c = a.C1; c <= a.C2; c++) yield return new RangeObject(Sheet, RangeKind.Cells, new Area(r, c, r, c));
+                        for (int c = a.C1; c <= a.C2; c++) yield return Sheet.Cell(r, c);
             }
         }
 

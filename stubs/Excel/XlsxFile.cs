@@ -140,12 +140,7 @@ namespace Microsoft.Office.Interop.Excel
 
         private static void WriteStyles(XElement root, IEnumerable<StyleObject> styles)
         {
-            XElement numFmts = root.Element(Main + "numFmts");
-            if (numFmts == null)
-            {
-                numFmts = new XElement(Main + "numFmts");
-                root.AddFirst(numFmts);
-            }
+            XElement numFmts = Child(root, "numFmts", "fonts");
             XElement fonts = Child(root, "fonts", "fills"), fills = Child(root, "fills", "borders"), borders = Child(root, "borders", "cellStyleXfs");
             XElement xfs = Child(root, "cellStyleXfs", "cellXfs"), names = Child(root, "cellStyles", "dxfs");
             foreach (StyleObject s in styles)

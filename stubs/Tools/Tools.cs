@@ -145,12 +145,6 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public sealed class RibbonControlEventArgs : EventArgs
     {
-        internal RibbonControlEventArgs(RibbonControl control)
-        {
-            Control = control;
-        }
-
-        public RibbonControl Control { get; private set; }
     }
 
     /// <summary>The ribbon as Office shows it; ActivateTab selects a tab.</summary>
@@ -186,7 +180,7 @@ namespace Microsoft.Office.Tools.Ribbon
             {
                 throw new InvalidOperationException("The control " + Name + " is not visible and enabled.");
             }
-            Click?.Invoke(this, new RibbonControlEventArgs(this));
+            Click?.Invoke(this, new RibbonControlEventArgs());
         }
     }
 
@@ -202,12 +196,8 @@ namespace Microsoft.Office.Tools.Ribbon
 
         protected RibbonBase(RibbonFactory factory)
         {
-            Factory = factory;
-            var known = factory as RibbonFactoryObject;
-            if (known != null) known.Ribbons.Add(this);
+            ((RibbonFactoryObject)factory).Ribbons.Add(this);
         }
-
-        public RibbonFactory Factory { get; private set; }
 
         public IList<RibbonTab> Tabs { get; } = new List<RibbonTab>();
 
@@ -232,7 +222,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
         private IEnumerable<IRibbonExtension> Ribbons
         {
-            get { var known = m_factory as RibbonFactoryObject; return known == null ? Enumerable.Empty<IRibbonExtension>() : known.Ribbons; }
+            get { return ((RibbonFactoryObject)m_factory).Ribbons; }
         }
 
         protected T GetRibbon<T>() where T : IRibbonExtension
@@ -259,7 +249,6 @@ namespace Microsoft.Office.Tools.Excel
     public interface ApplicationFactory
     {
         Workbook GetVstoObject(XL._Workbook workbook);
-        Worksheet GetVstoObject(XL._Worksheet worksheet);
         Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory();
     }
 
@@ -270,11 +259,6 @@ namespace Microsoft.Office.Tools.Excel
         public Workbook GetVstoObject(XL._Workbook workbook)
         {
             return WorkbookHostItem.Get((XL.WorkbookObject)workbook);
-        }
-
-        public Worksheet GetVstoObject(XL._Worksheet worksheet)
-        {
-            return Extensions.WorksheetExtensions.GetVstoObject(worksheet);
         }
 
         public Microsoft.Office.Tools.Ribbon.RibbonFactory GetRibbonFactory()
@@ -324,14 +308,12 @@ namespace Microsoft.Office.Tools.Excel
         }
     }
 
+    /// <summary>The headless host puts no controls on a worksheet.</summary>
     internal sealed class WorksheetHostItem : Worksheet, ControlCollection
     {
-        internal static readonly ConditionalWeakTable<XL._Worksheet, WorksheetHostItem> Items = new ConditionalWeakTable<XL._Worksheet, WorksheetHostItem>();
-        internal readonly List<object> List = new List<object>();
-
         public ControlCollection Controls { get { return this; } }
-        public int Count { get { return List.Count; } }
-        public object this[int index] { get { return List[index]; } }
+        public int Count { get { return 0; } }
+        public object this[int index] { get { throw new ArgumentOutOfRangeException("index"); } }
     }
 }
 
@@ -347,10 +329,10 @@ namespace Microsoft.Office.Tools.Excel.Extensions
 {
     public static class WorksheetExtensions
     {
-        /// <summary>The worksheet's host item, the same object each time.</summary>
+        /// <summary>The worksheet's host item.</summary>
         public static Worksheet GetVstoObject(this XL._Worksheet worksheet)
         {
-            return WorksheetHostItem.Items.GetValue(worksheet, w => new WorksheetHostItem());
+            return new WorksheetHostItem();
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.logging;
@@ -26,9 +25,7 @@ namespace Tests.Designer
             // Headless: the warnings are logged instead of shown; the test counts them in the log.
             ClientInfo.Instance = new HeadlessClient();
             ClientInfo.Instance.Headless.Enabled = true;
-            TraceSource log = (TraceSource)typeof(Logger).GetProperty("Source", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(Logger.CommonLogger);
-            log.Listeners.Add(Warnings);
+            Logger.CommonLogger.AddListener(Warnings);
         }
 
         [Fact]

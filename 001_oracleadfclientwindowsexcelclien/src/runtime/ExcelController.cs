@@ -34,9 +34,7 @@ namespace oracle.adf.client.windows.excel.runtime
         private CompDefCacheManager m_cacheManager;
         private Workbook m_definition;
         private WebAppSession m_session;
-        private Exception m_connectionFailure;
         private readonly List<StatusMessage> m_statusMessages = new List<StatusMessage>();
-        private bool m_disposed;
 
         internal ExcelController(ExcelWorkbook workbook, System.Action exitTestMode, WorkbookStartupInfo startupInfo)
         {
@@ -119,29 +117,14 @@ namespace oracle.adf.client.windows.excel.runtime
 
         public void Dispose()
         {
-            if (m_disposed)
-            {
-                return;
-            }
-            m_disposed = true;
-            if (ExcelApplication.Instance != null)
-            {
-                ExcelApplication.Instance.CellDoubleClick -= HandleCellDoubleClick;
-            }
+            ExcelApplication.Instance.CellDoubleClick -= HandleCellDoubleClick;
             Interlocked.Decrement(ref s_count);
         }
 
-        /// <summary>Reports the last connection failure for the operation; false when no connection failed.</summary>
+        /// <summary>Reports a connection failure of the start; false, as Initialize makes no connection.</summary>
         internal bool TryReportConnectionFailure(string operation, string consequence)
         {
-            if (m_connectionFailure == null)
-            {
-                return false;
-            }
-            Exception failure = m_connectionFailure;
-            m_connectionFailure = null;
-            MsgUtils.ReportError(operation, consequence, failure);
-            return true;
+            return false;
         }
 
         /// <summary>Changes the app root the runtime logs in to; a session at the old one ends.</summary>
@@ -168,8 +151,7 @@ namespace oracle.adf.client.windows.excel.runtime
             }
             catch (ConnectionFailureException ex)
             {
-                m_connectionFailure = ex;
-                TryReportConnectionFailure(method.ToString(), "You are not logged in.");
+                MsgUtils.ReportError(method.ToString(), "You are not logged in.", ex);
             }
         }
 
@@ -253,9 +235,8 @@ namespace oracle.adf.client.windows.excel.runtime
             }
             catch (ConnectionFailureException ex)
             {
-                m_connectionFailure = ex;
                 m_statusMessages.Add(new StatusMessage(sheet.Name, row, ex.Message));
-                TryReportConnectionFailure(actionSet.Annotation ?? "Action set", actionSet.FailureMessage == null ? null : actionSet.FailureMessage.Value);
+                MsgUtils.ReportError(actionSet.Annotation ?? "Action set", actionSet.FailureMessage == null ? null : actionSet.FailureMessage.Value, ex);
             }
         }
 

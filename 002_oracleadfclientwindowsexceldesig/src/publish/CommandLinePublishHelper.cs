@@ -24,8 +24,6 @@ namespace oracle.adf.client.windows.excel.designtime
 			string path = Path.GetFullPath(m_outputPath);
 			try
 			{
-				// The copy does not replace a file, so the target is deleted first.
-				File.Delete(path);
 				Workbook.InteropWorkbook.SaveCopyAs(path);
 			}
 			catch (Exception ex)

@@ -1,11 +1,12 @@
 using System;
 using oracle.adf.client.windows.common;
+using oracle.adf.client.windows.excel.common.res;
 
 namespace oracle.adf.client.windows.excel.runtime.res
 {
     /// <summary>
     /// The runtime's error codes, in the pattern of ExcelCommonErrors: each exception class passes
-    /// its code and the text of RTErrorResources to XmrException with the args.
+    /// its code and its text (the library's) to XmrException with the args.
     /// </summary>
     public static class RTErrors
     {
@@ -18,7 +19,7 @@ namespace oracle.adf.client.windows.excel.runtime.res
             internal const string Key = "ErrorUnexpectedAutomationError";
 
             public UnexpectedAutomationErrorException(params object[] args)
-                : base("ADFDI-05600", RTErrorResources.ErrorUnexpectedAutomationError, null, args)
+                : base("ADFDI-05600", ExcelCommonErrorResources.ErrorUnexpectedAutomationError, null, args)
             { }
         }
     }

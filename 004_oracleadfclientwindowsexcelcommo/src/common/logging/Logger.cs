@@ -28,11 +28,6 @@ namespace oracle.adf.client.windows.common.logging
             get { return s_commonLogger; }
         }
 
-        internal TraceSource Source
-        {
-            get { return m_source; }
-        }
-
         public bool IsVerbose
         {
             get { return m_source.Switch.ShouldTrace(TraceEventType.Verbose); }
