@@ -22,7 +22,7 @@ namespace Tests.Common
         [Fact]
         public void WorkbookParameterIsAcceptedOnlyInAParameterExpression()
         {
-            var worksheet = new ValidationContext(new Worksheet(CompDefInit.New));
+            var worksheet = new ValidationContext(null, null, new Worksheet(CompDefInit.New));
             var parameter = new ParameterExpression { Value = "#{workbook.params.empId}" };
             new ExpressionValidator(new ValidationContext(worksheet, "Value", parameter)).ValidateExpression();
 

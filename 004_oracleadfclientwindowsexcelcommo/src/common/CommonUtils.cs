@@ -1,7 +1,7 @@
 using System;
-using System.Configuration;
 using System.Globalization;
 using System.Text;
+using oracle.adf.client.windows.common_internal.util;
 
 namespace oracle.adf.client.windows.common
 {
@@ -57,15 +57,7 @@ namespace oracle.adf.client.windows.common
     {
         public static int GetItem(string group, string section, string key, int defaultValue)
         {
-            string text;
-            try
-            {
-                text = ConfigurationManager.AppSettings[group + "." + section + "." + key];
-            }
-            catch (ConfigurationErrorsException)
-            {
-                return defaultValue;
-            }
+            string text = AppSettingsUtils.GetString(group + "." + section + "." + key, null);
             int value;
             return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }

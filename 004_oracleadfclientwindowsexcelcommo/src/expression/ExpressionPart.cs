@@ -591,7 +591,7 @@ namespace oracle.adf.client.windows.excel.common.expression
     /// <summary>
     /// Case-insensitive membership test against SupportedHints.
     /// </summary>
-    private bool IsSupportedHint(string hint)
+    private static bool IsSupportedHint(string hint)
     {
       foreach(string supportedHint in SupportedHints)
       {
@@ -984,7 +984,7 @@ namespace oracle.adf.client.windows.excel.common.expression
     /// </summary>
     public static bool IsReservedHint(string hint)
     {
-      return Array.Exists(SupportedHints, supportedHint => supportedHint.Equals(hint, StringComparison.OrdinalIgnoreCase));
+      return IsSupportedHint(hint);
     }
 
   }

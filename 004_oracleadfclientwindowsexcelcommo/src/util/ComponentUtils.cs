@@ -222,12 +222,9 @@ namespace oracle.adf.client.windows.excel.common.util {
         }
 
         
-        /// <summary>The cell reference of the origin cell (row number and column letters).</summary>
+        /// <summary>The cell reference of the origin cell.</summary>
         private static CellReference CreatePosition(Range origin) {
-            CellReference position = new CellReference();
-            position.Row = origin.Row.ToString();
-            position.Column = ExcelRange.ColumnString(origin.Column);
-            return position;
+            return new CellReference(om.api.ExcelRange.Wrap(origin));
         }
 
         public static TableColumn CreateTableColumn() {

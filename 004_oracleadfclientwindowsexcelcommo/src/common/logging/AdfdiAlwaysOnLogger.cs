@@ -19,8 +19,7 @@ namespace oracle.adf.client.windows.common.logging
         {
             get
             {
-                string product = ClientInfo.Instance == null ? "adfdi" : ClientInfo.Instance.ProductShortName;
-                return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), product), "logs");
+                return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), ClientInfo.Instance.ProductShortName), "logs");
             }
         }
 
@@ -33,8 +32,7 @@ namespace oracle.adf.client.windows.common.logging
             try
             {
                 Directory.CreateDirectory(LogFolder);
-                string prefix = ClientInfo.Instance == null ? "adfdi" : ClientInfo.Instance.FileNamePrefix;
-                string file = Path.Combine(LogFolder, string.Format("{0}-{1:yyyyMMdd-HHmmss}-{2}.log", prefix, DateTime.Now, Process.GetCurrentProcess().Id));
+                string file = Path.Combine(LogFolder, string.Format("{0}-{1:yyyyMMdd-HHmmss}-{2}.log", ClientInfo.Instance.FileNamePrefix, DateTime.Now, Process.GetCurrentProcess().Id));
                 m_listener = new TextWriterTraceListener(new StreamWriter(file, true) { AutoFlush = true });
                 m_listener.TraceOutputOptions = TraceOptions.DateTime;
                 Logger.CommonLogger.AddListener(m_listener);

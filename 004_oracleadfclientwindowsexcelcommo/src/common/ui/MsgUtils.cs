@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
-using System.Globalization;
 using System.Windows.Forms;
 using oracle.adf.client.windows.common.logging;
+using oracle.adf.client.windows.common.resources;
 
 namespace oracle.adf.client.windows.common.ui
 {
@@ -40,7 +40,7 @@ namespace oracle.adf.client.windows.common.ui
                 Logger.CommonLogger.LogInfo("Headless message: {0}: {1}", caption, text);
                 return DefaultAnswer(buttons, defaultButton);
             }
-            MessageBoxOptions options = CultureUtilRightToLeft()
+            MessageBoxOptions options = CultureUtil.IsRightToLeft()
                 ? MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign : 0;
             return MessageBox.Show(ParentWindow.GetInstance, text, caption, buttons, icon, defaultButton, options);
         }
@@ -108,7 +108,7 @@ namespace oracle.adf.client.windows.common.ui
         /// <summary>Lays the form out for the current UI culture's reading order.</summary>
         public static void ConfigureCulture(Form form)
         {
-            if (CultureUtilRightToLeft())
+            if (CultureUtil.IsRightToLeft())
             {
                 form.RightToLeft = RightToLeft.Yes;
                 form.RightToLeftLayout = true;
@@ -141,11 +141,6 @@ namespace oracle.adf.client.windows.common.ui
                 return second ?? string.Empty;
             }
             return string.IsNullOrEmpty(second) ? first : first + Environment.NewLine + Environment.NewLine + second;
-        }
-
-        private static bool CultureUtilRightToLeft()
-        {
-            return CultureInfo.CurrentUICulture.TextInfo.IsRightToLeft;
         }
 
         private static DialogResult DefaultAnswer(MessageBoxButtons buttons, MessageBoxDefaultButton defaultButton)

@@ -8,10 +8,6 @@ namespace oracle.adf.client.windows.common_internal.validation
     /// </summary>
     public sealed class ValidationContext
     {
-        public ValidationContext(object value)
-            : this(null, null, value)
-        { }
-
         public ValidationContext(ValidationContext parentContext, string propertyName, object value)
         {
             ParentContext = parentContext;

@@ -1,19 +1,12 @@
 namespace oracle.adf.client.windows.common.internet.http
 {
     /// <summary>
-    /// The client's shared HTTPS connections; ReleaseInstance drops them so that their memory is
-    /// freed when the client shuts down.
+    /// The client's shared HTTPS connections, released when the client shuts down; this client's
+    /// web application session keeps none, so there is nothing to release.
     /// </summary>
     public sealed class HttpsConnections
     {
-        private static HttpsConnections s_instance;
-
-        private HttpsConnections()
-        { }
-
         public static void ReleaseInstance()
-        {
-            s_instance = null;
-        }
+        { }
     }
 }
