@@ -563,7 +563,16 @@ namespace oracle.adf.client.windows.excel.client
             }
 
             // If we failed to start Test-Time, we want to restart DesignTime, so let's re-engage.
-            m_controller.ExitTestMode("StartupWorkbookForMode");
+            if (m_controller != null)
+            {
+                m_controller.ExitTestMode("StartupWorkbookForMode");
+            }
+            else
+            {
+                // no controller to leave test mode through: store design mode and restart it here
+                m_startupInfo.Mode = StartupMode.Designer;
+                ExitTestMode();
+            }
         }
 
         private void ProcessStartupFailure(Exception ex)
