@@ -203,6 +203,8 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
             // clears the flag only when the LoadBehavior it reads is acceptable.
             m_adfdiSoftDisabled = true;
             m_adfdiHardDisabled = false;
+            m_adfdiAllUsersDisabledCode = 0;
+            m_allAddinsDisabled = false;
             Item.Comment = FormResources.DisabledFailureComment;
             Item.EnglishComment = "Disabled";
             Item.HelpText = StringHelper.SafeFormat(oracle.adf.client.windows.excel.tools.healthcheck.res.FormResources.AdfdiEnabledDisabledFailureHelpText,
