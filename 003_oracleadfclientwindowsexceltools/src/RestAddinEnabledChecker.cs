@@ -147,6 +147,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
             // does not carry over an earlier finding.
             m_restAddinSoftDisabled = true;
             m_restAddinHardDisabled = false;
+            m_allAddinsDisabled = false;
             Item.Comment = res.FormResources.DisabledFailureComment;
             Item.EnglishComment = "Disabled";
             Item.HelpText = StringHelper.SafeFormat(
