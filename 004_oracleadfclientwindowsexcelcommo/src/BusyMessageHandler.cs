@@ -98,6 +98,7 @@ namespace oracle.adf.client.windows.excel.common
         {
             // This takes the same lock as DisplayDialog and the dialog thread, so a close cannot
             // overlap the creation of the form.
+            Thread backgroundThread;
             lock (this)
             {
                 // check if the dialog is visible if not then unnecessary to close it
@@ -120,24 +121,33 @@ namespace oracle.adf.client.windows.excel.common
                 }
 
                 // close the dislayed form
-                m_busyMessageDialog.Invoke(new MethodInvoker(m_busyMessageDialog.Close));
+                BusyMessageDialog busyDialog = m_busyMessageDialog;
+                if (busyDialog.IsHandleCreated)
+                {
+                    busyDialog.BeginInvoke(new MethodInvoker(busyDialog.Close));
+                }
+                else
+                {
+                    busyDialog.Shown += delegate { busyDialog.Close(); };
+                }
                 // The field is cleared before the join, so a second CloseDialog returns early at
                 // the null check.
                 m_busyMessageDialog = null;
-
-                // A thread that fails to stop in time is only logged. The reference is dropped
-                // either way, and nothing aborts the thread.
-                if ( ! m_backgroundThread.Join(TerminateTimeoutMillis))
-                {
-                    if (Logger.CommonLogger.IsVerbose)
-                    {
-                        string arg
-                            = String.Format("BusyMessageHandler.CloseDialog: timed out after {0} ms", TerminateTimeoutMillis);
-                        Logger.CommonLogger.LogVerbose(arg);
-                    }
-
-                }
+                backgroundThread = m_backgroundThread;
                 m_backgroundThread = null;
+            }
+
+            // A thread that fails to stop in time is only logged. The reference is dropped
+            // either way, and nothing aborts the thread.
+            if ( ! backgroundThread.Join(TerminateTimeoutMillis))
+            {
+                if (Logger.CommonLogger.IsVerbose)
+                {
+                    string arg
+                        = String.Format("BusyMessageHandler.CloseDialog: timed out after {0} ms", TerminateTimeoutMillis);
+                    Logger.CommonLogger.LogVerbose(arg);
+                }
+
             }
         }
         #endregion
@@ -271,7 +281,7 @@ namespace oracle.adf.client.windows.excel.common
             lock (handler)
             {
                 // The form is created on this thread, so its handle belongs to this thread. This
-                // is why CloseDialog must close it through Invoke.
+                // is why CloseDialog must close it through BeginInvoke.
                 handler.m_busyMessageDialog = new BusyMessageDialog(handler);
 
                 // This signal is sent while the lock is held. The waiting caller resumes only
