@@ -186,9 +186,12 @@ namespace oracle.adf.client.windows.excel.common.compdef
       if ((String.IsNullOrEmpty(parent)) || (String.IsNullOrEmpty(child)))
         return false;
 
-      // This is a plain case-insensitive prefix test, so "C:\\App" also matches "C:\\AppOther";
-      // the result is not a full path-segment check.
-      return child.StartsWith(parent, StringComparison.OrdinalIgnoreCase);
+      // This is a case-insensitive prefix test that also requires a separator after the parent,
+      // so "C:\\App" does not match "C:\\AppOther".
+      if (!child.StartsWith(parent, StringComparison.OrdinalIgnoreCase))
+        return false;
+      return child.Length == parent.Length || parent.EndsWith(DirectorySepStr)
+        || child.Substring(parent.Length).StartsWith(DirectorySepStr);
     }
 
 
