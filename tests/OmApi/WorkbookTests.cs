@@ -96,6 +96,13 @@ namespace Tests.OmApi
             var readLabel = Assert.IsType<CellLabel>(Assert.Single(readSheet.Components));
             Assert.Equal(longLabel, readLabel.Label.Value);
             Assert.Equal("B2", readLabel.OriginAddress);
+
+            // the name the export finds a table by covers its columns and one row
+            var table = new Table(CompDefInit.New) { ComponentID = "Emps", OriginAddress = "B4" };
+            table.Columns = new[] { new TableColumn(CompDefInit.New) { ID = "Empno" }, new TableColumn(CompDefInit.New) { ID = "Ename" } };
+            sheetDef = new Worksheet(CompDefInit.New) { Components = new CellComponent[] { table } };
+            new CompDefCacheManager(workbook).WritePopulatedWorksheetDef(workbook.ActiveSheet, sheetDef, new HashSet<string>());
+            Assert.Equal("B4:C4", ExcelRange.Wrap(workbook.InteropWorkbook.Names.Item("Emps", Type.Missing, Type.Missing).RefersToRange).Address);
         }
 
         [Fact]

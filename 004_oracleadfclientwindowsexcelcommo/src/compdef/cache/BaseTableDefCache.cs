@@ -324,10 +324,10 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             int rowOrigin = Origin.SheetRow;
             int colOrigin = Origin.SheetColumn;
 
-            // The range is two rows deep and exactly colCount columns wide from the metadata
-            // origin, e.g. origin B2 with three columns gives B2:D3; the width must equal the
+            // The range is one row deep and exactly colCount columns wide from the metadata
+            // origin, e.g. origin B2 with three columns gives B2:D2; the width must equal the
             // column count the export expects.
-            Origin.Worksheet.GetRange(rowOrigin, colOrigin, rowOrigin + 1, colOrigin + colCount - 1).CreateOrUpdateNamedRange(ComponentId, true);
+            Origin.Worksheet.GetRange(rowOrigin, colOrigin, rowOrigin, colOrigin + colCount - 1).CreateOrUpdateNamedRange(ComponentId, true);
         }
     }
 }
