@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Xml.Linq;
 using System.IO;
+using System.Globalization;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.excel.common.res;
@@ -440,8 +441,8 @@ namespace oracle.adf.client.windows.excel.common.export
       try
       {
         // Enum names match without regard to case; other values go through Convert.ChangeType,
-        // which uses the current culture.
-        return (type.IsEnum) ? Enum.Parse(type, value, true) : Convert.ChangeType(value, type);
+        // which uses the invariant culture.
+        return (type.IsEnum) ? Enum.Parse(type, value, true) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
       }
       catch (Exception e)
       {
