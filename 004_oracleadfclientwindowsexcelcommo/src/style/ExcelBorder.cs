@@ -39,8 +39,13 @@ namespace oracle.adf.client.windows.excel.common.style
             // a null.
             ExcelColor color = Color ?? ExcelColor.None;
             color.Apply(typeof(Border), border, ExcelConstants.Color);
-            // The line style is set last, after the weight and color have been written.
+            // The line style is set after the weight and color have been written; setting it resets
+            // the weight, so a visible border gets its weight written again.
             border.LineStyle = LineStyle;
+            if (LineStyle != (XlLineStyle)ExcelConstants.XlNone)
+            {
+                border.Weight = Weight;
+            }
         }
         #endregion
 
