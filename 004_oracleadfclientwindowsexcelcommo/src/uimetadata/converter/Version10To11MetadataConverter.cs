@@ -90,7 +90,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 				XmlElement newChild = doc.CreateElement("RowData");
 				XmlNodeList cachedAttrElements = worksheetNode.SelectNodes(
 					"CachedAttributes");
-				foreach (XmlNode cachedAttrElement in cachedAttrElements)
+				foreach (XmlNode cachedAttrElement in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cachedAttrElements)))
 				{
 					// AppendChild moves the node out of the worksheet, so the RemoveChildren call
 					// after this loop deletes only what is left over.
@@ -180,11 +180,11 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 				element.SetAttribute(attribute.LocalName, attribute.Value);
 			}
 			XmlNodeList childNodes = node.ChildNodes;
-			// Moving a child while iterating over the live ChildNodes list changes that list, so
-			// some children may be left behind on the source.
-			foreach (XmlNode childNode in childNodes)
+			// Moving a child changes the live ChildNodes list, so the first child is moved until
+			// none are left on the source.
+			while (childNodes.Count > 0)
 			{
-				element.AppendChild(childNode);
+				element.AppendChild(childNodes[0]);
 			}
 		}
         
