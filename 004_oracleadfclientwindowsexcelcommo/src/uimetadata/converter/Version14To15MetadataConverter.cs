@@ -67,14 +67,14 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                 // find all cached attributes array elements
                 XmlNodeList cachedAttributesNodeList = cacheDataContextNode.SelectNodes("CachedAttributes");
                 
-                foreach (XmlNode cachedAttributesNode in cachedAttributesNodeList)
+                foreach (XmlNode cachedAttributesNode in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cachedAttributesNodeList)))
                 {
                     // get just the cached attribute ID values (containing the PK attribute ID...)
                     string attrId;
                     XmlNode attrIdNode = GetAttributeIDNode(cachedAttributesNode, out attrId);
 					
-                    // ReplaceChild is safe inside this loop because SelectNodes returned a
-                    // snapshot list, not a live one.
+                    // ReplaceChild is safe inside this loop because it iterates over a
+                    // copied snapshot array, not the live node list.
                     if ((attrIdNode != null) && (attrId != null))
                     {
                         // CachedAttribute to CachedServerContext clone node	
