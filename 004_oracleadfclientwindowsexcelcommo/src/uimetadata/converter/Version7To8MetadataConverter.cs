@@ -124,21 +124,20 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             foreach (XmlNode deg in degList)
             {
                 XmlNodeList clearCachedDataList = deg.SelectNodes("descendant::" + XMLTokens.ELEMENT_CLEARCACHEDDATA);
-                // Returns from the whole method, not just this DEG, so any DEG that follows is
-                // also left unconverted.
+                // Skips only this DEG; any DEG that follows is still converted.
                 if (clearCachedDataList.Count == 0)
                 {
                     // If the UIMetadata's schema version got to this methnod then the DEG definition should include
                     //   a ClearCachedData element if it uses the DEGControl. Therefore, it is not of the right version
                     //   to convert. It could be an UIMetadata definition left behind when a command button has been
-                    //   deleted or it assigned to something else than the DEGControl. Exit.
-                    return;
+                    //   deleted or it assigned to something else than the DEGControl. Skip it.
+                    continue;
                 }
                 foreach (XmlNode clearCachedData in clearCachedDataList)
                 {
-                    // The value is read from the ClearCachedData node itself; only "true" leads to
+                    // The text of the ClearCachedData node is read; only "true" leads to
                     // an Actions entry.
-                    if (clearCachedData.Value == XMLTokens.VALUE_TRUE)
+                    if (clearCachedData.InnerText == XMLTokens.VALUE_TRUE)
                     {
                         XmlNode clearCachedDataParent = clearCachedData.ParentNode;
                         XmlNode clearCachedDataGrandParent = clearCachedDataParent.ParentNode;
@@ -245,7 +244,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 
                 // AppendChild moves each existing node into the new ServerContext, taking it out
                 // of the worksheet.
-                foreach (XmlNode cacheDataContextElement in cacheDataContextList)
+                foreach (XmlNode cacheDataContextElement in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cacheDataContextList)))
                 {
                     serverContextElement.AppendChild(cacheDataContextElement);
                 }
@@ -284,18 +283,17 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             XmlNodeList cellComponentList = doc.SelectNodes(query);
             foreach (XmlNode cellComponent in cellComponentList)
             {
-                // Ids are only collected for cells in this worksheet, yet cached ids are stripped
-                // from matching cells in every worksheet.
+                // Ids are only collected for and stripped from cells in this worksheet.
                 if (UIMetadataUtil.IsInWorksheet(cellComponent, worksheetName))
                 {
                     XmlNodeList cachedAttrIds = cellComponent.SelectNodes("descendant::" + XMLTokens.ELEMENT_CACHEDATTRIBUTEIDS);
                     ExtractCachedAtttributeIDs(cachedAttrs, cachedAttrIds);
+                    XmlNode targetParentNode = cellComponent.SelectSingleNode(element);
+                    // Assumes each matching cell has the element/target child path; a missing one
+                    // makes targetNode null.
+                    XmlNode targetNode = targetParentNode.SelectSingleNode(target);
+                    UIMetadataUtil.RemoveChildren(targetNode, XMLTokens.ELEMENT_CACHEDATTRIBUTEIDS);
                 }
-                XmlNode targetParentNode = cellComponent.SelectSingleNode(element);
-                // Assumes each matching cell has the element/target child path; a missing one
-                // makes targetNode null.
-                XmlNode targetNode = targetParentNode.SelectSingleNode(target);
-                UIMetadataUtil.RemoveChildren(targetNode, XMLTokens.ELEMENT_CACHEDATTRIBUTEIDS);
             }
         }
 
