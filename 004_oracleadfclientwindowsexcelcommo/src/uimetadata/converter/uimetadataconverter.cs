@@ -77,6 +77,10 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                     }
                     
                     ConvertToCurrentVersion();
+                    if (!IsCurrentVersion)
+                    {
+                        break;
+                    }
                 }
                 else
                 {
