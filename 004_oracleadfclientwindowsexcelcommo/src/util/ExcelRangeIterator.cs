@@ -468,6 +468,7 @@ namespace oracle.adf.client.windows.excel.common.util
                         return m_readData;
                     }
                 }
+                m_subAreaRowOffset = this.CurrentRowAreaRowOffset;
                 m_readData = new List<object>( m_cColAreas );
                 for ( int iColArea=0; iColArea<m_cColAreas; iColArea++ )
                 {
