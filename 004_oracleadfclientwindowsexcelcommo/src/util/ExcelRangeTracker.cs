@@ -82,7 +82,7 @@ namespace oracle.adf.client.windows.excel.common.util
             {
                 if ( range.Count == 1 )
                 {
-                    prev = CombineRanges( prev, range[0], listRanges );
+                    prev = CombineRanges( prev, new ExcelRange( m_type, range[0].TypeStart, range[0].TypeEnd, range[0].SubTypeStart, range[0].SubTypeEnd ), listRanges );
                 }
                 else
                 {
