@@ -260,10 +260,11 @@ namespace oracle.adf.client.windows.excel.common.util
       {
         numCells++;
       }
-      // A single-cell value gets no terminator written after it.
+      // A single-cell value is also followed by a cleared terminator cell.
       if ( numCells == 1 )
       {
         cellData.Value2 = ExcelCellStringValue( value );
+        cellData.GetOffset( 0, 1 ).Value2 = null;
         return numCells;
       }
       int i = 0;
