@@ -9,12 +9,11 @@ namespace oracle.adf.client.windows.excel.common.util
         #region Attribute Construction Methods
 
         /// <summary>
-        /// The value is not XML-escaped, so a quote, "&lt;" or "&amp;" in it produces malformed
-        /// XML.
+        /// The value is XML-escaped, so a quote, "&lt;" or "&amp;" in it is written as an entity.
         /// </summary>
         public static void AppendAttribute(StringBuilder xml, string attrName, string attrValue)
         {
-            xml.Append(String.Format(" {0}=\"{1}\"", attrName, attrValue));
+            xml.Append(String.Format(" {0}=\"{1}\"", attrName, System.Security.SecurityElement.Escape(attrValue)));
         }
 
         public static void AppendAttribute(StringBuilder xml, string attrName, bool attrValue)
