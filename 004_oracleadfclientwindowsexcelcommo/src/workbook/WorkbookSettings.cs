@@ -70,10 +70,10 @@ namespace oracle.adf.client.windows.excel.common.workbook
                 String oldValue = workbook.Project.Value;
                 workbook.Project.Value = value;
                 m_workbookMetadata.Workbook = workbook;
-                // The new value passed is the Project object, not its string Value, so IsChanged
-                // compares a string with an object.
+                // The new value passed is the Project's string Value, so IsChanged
+                // compares a string with a string.
                 OnRaiseSettingChanged(new WorkbookSettingChangedEventArgs(
-                    PropertyName_Project, oldValue, workbook.Project));
+                    PropertyName_Project, oldValue, workbook.Project.Value));
             }
         }
 
