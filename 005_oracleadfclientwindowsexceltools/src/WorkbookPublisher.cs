@@ -108,34 +108,47 @@ namespace oracle.adf.client.windows.excel.tools.publish
         /// </summary>
         private void EnableAdfdiAddins()
         {
-            // Make sure ADFdi COM Add-ins are enabled.
-            foreach (OfficeComAddin addin in ExcelApplication.Instance.ComAddins)
+            try
             {
-                // Only add-ins this instance disconnected are reconnected; ones still connected
-                // are left alone.
-                if (addin.Id.Equals("adfdi-excel-addin", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
+                // Make sure ADFdi COM Add-ins are enabled.
+                foreach (OfficeComAddin addin in ExcelApplication.Instance.ComAddins)
                 {
-                    if (this.DesignerAddinDisabled)
+                    // Only add-ins this instance disconnected are reconnected; ones still connected
+                    // are left alone.
+                    if (addin.Id.Equals("adfdi-excel-addin", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
                     {
-                        addin.Connect = true;
+                        if (this.DesignerAddinDisabled)
+                        {
+                            addin.Connect = true;
+                        }
                     }
+
+                    if (addin.Id.Equals("adfdi-excel-addin-runtime", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
+                    {
+                        if (this.RuntimeAddinDisabled)
+                        {
+                            addin.Connect = true;
+                        }
+                    }
+
+                    if (addin.Id.Equals("Oracle.AdfdiExcelAddin", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
+                    {
+                        if (this.UnifiedAddinDisabled)
+                        {
+                            addin.Connect = true;
+                        }
+                    }
+                }
+            }
+            // Same COM error as in DisableAdfdiAddins; nothing to restore in that case.
+            catch (COMException ce)
+            {
+                if (ce.ErrorCode == -2146827284)
+                {
+                    return;
                 }
 
-                if (addin.Id.Equals("adfdi-excel-addin-runtime", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
-                {
-                    if (this.RuntimeAddinDisabled)
-                    {
-                        addin.Connect = true;
-                    }
-                }
-
-                if (addin.Id.Equals("Oracle.AdfdiExcelAddin", StringComparison.OrdinalIgnoreCase) && !addin.Connect)
-                {
-                    if (this.UnifiedAddinDisabled)
-                    {
-                        addin.Connect = true;
-                    }
-                }
+                throw;
             }
         }
 
