@@ -1699,6 +1699,7 @@ namespace oracle.adf.client.windows.excel.common.util
 			if (cellsNeeded == 1)
 			{
 				cellData.Value2 = ExcelOMUtils.ExcelCellStringValue(value);
+				cellData.get_Offset(0, 1).Value2 = null;
 				return cellsNeeded;
 			}
 
