@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests.Designer
 {
-    /// <summary>The designer parts (folder 002) on the hand-made projects in data/Designer.</summary>
+    /// <summary>The designer parts on the hand-made projects in data/Designer.</summary>
     public class DesignerTests
     {
         private static readonly string DataDir = Path.Combine(
