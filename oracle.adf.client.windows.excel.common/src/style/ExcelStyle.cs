@@ -1,227 +1,199 @@
+#region Imports
+
 using System;
-using Microsoft.Office.Interop.Excel;
-using System.Drawing;
-using System.Xml.Serialization;
-using oracle.adf.client.windows.common.logging;
-using System.Windows.Forms;
-using oracle.adf.client.windows.common.ui;
-using oracle.adf.client.windows.excel.common.workbook;
+
+#endregion
 
 namespace oracle.adf.client.windows.excel.common.style
 {
-  /// <summary>
-  /// Serializable snapshot of a cell interior: either one gradient or a pair of solid colors,
-  /// chosen by Pattern.
-  /// </summary>
-  [Serializable]
-  public sealed class ExcelInterior
-  {
-
-    public ExcelRectangularGradient RectangularGradient;
-    public ExcelLinearGradient LinearGradient;
-    public ExcelColor PatternColor;
-    public ExcelColor Color;
     /// <summary>
-    /// Defaults to automatic so an element without a Pattern value deserializes to the automatic
-    /// fill.
+    /// Snapshot of one named Excel style: each facet is stored only when the source style includes
+    /// it, and a null facet means "not included".
     /// </summary>
-    public XlPattern Pattern = XlPattern.xlPatternAutomatic;
-
     [Serializable]
-    public class ExcelGradient
+    public sealed class ExcelStyle
     {
-      public ExcelColorStop ColorStop1;
-      public ExcelColorStop ColorStop2;
+        internal const string XmlRootElementName = "ExcelStyle";
 
-      protected ExcelGradient()
-      {
-      }
+        private bool m_includeAlign;
+        private bool m_includeBorder;
+        private bool m_includeFont;
+        private bool m_includeNumber;
+        private bool m_includePatterns;
+        private bool m_includeProtection;
 
-      /// <summary>
-      /// Excel's ColorStops is 1-based; only the first two stops are kept, any further stops are
-      /// dropped.
-      /// </summary>
-      protected void ReadColors(ColorStops colorStops)
-      {
-        int count = colorStops.Count;
-        if (count >= 1)
-          ColorStop1 = new ExcelColorStop(colorStops[1]);
-        if (count >= 2)
-          ColorStop2 = new ExcelColorStop(colorStops[2]);
-      }
+        public String Name;
+        public String BaseStyleName;
 
-      /// <summary>
-      /// Clears existing stops first so applying the style replaces the gradient rather than adding
-      /// to it.
-      /// </summary>
-      internal void Apply(ColorStops colorStops)
-      {
-        colorStops.Clear();
-        if (ColorStop1 != null)
-          ColorStop1.Apply(colorStops);
-        if (ColorStop2 != null)
-          ColorStop2.Apply(colorStops);
-      }
+        private string m_numberFormat;
+        private ExcelAlignment m_alignment;
+        private ExcelFont m_font;
+        private ExcelBorders m_borders;
+        private ExcelInterior m_interior;
+        private ExcelProtection m_protection;
+
+        private ExcelStyle()
+        {
+        }
+
+        #region Constructors
+
+        /// <summary>
+        /// Facets the source style does not include stay null, so copying a style never reads
+        /// formatting that Excel would not apply.
+        /// </summary>
+        public ExcelStyle(Microsoft.Office.Interop.Excel.Style style)
+        {
+            Name = style.Name;
+
+            m_includeNumber = style.IncludeNumber;
+            m_numberFormat = m_includeNumber ? style.NumberFormat : null;
+
+            m_includeFont = style.IncludeFont;
+            m_font = m_includeFont ? new ExcelFont(style.Font) : null;
+
+            m_includeAlign = style.IncludeAlignment;
+            m_alignment = m_includeAlign ? new ExcelAlignment(style) : null;
+
+            m_includeBorder = style.IncludeBorder;
+            m_borders = m_includeBorder ? new ExcelBorders(style.Borders) : null;
+
+            m_includePatterns = style.IncludePatterns;
+            m_interior = m_includePatterns ? new ExcelInterior(style.Interior) : null;
+
+            m_includeProtection = style.IncludeProtection;
+            m_protection = m_includeProtection ? new ExcelProtection(style) : null;
+        }
+
+        #endregion
+
+        #region properties
+
+        public string NumberFormat
+        {
+            get { return m_numberFormat; }
+            // Setting a facet to null also clears its include flag, so the flag and the field
+            // always agree.
+            set 
+            {
+                m_numberFormat = value;
+                m_includeNumber = (m_numberFormat != null);
+            }
+        }
+
+        public ExcelAlignment Alignment
+        {
+            get { return m_alignment; }
+            set 
+            { 
+                m_alignment = value;
+                m_includeAlign = (m_alignment != null);
+            }
+        }
+
+        public ExcelFont Font
+        {
+            get { return m_font; }
+            set
+            {
+                m_font = value;
+                m_includeFont = (m_font != null);
+            }
+        }
+
+        public ExcelBorders Borders
+        {
+            get { return m_borders; }
+            set
+            {
+                m_borders = value;
+                m_includeBorder = (m_borders != null);
+            }
+        }
+
+        public ExcelInterior Interior
+        {
+            get { return m_interior; }
+            set
+            {
+                m_interior = value;
+                m_includePatterns= (m_interior != null);
+            }
+        }
+
+        public ExcelProtection Protection
+        {
+            get { return m_protection; }
+            set
+            {
+                m_protection = value;
+                m_includeProtection = (m_protection != null);
+            }
+        }
+
+        #endregion
+
+        #region method
+
+        /// <summary>
+        /// Recreates this style in the active workbook. Each include flag is written even when
+        /// false, so an existing style of the same name loses any facets this snapshot leaves out.
+        /// </summary>
+        internal void GenerateNamedStyle()
+        {
+            Microsoft.Office.Interop.Excel.Style style = GetOrCreateNamedStyle(Name);
+            style.IncludeNumber = m_includeNumber;
+            if (m_includeNumber)
+            {
+                style.NumberFormat = m_numberFormat;
+            }
+
+            style.IncludeFont = m_includeFont;
+            if (m_includeFont)
+            {
+                m_font.Apply(style.Font);
+            }
+
+            style.IncludeAlignment = m_includeAlign;
+            if (m_includeAlign)
+            {
+                m_alignment.Apply(style);
+            }
+
+            style.IncludeBorder = m_includeBorder;
+            if (m_includeBorder)
+            {
+                m_borders.Apply(style.Borders);
+            }
+
+            style.IncludePatterns = m_includePatterns;
+            if (m_includePatterns)
+            {
+                m_interior.Apply(style.Interior);
+            }
+
+            style.IncludeProtection = m_includeProtection;
+            if (m_includeProtection)
+            {
+                m_protection.Apply(style);
+            }
+        }
+
+        /// <summary>
+        /// Reuses a style that already has this name, because adding a duplicate name to Styles is
+        /// not allowed. Otherwise it creates a new style based on the default formatting.
+        /// </summary>
+        private static Microsoft.Office.Interop.Excel.Style GetOrCreateNamedStyle(string name)
+        {
+            Microsoft.Office.Interop.Excel.Workbook wb = ClientContext.Application.ActiveWorkbook;
+            Microsoft.Office.Interop.Excel.Style style = common.util.ExcelOMUtils.FindStyle(wb, name);
+            if (style == null)
+            {
+                style = wb.Styles.Add(name, System.Type.Missing);
+            }
+            return style;
+        }
+
+        #endregion
     }
-
-
-    [Serializable]
-    public sealed class ExcelLinearGradient : ExcelGradient
-    {
-      public double Degree;
-
-      /// <summary>
-      /// Parameterless constructor exists only for XmlSerializer, which needs one even when
-      /// private.
-      /// </summary>
-      private ExcelLinearGradient()
-      {
-      }
-
-      internal ExcelLinearGradient(LinearGradient linearGradient)
-      {
-        Degree = linearGradient.Degree;
-        ReadColors(linearGradient.ColorStops);
-      }
-
-      internal void Apply(LinearGradient linearGradient)
-      {
-        linearGradient.Degree = Degree;
-        base.Apply(linearGradient.ColorStops);
-      }
-    }
-
-    [Serializable]
-    public sealed class ExcelRectangularGradient : ExcelGradient
-    {
-      public double Bottom;
-      public double Top;
-      public double Left;
-      public double Right;
-
-      private ExcelRectangularGradient()
-      {
-      }
-
-      internal ExcelRectangularGradient(RectangularGradient rectGradient)
-      {
-        Bottom = rectGradient.RectangleBottom;
-        Top = rectGradient.RectangleTop;
-        Left = rectGradient.RectangleLeft;
-        Right = rectGradient.RectangleRight;
-        ReadColors(rectGradient.ColorStops);
-      }
-
-      internal void Apply(RectangularGradient rectGradient)
-      {
-        rectGradient.RectangleBottom = Bottom;
-        rectGradient.RectangleTop = Top;
-        rectGradient.RectangleLeft = Left;
-        rectGradient.RectangleRight = Right;
-        base.Apply(rectGradient.ColorStops);
-      }
-    }
-
-    private ExcelInterior()
-    {
-    }
-
-    /// <summary>
-    /// Gradient patterns keep only gradient data; solid colors are read only for the other
-    /// patterns.
-    /// </summary>
-    public ExcelInterior(Interior interior)
-    {
-      Pattern = (XlPattern)interior.Pattern;
-      if (Pattern == XlPattern.xlPatternLinearGradient)
-        LinearGradient = new ExcelLinearGradient((LinearGradient)interior.Gradient);
-      else if (Pattern == XlPattern.xlPatternRectangularGradient)
-        RectangularGradient = new ExcelRectangularGradient((RectangularGradient)interior.Gradient);
-      else
-      {
-        Color = new ExcelColor(interior.Color, interior.ColorIndex);
-        PatternColor = new ExcelColor(interior.PatternColor, interior.PatternColorIndex);
-      }
-    }
-   
-    internal void Apply(Interior interior)
-    {
-      // Pattern must be set before reading Gradient so the cast matches the gradient type now in
-      // place.
-      if (Pattern == XlPattern.xlPatternLinearGradient)
-      {
-        interior.Pattern = Pattern;
-        LinearGradient.Apply((LinearGradient)interior.Gradient);
-      }
-      else if (Pattern == XlPattern.xlPatternRectangularGradient)
-      {
-        interior.Pattern = Pattern;
-        RectangularGradient.Apply((RectangularGradient)interior.Gradient);
-      }
-      else
-      {
-        // A missing color falls back to ExcelColor.None so a deserialized style without colors
-        // still resets them.
-        interior.Pattern = Pattern;
-        (PatternColor == null ? ExcelColor.None : PatternColor).Apply(typeof(Interior), interior, "PatternColor");
-        (Color == null ? ExcelColor.None : Color).Apply(typeof(Interior), interior, "Color");
-      }
-    }
-  }
-
-  [Serializable]
-  public sealed class ExcelColorStop
-  {
-    public double Position;
-    public ExcelColor Color;
-
-    private ExcelColorStop()
-    {
-    }
-
-    internal ExcelColorStop(ColorStop colorStop)
-    {
-      Color = new ExcelColor(colorStop.Color);
-      Position = colorStop.Position;
-    }
-
-    /// <summary>
-    /// Stops are added in ColorStop1, ColorStop2 order; Color must not be null here.
-    /// </summary>
-    internal void Apply(ColorStops colorStops)
-    {
-      ColorStop colorStop = colorStops.Add(Position);
-      colorStop.Color = Color.ColorValues.ExcelColorValue;
-    }
-  }
-
-  /// <summary>
-  /// Locked and Hidden are written as XML attributes, mapped to Style.Locked and
-  /// Style.FormulaHidden.
-  /// </summary>
-  [Serializable]
-  public sealed class ExcelProtection
-  {
-    [XmlAttribute("locked")]
-    public Boolean Locked;
-    [XmlAttribute("hidden")]
-    public Boolean Hidden;
-
-    private ExcelProtection()
-    {
-    }
-
-    public ExcelProtection(Style style)
-    {
-      Locked = style.Locked;
-      Hidden = style.FormulaHidden;
-    }
-
-    internal void Apply(Style style)
-    {
-      style.Locked = Locked;
-      style.FormulaHidden = Hidden;
-    }
-  }
-
 }
