@@ -558,15 +558,14 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
             {
                 // The dialog receives the help link, so the user can read about the setting before
                 // agreeing.
-                String url = UrlDetailsAllDisabled;
                 if (MessageHelper.ShowMessage(
                             FormResources.ConfirmEnableAllAddinsPrompt,
                             FormResources.ConfirmEnableAllAddinsTitle, 
                             MessageBoxButtons.YesNo, 
                             MessageBoxIcon.Information, 
                             MessageBoxDefaultButton.Button1, 
-                            (MessageBoxOptions)0,
-                            url) == DialogResult.Yes)
+                            0,
+                            UrlDetailsAllDisabled) == DialogResult.Yes)
                 {
                     try
                     {

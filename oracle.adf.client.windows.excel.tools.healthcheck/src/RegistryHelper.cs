@@ -429,8 +429,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                 string[] valueNames = key.GetValueNames();
                 foreach (string valueName in valueNames)
                 {
-                    string strValue = ConvertValueToString(key, valueName);
-                    sb.AppendLine(StringHelper.SafeFormat("{0}: {1}", valueName, strValue));
+                    sb.AppendLine(StringHelper.SafeFormat("{0}: {1}", valueName, ConvertValueToString(key, valueName)));
                 }
 
                 string[] subkeyNames = key.GetSubKeyNames();
@@ -559,8 +558,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                     {
                         // Values come back raw as stored objects, not converted to text as in the
                         // dump.
-                        KeyValuePair<string, object> oneValue = new KeyValuePair<string, object>(valueName, key.GetValue(valueName));
-                        result.Add(oneValue);
+                        result.Add(new KeyValuePair<string, object>(valueName, key.GetValue(valueName)));
                     }
                 }
                 else

@@ -204,8 +204,8 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                 {
                     // The registry value is binary and is turned into text before the substring
                     // search; the search text is lowered with the default culture.
-                    string object2convert = RegistryHelper.ConvertFromBinary(kvObject.Value);
-                    if (object2convert.IndexOf(
+                    string disabledItemText = RegistryHelper.ConvertFromBinary(kvObject.Value);
+                    if (disabledItemText.IndexOf(
                         ProductNameForSearch.ToLower(ResourceHelper.DefaultCulture)) >= 0)
                     {
                         // found the pattern
@@ -214,7 +214,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                         // The matched entry may contain profile paths, so it is masked before
                         // being written to the report.
                         HealthCheckLogger.Logger.LogToReport(
-                            StringHelper.ReplaceSensitiveInfo(object2convert));
+                            StringHelper.ReplaceSensitiveInfo(disabledItemText));
                         HealthCheckLogger.Logger.LogToReport(
                             "Add-in disabled.");
                         this.m_restAddinHardDisabled = true;
@@ -329,10 +329,10 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                                 foreach (KeyValuePair<string, object> kvObject in
                                          RegistryHelper.GetValues(false, false, regPath))
                                 {
-                                    string object2convert = RegistryHelper.ConvertFromBinary(kvObject.Value);
+                                    string disabledItemText = RegistryHelper.ConvertFromBinary(kvObject.Value);
                                     // The same match as in CheckHardDisabled (the search text is
                                     // already lower case), so the entries found are the ones removed.
-                                    if (object2convert.IndexOf(ProductNameForSearch) >= 0)
+                                    if (disabledItemText.IndexOf(ProductNameForSearch) >= 0)
                                     {
                                         // found the pattern
                                         RegistryHelper.DeleteKeyValue(regPath, kvObject.Key);
@@ -368,7 +368,6 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
         {
             if (this.m_allAddinsDisabled == true)
             {
-                string urlForDetails = UrlDetailsAllDisabled;
                 // This overload passes a details link along with the prompt, letting the user read
                 // about the setting before agreeing.
                 if (MessageHelper.ShowMessage(
@@ -378,7 +377,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                     MessageBoxIcon.Asterisk,
                     MessageBoxDefaultButton.Button1,
                     0,
-                    urlForDetails) == DialogResult.Yes)
+                    UrlDetailsAllDisabled) == DialogResult.Yes)
                 {
                     try
                     {

@@ -82,40 +82,40 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                 foreach (string excelVersion in m_excelChecker.ExcelVersions)
                 {
                     // value computer config
-                    string pkg1RegKey = @"SOFTWARE\Microsoft\Office\" + excelVersion + @"\Excel\Security";
+                    string machineSecurityKey = @"SOFTWARE\Microsoft\Office\" + excelVersion + @"\Excel\Security";
                     // Reads the machine-wide setting from the native registry view first, then
                     // from the WOW6432 view when the native view has no value.
-                    object pkg1Value = RegistryHelper.GetKeyValue(
+                    object machineAccessVbom = RegistryHelper.GetKeyValue(
                                             true, false,
-                                            pkg1RegKey,
+                                            machineSecurityKey,
                                             "AccessVBOM", null);
-                    if (pkg1Value == null)
+                    if (machineAccessVbom == null)
                     {
-                        pkg1Value = RegistryHelper.GetKeyValue(
+                        machineAccessVbom = RegistryHelper.GetKeyValue(
                                             true, true, // wow6432
-                                            pkg1RegKey,
+                                            machineSecurityKey,
                                             "AccessVBOM", null);
                     }
 
                     // value computer policies
-                    string pkg2RegKey = @"software\policies\microsoft\office\" + excelVersion + @"\excel\security";
-                    object pkg2Value = RegistryHelper.GetKeyValue(
+                    string policySecurityKey = @"software\policies\microsoft\office\" + excelVersion + @"\excel\security";
+                    object policyAccessVbom = RegistryHelper.GetKeyValue(
                                             false, false,
-                                            pkg2RegKey,
+                                            policySecurityKey,
                                             "accessvbom", null);
 
                     // value user
-                    string pkg3RegKey = @"Software\Microsoft\Office\" + excelVersion + @"\Excel\Security";
-                    object pkg3Value = RegistryHelper.GetKeyValue(
+                    string userSecurityKey = @"Software\Microsoft\Office\" + excelVersion + @"\Excel\Security";
+                    object userAccessVbom = RegistryHelper.GetKeyValue(
                                             false, false,
-                                            pkg3RegKey,
+                                            userSecurityKey,
                                             "AccessVBOM", null);
 
                     // Precedence is machine, then policy, then user. The first value present
                     // decides the result, even when it denies access.
-                    if (pkg1Value != null)
+                    if (machineAccessVbom != null)
                     {
-                        if (Convert.ToInt32(pkg1Value) == 1)
+                        if (Convert.ToInt32(machineAccessVbom) == 1)
                         {
                             HealthCheckLogger.Logger.LogToReport("VBOM access is granted by HKLM registry key.");
                         }
@@ -125,9 +125,9 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                             m_vbomDisabledNotFixable = true;
                         }
                     }
-                    else if (pkg2Value != null)
+                    else if (policyAccessVbom != null)
                     {
-                        if (Convert.ToInt32(pkg2Value) == 1)
+                        if (Convert.ToInt32(policyAccessVbom) == 1)
                         {
                             HealthCheckLogger.Logger.LogToReport("VBOM access is granted by group policy.");
                         }
@@ -137,7 +137,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                             m_vbomDisabledNotFixable = true;
                         }
                     }
-                    else if ((pkg3Value != null) && (Convert.ToInt32(pkg3Value) == 1))
+                    else if ((userAccessVbom != null) && (Convert.ToInt32(userAccessVbom) == 1))
                     {
                         HealthCheckLogger.Logger.LogToReport("VBOM access is granted by HKCU registry key.");
                     }
@@ -236,19 +236,19 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                 {
                     foreach (string excelVersion in m_excelChecker.ExcelVersions)
                     {
-                        string pkgRegKeyFull = @"Software\Microsoft\Office\" + excelVersion + @"\Excel\Security";
+                        string securityKey = @"Software\Microsoft\Office\" + excelVersion + @"\Excel\Security";
                         // Creates the Security subkey when it is absent, so the value can be
                         // written; this assumes the parent Excel key exists.
-                        if (false == RegistryHelper.IsKeyPresent(false, false, pkgRegKeyFull))
+                        if (false == RegistryHelper.IsKeyPresent(false, false, securityKey))
                         {
-                            string pkg0RegKey = @"Software\Microsoft\Office\" + excelVersion + @"\Excel";
-                            RegistryHelper.CreateKey(false, pkg0RegKey, "Security");
+                            string excelKey = @"Software\Microsoft\Office\" + excelVersion + @"\Excel";
+                            RegistryHelper.CreateKey(false, excelKey, "Security");
                         }
 
                         // Sets the value for every version, including versions that were already
                         // granted access.
                         RegistryHelper.SetKeyValue(
-                            false, pkgRegKeyFull,
+                            false, securityKey,
                             "AccessVBOM", 1);
                     }
                 }

@@ -68,38 +68,37 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                 "VSTORUNTIMEREDIST>=\"" + vstoVersionMinRedist.ToString() +
                 "\" OR " +
                 "VSTORUNTIMEOFFICE>=\"" + vstoVersionMinOffice.ToString() + "\"");
-            string propName = " ";
+            string labelValueSeparator = " ";
             string propSep = "; ";
 
-            // The third argument selects the WOW6432 view, so despite the variable names, the ones
-            // ending in Wow64 read the native view and the ones ending in Residuent read WOW6432.
-            var valueObject_runtimeRedistWow64RegKeyPrefix = RegistryHelper.GetKeyValue(
+            // The third argument selects the WOW6432 view.
+            var redistNativeVersion = RegistryHelper.GetKeyValue(
                 true, false,
                 @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4R",
                 "Version", null);
-            var valueObject_runtimeRedistResiduentRegKeyPrefix = RegistryHelper.GetKeyValue(
+            var redistWow6432Version = RegistryHelper.GetKeyValue(
                 true, true,
                 @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4R",
                 "Version", null);
-            var valueObject_runtimeOfficeWow64RegKeyPrefix = RegistryHelper.GetKeyValue(
+            var officeNativeVersion = RegistryHelper.GetKeyValue(
                 true, false,
                 @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4",
                 "Version", null);
-            var valueObject_runtimeOfficeResiduentRegKeyPrefix = RegistryHelper.GetKeyValue(
+            var officeWow6432Version = RegistryHelper.GetKeyValue(
                 true, true,
                 @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4",
                 "Version", null);
 
-            if (valueObject_runtimeRedistWow64RegKeyPrefix != null)
+            if (redistNativeVersion != null)
             {
                 // Every value found is listed, including those below the minimum, so the report
                 // shows all installed versions. Example: "R 10.0.60724; Office 10.0.50903; ".
                 vstoVersions = vstoVersions +
-                               res.FormResources.VSTOPropertyRuntimeRedist + propName +
-                               (string)valueObject_runtimeRedistWow64RegKeyPrefix + propSep;
+                               res.FormResources.VSTOPropertyRuntimeRedist + labelValueSeparator +
+                               (string)redistNativeVersion + propSep;
                 // The cast and the Version parse throw when the value is not a string or is not in
                 // dotted number form, and that would end the check.
-                Version vstoVersionInstalled = new Version((string)valueObject_runtimeRedistWow64RegKeyPrefix);
+                Version vstoVersionInstalled = new Version((string)redistNativeVersion);
                 // Version compares component by component, so 10.0.40820 passes a minimum of
                 // 10.0.30319.
                 if (vstoVersionInstalled.CompareTo(vstoVersionMinRedist) >= 0)
@@ -107,34 +106,34 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
                     Item.Result = HealthCheckResult.Succeeded;
                 }
             }
-            if (valueObject_runtimeRedistResiduentRegKeyPrefix != null)
+            if (redistWow6432Version != null)
             {
                 vstoVersions = vstoVersions +
-                               res.FormResources.VSTOPropertyRuntimeRedist + propName +
-                               (string)valueObject_runtimeRedistResiduentRegKeyPrefix + propSep;
-                Version vstoVersionInstalled = new Version((string)valueObject_runtimeRedistResiduentRegKeyPrefix);
+                               res.FormResources.VSTOPropertyRuntimeRedist + labelValueSeparator +
+                               (string)redistWow6432Version + propSep;
+                Version vstoVersionInstalled = new Version((string)redistWow6432Version);
                 if (vstoVersionInstalled.CompareTo(vstoVersionMinRedist) >= 0)
                 {
                     Item.Result = HealthCheckResult.Succeeded;
                 }
             }
-            if (valueObject_runtimeOfficeWow64RegKeyPrefix != null)
+            if (officeNativeVersion != null)
             {
                 vstoVersions = vstoVersions +
-                               "Office" + propName +
-                               (string)valueObject_runtimeOfficeWow64RegKeyPrefix + propSep;
-                Version vstoVersionInstalled = new Version((string)valueObject_runtimeOfficeWow64RegKeyPrefix);
+                               "Office" + labelValueSeparator +
+                               (string)officeNativeVersion + propSep;
+                Version vstoVersionInstalled = new Version((string)officeNativeVersion);
                 if (vstoVersionInstalled.CompareTo(vstoVersionMinOffice) >= 0)
                 {
                     Item.Result = HealthCheckResult.Succeeded;
                 }
             }
-            if (valueObject_runtimeOfficeResiduentRegKeyPrefix != null)
+            if (officeWow6432Version != null)
             {
                 vstoVersions = vstoVersions +
-                               "Office" + propName +
-                               (string)valueObject_runtimeOfficeResiduentRegKeyPrefix + propSep;
-                Version vstoVersionInstalled = new Version((string)valueObject_runtimeOfficeResiduentRegKeyPrefix);
+                               "Office" + labelValueSeparator +
+                               (string)officeWow6432Version + propSep;
+                Version vstoVersionInstalled = new Version((string)officeWow6432Version);
                 if (vstoVersionInstalled.CompareTo(vstoVersionMinOffice) >= 0)
                 {
                     Item.Result = HealthCheckResult.Succeeded;
