@@ -385,7 +385,7 @@ namespace Microsoft.Office.Interop.Excel
                 s.Border.DiagonalUp = Edges[5].Style != null;
                 SetEdge(diagonal, v => s.Border.DiagonalBorder = v, c => s.Border.DiagonalBorderColor = c);
             }
-            if (IncludePatterns && Pattern < 4000)
+            if (IncludePatterns && Pattern < (int)XlPattern.xlPatternLinearGradient)
             {
                 string pattern = StyleNames.Pattern(Pattern);
                 s.Fill.PatternType = Parse<XLFillPatternValues>(pattern);
@@ -431,7 +431,7 @@ namespace Microsoft.Office.Interop.Excel
 
         public object LineStyle { get { return LineStyleValue; } set { LineStyleValue = Convert.ToInt32(value); } }
         public object Weight { get { return WeightValue; } set { WeightValue = Convert.ToInt32(value); } }
-        public object Color { get { return ColorValue.Color; } set { ColorValue.SetColor(value); if (LineStyleValue == (int)XlLineStyle.xlLineStyleNone) LineStyleValue = 1; } }
+        public object Color { get { return ColorValue.Color; } set { ColorValue.SetColor(value); if (LineStyleValue == (int)XlLineStyle.xlLineStyleNone) LineStyleValue = (int)XlLineStyle.xlContinuous; } }
         public object ColorIndex { get { return ColorValue.ColorIndex; } set { ColorValue.SetColorIndex(value); } }
 
         /// <summary>The file's name of this line (such as "thin" or "mediumDashed"), null for none.</summary>
@@ -541,13 +541,13 @@ namespace Microsoft.Office.Interop.Excel
         };
 
         internal static string Underline(int value) { return Lookup(Underlines, value, "single"); }
-        internal static int Underline(string name) { return Reverse(Underlines, name, -4142); }
+        internal static int Underline(string name) { return Reverse(Underlines, name, (int)XlUnderlineStyle.xlUnderlineStyleNone); }
         internal static string Horizontal(XlHAlign value) { return Lookup(Horizontals, value, "general"); }
         internal static XlHAlign Horizontal(string name) { return Reverse(Horizontals, name, XlHAlign.xlHAlignGeneral); }
         internal static string Vertical(XlVAlign value) { return Lookup(Verticals, value, "bottom"); }
         internal static XlVAlign Vertical(string name) { return Reverse(Verticals, name, XlVAlign.xlVAlignBottom); }
         internal static string Pattern(int value) { return Lookup(Patterns, value, "solid"); }
-        internal static int Pattern(string name) { return Reverse(Patterns, name, -4142); }
+        internal static int Pattern(string name) { return Reverse(Patterns, name, (int)XlPattern.xlPatternNone); }
 
         internal static string Border(int lineStyle, int weight)
         {
