@@ -337,12 +337,12 @@ namespace oracle.adf.client.windows.excel.client
 
         #region Shutdown & Cleanup
 
-        internal void Shutdown(bool lastAdfdiWorkbook)
+        internal void Shutdown(bool lastRuntimeWorkbook)
         {
             if ((m_controller != null) &&
                 ((WorkbookMode == StartupMode.Runtime) || (WorkbookMode == StartupMode.Tester)))
             {
-                m_controller.HandleWorkbookShutdown(lastAdfdiWorkbook);
+                m_controller.HandleWorkbookShutdown(lastRuntimeWorkbook);
             }
 
             Cleanup();
@@ -551,7 +551,7 @@ namespace oracle.adf.client.windows.excel.client
 
         private void ProcessDtToTstFailure(Exception ex)
         {
-            string err = ExcelCommonResources.CannotToggleModeTitle;
+            string title = ExcelCommonResources.CannotToggleModeTitle;
             if (m_controller != null &&
                 m_controller.TryReportConnectionFailure(ExcelCommonResources.WorkbookInitBusinessOperation, ExcelCommonResources.WorkbookInitFailureConsequence))
             {
@@ -559,7 +559,7 @@ namespace oracle.adf.client.windows.excel.client
             }
             else
             {
-              MsgUtils.ReportError(err, ExcelCommonErrors.ErrorCannotToggleModeToTest.Message, ex);
+              MsgUtils.ReportError(title, ExcelCommonErrors.ErrorCannotToggleModeToTest.Message, ex);
             }
 
             // If we failed to start Test-Time, we want to restart DesignTime, so let's re-engage.
@@ -759,9 +759,7 @@ namespace oracle.adf.client.windows.excel.client
         public void RaiseCellDoubleClickEvent(string cellAddress)
         {
             Logger.CommonLogger.LogInfo("Raising double-click event at cellAddress: {0}", cellAddress);
-            oracle.adf.client.windows.excel.om.api.ExcelRange range = ExcelApplication.Instance.ActiveSheet.GetRange(cellAddress);
-
-            ExcelApplication.Instance.RaiseCellDoubleClickEvent(range);
+            ExcelApplication.Instance.RaiseCellDoubleClickEvent(ExcelApplication.Instance.ActiveSheet.GetRange(cellAddress));
             Logger.CommonLogger.LogVerbose("exit");
         }
 

@@ -408,8 +408,7 @@ namespace oracle.adf.client.windows.excel.client
             if (books.Length == 1)
             {
                 // only one workbook remains open
-                ExcelWorkbook aWorkbook = books[0];
-                if (this.FindAdfdiWorkbook(aWorkbook) == null)
+                if (this.FindAdfdiWorkbook(books[0]) == null)
                 {
                     // a non-adf workbook is going to become the active workbook
                     // (and the last, active workbook too)
@@ -648,10 +647,10 @@ namespace oracle.adf.client.windows.excel.client
         /// </summary>
         private static void ProcessUIPrefs()
         {
-            string gui = AppSettingsUtils.GetString("adfdi.headless.mode", "disabled");
+            string headlessMode = AppSettingsUtils.GetString("adfdi.headless.mode", "disabled");
             // Headless mode is on only when the setting equals "enabled", ignoring case. Because
             // this runs before locale setup, later startup steps see the headless flag.
-            ClientInfo.Instance.Headless.Enabled = "enabled".Equals(gui, StringComparison.OrdinalIgnoreCase);
+            ClientInfo.Instance.Headless.Enabled = "enabled".Equals(headlessMode, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>Indicates whether any tracked workbook is in a runtime mode.

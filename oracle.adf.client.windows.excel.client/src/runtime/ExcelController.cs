@@ -259,21 +259,21 @@ namespace oracle.adf.client.windows.excel.runtime
             }
             if (componentAction != null)
             {
-                return LoggedIn().Run("Component", componentAction.ComponentID, componentAction.Method);
+                return LoggedInSession().Run("Component", componentAction.ComponentID, componentAction.Method);
             }
             WorksheetMethod worksheetMethod = action as WorksheetMethod;
             if (worksheetMethod != null)
             {
-                return LoggedIn().Run("Worksheet", sheet.Name, worksheetMethod.Method.ToString());
+                return LoggedInSession().Run("Worksheet", sheet.Name, worksheetMethod.Method.ToString());
             }
             ADFmAction adfmAction = action as ADFmAction;
             if (adfmAction != null)
             {
-                return LoggedIn().Run("ADFm", adfmAction.ActionID == null ? null : adfmAction.ActionID.ID, "invoke");
+                return LoggedInSession().Run("ADFm", adfmAction.ActionID == null ? null : adfmAction.ActionID.ID, "invoke");
             }
             Dialog dialog = action as Dialog;
             string page = dialog == null || dialog.Page == null ? null : dialog.Page.Page;
-            return LoggedIn().ShowDialog(page, HeadlessTasksManager.Instance.TakeDialogAnswers(page));
+            return LoggedInSession().ShowDialog(page, HeadlessTasksManager.Instance.TakeDialogAnswers(page));
         }
 
         private string RunWorkbookCommand(WorkbookMethod method)
@@ -282,7 +282,7 @@ namespace oracle.adf.client.windows.excel.runtime
             {
                 case WorkbookMethod.Login:
                     Logout();
-                    return "Logged in to " + LoggedIn().Servlet + " as " + m_session.User;
+                    return "Logged in to " + LoggedInSession().Servlet + " as " + m_session.User;
                 case WorkbookMethod.Logout:
                     Logout();
                     return "Logged out";
@@ -300,7 +300,7 @@ namespace oracle.adf.client.windows.excel.runtime
         }
 
         /// <summary>The session, logging in with the auto-login credentials first when there is none.</summary>
-        private WebAppSession LoggedIn()
+        private WebAppSession LoggedInSession()
         {
             if (m_session == null || !m_session.LoggedIn)
             {
