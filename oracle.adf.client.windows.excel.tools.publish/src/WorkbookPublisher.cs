@@ -67,8 +67,7 @@ namespace oracle.adf.client.windows.excel.tools.publish
                     throw new PublishToolErrors.WorkbookNotEnabledException(sourceWorkbookFilepath, "Oracle ADF Desktop Integration");
                 }
 
-                PublishHelper helper = new CommandLinePublishHelper(workbook, publishedWorkbookFilepath);
-                helper.Publish();
+                new CommandLinePublishHelper(workbook, publishedWorkbookFilepath).Publish();
 
             }
             catch (PublishToolErrors.WorkbookNotEnabledException)

@@ -217,8 +217,7 @@ namespace oracle.adf.client.windows.excel.designtime.jdev
 		/// <summary>Registers a cpx file to be loaded lazily later</summary>
 		internal void AddFile(string path)
 		{
-			DataBindingRegistryFile file = new DataBindingRegistryFile(this, path);
-			m_registryFiles.Add(file);
+			m_registryFiles.Add(new DataBindingRegistryFile(this, path));
 			m_loadingComplete = false;
 		}
 

@@ -80,13 +80,13 @@ namespace oracle.adf.client.windows.excel.designtime.jdev
 				}
 
 				int numUsagesFound = 0;
-				foreach (XmlNode userDefNode in puNode.ChildNodes)
+				foreach (XmlNode usageNode in puNode.ChildNodes)
 				{
-					if (userDefNode.NodeType != XmlNodeType.Element)
+					if (usageNode.NodeType != XmlNodeType.Element)
 						continue;
 					// Every element child is registered; any
 					// exception aborts the rest of the file and marks the whole load as failed.
-					PageDefinitionUsage pdu = PageDefinitionUsage.Create(userDefNode);
+					PageDefinitionUsage pdu = PageDefinitionUsage.Create(usageNode);
 					// A usage id seen again, from this or another file, replaces the earlier one.
 					m_registry.RegisterUsage(pdu);
 					numUsagesFound++;

@@ -92,8 +92,7 @@ namespace oracle.adf.client.windows.excel.designtime.pagedef
 						continue;
 					}
 
-					TreeNodeAttrNamesItem item = new TreeNodeAttrNamesItem(node);
-					lstItems.Add(item);
+					lstItems.Add(new TreeNodeAttrNamesItem(node));
 				}
 
 				return lstItems;
