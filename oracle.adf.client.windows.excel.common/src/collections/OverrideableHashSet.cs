@@ -26,9 +26,7 @@ namespace oracle.adf.client.windows.excel.common.collections
         {
             // The new modifier hides HashSet.Add and does not override it. Code holding the set as
             // a HashSet or an ISet calls the base method and skips any override.
-            bool returnValue = base.Add(item);
-
-            return (returnValue);
+            return base.Add(item);
         }
 
 
@@ -41,9 +39,7 @@ namespace oracle.adf.client.windows.excel.common.collections
         {
             // Like Add, this hides the base method, so overrides run only when the call is made
             // through this type.
-            bool returnValue = base.Remove(item);
-
-            return (returnValue);
+            return base.Remove(item);
         }
 
 

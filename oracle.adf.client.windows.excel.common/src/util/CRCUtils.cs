@@ -18,7 +18,7 @@ namespace oracle.adf.client.windows.excel.common.util
     {
       s_polynomialTable = new UInt32[256];
       // Reflected form of the standard CRC-32 polynomial, processed least significant bit first.
-      UInt32 polyCounter = 0xEDB88320;
+      UInt32 polynomial = 0xEDB88320;
 
       for ( UInt32 byteNum = 0; byteNum < 256; byteNum++) 
       {        
@@ -26,9 +26,9 @@ namespace oracle.adf.client.windows.excel.common.util
 
         for (UInt32 bit = 8; bit > 0; bit--) 
         {
-          if ((crc & (UInt32)1) == 1)
+          if ((crc & 1) == 1)
           {
-             crc = (crc >> 1) ^ polyCounter; 
+             crc = (crc >> 1) ^ polynomial; 
           }
           else
           {
@@ -51,7 +51,7 @@ namespace oracle.adf.client.windows.excel.common.util
       {
         // Low byte of the running CRC xored with the input byte indexes the table; the rest shifts
         // down by 8.
-        crc = (UInt32) ((crc >> 8) ^ s_polynomialTable[(bytes[i]) ^ (crc & 0xff)]);
+        crc = (crc >> 8) ^ s_polynomialTable[(bytes[i]) ^ (crc & 0xff)];
       }
       return ~crc;
 

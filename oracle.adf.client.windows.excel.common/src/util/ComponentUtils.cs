@@ -128,8 +128,7 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static ActionSet CreateActionSet() {
-            ActionSet comp = new ActionSet(CompDefInit.New);
-            return comp;
+            return new ActionSet(CompDefInit.New);
         }
 
 
@@ -177,7 +176,7 @@ namespace oracle.adf.client.windows.excel.common.util {
 
         public static Button CreateButton(Range origin) {
             Button comp = new Button(CompDefInit.New) { Position = CreatePosition(origin) };
-            ((Button) comp).ComponentID=CreateComponentId(typeof(Button));
+            comp.ComponentID=CreateComponentId(typeof(Button));
             return comp;
         }
 
@@ -189,8 +188,8 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// </summary>
         public static CellInputText CreateCellInputText(Range origin) {
             CellInputText comp = new CellInputText(CompDefInit.New) { Position = CreatePosition(origin) };
-            ((CellInputText) comp).ComponentID = CreateComponentId(typeof(CellInputText));
-            ((CellInputText) comp).StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
+            comp.ComponentID = CreateComponentId(typeof(CellInputText));
+            comp.StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
             return comp;
         }
 
@@ -198,8 +197,8 @@ namespace oracle.adf.client.windows.excel.common.util {
 
         public static CellLabel CreateCellLabel(Range origin) {
             CellLabel comp = new CellLabel(CompDefInit.New) { Position = CreatePosition(origin) };
-            ((CellLabel) comp).ComponentID = CreateComponentId(typeof(CellLabel));
-            ((CellLabel) comp).StyleName = CreateStyleExpression("_ADFDI_LabelStyle");
+            comp.ComponentID = CreateComponentId(typeof(CellLabel));
+            comp.StyleName = CreateStyleExpression("_ADFDI_LabelStyle");
             return comp;
         }
 
@@ -207,8 +206,8 @@ namespace oracle.adf.client.windows.excel.common.util {
 
         public static CellListOfValues CreateCellListOfValues(Range origin) {
             CellListOfValues comp = new CellListOfValues(CompDefInit.New) { Position = CreatePosition(origin) };
-            ((CellListOfValues) comp).ComponentID = CreateComponentId(typeof(CellListOfValues));
-            ((CellListOfValues) comp).StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
+            comp.ComponentID = CreateComponentId(typeof(CellListOfValues));
+            comp.StyleName = CreateStyleExpression("_ADFDI_InputTextStyle");
             return comp;
         }
         /// <summary>
@@ -216,8 +215,8 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// </summary>
         public static CellOutputText CreateCellOutputText(Range origin) {
             CellOutputText comp = new CellOutputText(CompDefInit.New) { Position = CreatePosition(origin) };
-            ((CellOutputText) comp).ComponentID = CreateComponentId(typeof(CellOutputText));
-            ((CellOutputText) comp).StyleName = CreateStyleExpression("_ADFDI_OutputTextStyle");
+            comp.ComponentID = CreateComponentId(typeof(CellOutputText));
+            comp.StyleName = CreateStyleExpression("_ADFDI_OutputTextStyle");
             return comp;
         }
 
@@ -228,8 +227,7 @@ namespace oracle.adf.client.windows.excel.common.util {
         }
 
         public static TableColumn CreateTableColumn() {
-            TableColumn comp = new TableColumn(CompDefInit.New);
-            return comp;
+            return new TableColumn(CompDefInit.New);
         }
 
         /// <summary>
@@ -248,8 +246,8 @@ namespace oracle.adf.client.windows.excel.common.util {
         /// because MaxRows.Value is assigned the text "500".
         /// </summary>
         private static void InitializeTableComponent(TableComponent comp) {
-            ((TableComponent) comp).ComponentID = CreateComponentId(comp.GetType());
-            ((TableComponent) comp).RowLimit.MaxRows.Value = (500).ToString();
+            comp.ComponentID = CreateComponentId(comp.GetType());
+            comp.RowLimit.MaxRows.Value = DIConstants.SettingDefaultRowLimit.ToString();
         }
 
 
@@ -265,29 +263,24 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static ListOfValues CreateListOfValues() {
-            ListOfValues comp = new ListOfValues(CompDefInit.New);
-            return comp;
+            return new ListOfValues(CompDefInit.New);
         }
 
 
         public static TreeNodeList CreateTreeNodeList() {
-            TreeNodeList comp = new TreeNodeList(CompDefInit.New);
-            return comp;
+            return new TreeNodeList(CompDefInit.New);
         }
         
         public static ModelDrivenColumnComponent CreateModelDrivenColumnComponent() {
-            ModelDrivenColumnComponent comp = new ModelDrivenColumnComponent(CompDefInit.New);
-            return comp;
+            return new ModelDrivenColumnComponent(CompDefInit.New);
         }
         public static OutputText CreateOutputText() {
-            OutputText comp = new OutputText(CompDefInit.New);
-            return comp;
+            return new OutputText(CompDefInit.New);
         }
 
 
         public static ReadOnlyColumn CreateReadOnlyColumn() {
-            ReadOnlyColumn comp = new ReadOnlyColumn(CompDefInit.New);
-            return comp;
+            return new ReadOnlyColumn(CompDefInit.New);
         }
 
 
@@ -301,25 +294,21 @@ namespace oracle.adf.client.windows.excel.common.util {
 
 
         public static StyleExpression CreateStyleExpression(string style) {
-            StyleExpression comp = new StyleExpression(style);
-            return comp;
+            return new StyleExpression(style);
         }
 
 
 
         public static ToolbarMenu CreateRuntimeRibbonDef() {
-            ToolbarMenu comp = new ToolbarMenu(CompDefInit.New);
-            return comp;
+            return new ToolbarMenu(CompDefInit.New);
         }
 
 
         public static Workbook CreateWorkbook() {
-            Workbook comp = new Workbook(CompDefInit.New);
-            return comp;
+            return new Workbook(CompDefInit.New);
         }
         public static Worksheet CreateWorksheet() {
-            Worksheet comp = new Worksheet(CompDefInit.New);
-            return comp;
+            return new Worksheet(CompDefInit.New);
         }
         
         /// <summary>

@@ -130,9 +130,7 @@ namespace oracle.adf.client.windows.excel.common.util
 			ExcelOMUtils.GetWorksheetCodename(nativeWorksheet);
 
 			//note: GetVstoObject doesn't work properly in design mode
-			Microsoft.Office.Tools.Excel.Worksheet vstoWorksheet = Microsoft.Office.Tools.Excel.Extensions.WorksheetExtensions.GetVstoObject(nativeWorksheet);
-
-			return vstoWorksheet;
+			return Microsoft.Office.Tools.Excel.Extensions.WorksheetExtensions.GetVstoObject(nativeWorksheet);
 		}
 
 		/// <summary>
@@ -492,10 +490,10 @@ namespace oracle.adf.client.windows.excel.common.util
 		/// <param name="cell">The cell in the row to delete.</param>
 		public static void DeleteCellRow(Microsoft.Office.Interop.Excel.Range cell)
 		{
-			Microsoft.Office.Interop.Excel.Range rangeCell = cell.Worksheet.Rows.get_Item(cell.Row, System.Type.Missing) as Microsoft.Office.Interop.Excel.Range;
-			if (rangeCell != null)
+			Microsoft.Office.Interop.Excel.Range entireRow = cell.Worksheet.Rows.get_Item(cell.Row, System.Type.Missing) as Microsoft.Office.Interop.Excel.Range;
+			if (entireRow != null)
 			{
-				rangeCell.Delete(XlDeleteShiftDirection.xlShiftUp);
+				entireRow.Delete(XlDeleteShiftDirection.xlShiftUp);
 			}
 		}
 
@@ -952,8 +950,7 @@ namespace oracle.adf.client.windows.excel.common.util
 			else
 			{
 				string lrAddress = ExcelRange.GetA1CellString(endRow, endCol);
-				string rangeString = ulAddress + ExcelOMUtils.ExcelRangeSeparator + lrAddress;
-				return rangeString;
+				return ulAddress + ExcelOMUtils.ExcelRangeSeparator + lrAddress;
 			}
 		}
 
@@ -2319,8 +2316,7 @@ namespace oracle.adf.client.windows.excel.common.util
 				return (null);
 			}
 
-			string ref_formula = cell.Formula as string;
-			return (ref_formula);
+			return cell.Formula as string;
 		}
 
 		/// <summary>

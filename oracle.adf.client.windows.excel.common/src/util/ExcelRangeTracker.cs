@@ -34,32 +34,32 @@ namespace oracle.adf.client.windows.excel.common.util
 
         public void AppendRange( string key, int iType, int iSubTypeStart, int iSubTypeEnd )
         {
-            SortedList<int, List<ExcelRange>> prev;
+            SortedList<int, List<ExcelRange>> rangesByType;
             List<ExcelRange> listRanges;
             // Each call records a block one type high. Blocks are merged later, in AppendRange and
             // CombineRanges.
             ExcelRange range = new ExcelRange( m_type, iType, iType, iSubTypeStart, iSubTypeEnd );
 
-            if ( m_mapRanges.TryGetValue( key, out prev ) )
+            if ( m_mapRanges.TryGetValue( key, out rangesByType ) )
             {
-                if ( prev.TryGetValue( iType, out listRanges ) )
+                if ( rangesByType.TryGetValue( iType, out listRanges ) )
                 {
                     AppendRange( range, listRanges );
                     return;
                 }
                 listRanges = new List<ExcelRange>( );
                 listRanges.Add( range );
-                prev[iType] = listRanges;               
+                rangesByType[iType] = listRanges;               
             }
             else
             {
                 // Create new list
                 // Populate first item
-                prev = new SortedList<int, List<ExcelRange>>( );
+                rangesByType = new SortedList<int, List<ExcelRange>>( );
                 listRanges = new List<ExcelRange>( );
                 listRanges.Add( range );
-                prev[iType] = listRanges;
-                m_mapRanges[key] = prev;
+                rangesByType[iType] = listRanges;
+                m_mapRanges[key] = rangesByType;
             }
         }
         

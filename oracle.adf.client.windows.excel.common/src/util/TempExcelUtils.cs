@@ -57,17 +57,17 @@ namespace oracle.adf.client.windows.excel.common.util
       if ( rVals is object[,] )
       {
         object[,] inVals = rVals as object[,];
-        // Cell counts along each dimension. A 1x3 row range gives tRange 1 and lRange 3, and the
+        // Cell counts along each dimension. A 1x3 row range gives rowCount 1 and columnCount 3, and the
         // result holds 3 values read along row 1.
-        int tRange = inVals.GetUpperBound( 0 ) - inVals.GetLowerBound( 0 ) + 1;
-        int lRange = inVals.GetUpperBound( 1 ) - inVals.GetLowerBound( 1 ) + 1;
-        int minRange = Math.Max( tRange, lRange );
-        resultVals = new object[ minRange ];
-        for ( int j = 1; j <= minRange; j++ )
+        int rowCount = inVals.GetUpperBound( 0 ) - inVals.GetLowerBound( 0 ) + 1;
+        int columnCount = inVals.GetUpperBound( 1 ) - inVals.GetLowerBound( 1 ) + 1;
+        int cellCount = Math.Max( rowCount, columnCount );
+        resultVals = new object[ cellCount ];
+        for ( int j = 1; j <= cellCount; j++ )
         {
           // Indexing starts at 1 because Excel returns 1-based arrays. A column range reads down
           // column 1, a row range reads across row 1.
-          resultVals[ j - 1 ] = ( lRange == 1 ) ? inVals[ j, 1 ] : inVals[ 1, j ];
+          resultVals[ j - 1 ] = ( columnCount == 1 ) ? inVals[ j, 1 ] : inVals[ 1, j ];
         }
       }
       else
@@ -99,10 +99,10 @@ namespace oracle.adf.client.windows.excel.common.util
       String rangeRef = cell.GetCellRangeReferenceFormula();
       if ( String.IsNullOrEmpty( rangeRef ) )
         return String.Empty;
-      String wsName;
+      String worksheet;
       String rng;
-      ExcelRangeStringUtils.ParseRangeRefFormula( rangeRef, out wsName, out rng );
-      return wsName;
+      ExcelRangeStringUtils.ParseRangeRefFormula( rangeRef, out worksheet, out rng );
+      return worksheet;
     }
 
     /// <summary>
@@ -124,10 +124,10 @@ namespace oracle.adf.client.windows.excel.common.util
       }
       int cellRow = cellStart.SheetRow;
       int cellCol = cellStart.SheetColumn;
-      ExcelWorksheet wsName = cellStart.Worksheet;
+      ExcelWorksheet worksheet = cellStart.Worksheet;
       // One row spanning cellCount columns. A start at column 5 with count 3 covers columns 5 to
       // 7.
-      om.api.ExcelRange range = wsName.GetRange( cellRow, cellCol, cellRow, cellCol + cellCount - 1 );
+      om.api.ExcelRange range = worksheet.GetRange( cellRow, cellCol, cellRow, cellCol + cellCount - 1 );
       StringBuilder data = new StringBuilder();
       object[] cellVals = Get1dRange( range, true );
       int offset = 0;
@@ -144,7 +144,7 @@ namespace oracle.adf.client.windows.excel.common.util
           {
             // offset tracks the column of the current value so the error names the exact cell.
             throw new ArgumentException( String.Format( "found non-string value in worksheet: {0} at {1},{2}: {3}",
-                                                         wsName.Name,
+                                                         worksheet.Name,
                                                          cellRow,
                                                          cellCol + offset,
                                                          cellVal ) );

@@ -73,9 +73,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             {
                 try
                 {
-                    // Valid when a storage row exists and the origin cell does not report itself
-                    // as a cell reference; any exception reads as invalid.
-                    return ((StorageRow != null) && (!OriginCell.IsCellRef()));
+                    // Valid when a storage row exists and the origin cell does not hold the #REF!
+                    // error; any exception reads as invalid.
+                    return ((StorageRow != null) && (!OriginCell.IsRefError()));
                 }
                 catch
                 {

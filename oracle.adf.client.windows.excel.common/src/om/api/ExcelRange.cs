@@ -115,7 +115,7 @@ namespace oracle.adf.client.windows.excel.om.api
         }
 
         /// <summary>True when the cell holds the #REF! error (the cell it referred to was deleted).</summary>
-        public bool IsCellRef() { return OMU.IsRef(m_range); }
+        public bool IsRefError() { return OMU.IsRef(m_range); }
 
         /// <summary>The range that the cell's reference formula points to; null when it holds none.</summary>
         public ExcelRange GetCellRangeReference()
