@@ -88,8 +88,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
 
             // GetRange returns a single contiguous range, so the first area is the whole
             // footprint.
-            var footprintArea = footprintRange.Areas[0];
-            return footprintArea;
+            return footprintRange.Areas[0];
         }
     }
 

@@ -139,8 +139,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
 
             var footprintRange = runtimeSheet.GetRange(footprintAddress);
 
-            var footprintArea = footprintRange.Areas[0];
-            return footprintArea;
+            return footprintRange.Areas[0];
         }
         
     }

@@ -88,8 +88,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
             }
 
             // Only the first area is returned.
-            ExcelRangeArea footprintArea = footprintRange.Areas[0];
-            return footprintArea;
+            return footprintRange.Areas[0];
         }
     }
 }

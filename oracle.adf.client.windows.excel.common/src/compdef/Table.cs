@@ -214,24 +214,23 @@ namespace oracle.adf.client.windows.excel.common.compdef
         /// </summary>
         internal override ExcelRangeArea GetFootprintArea(ExcelWorksheet runtimeSheet)
         {
-            ExcelRangeArea components = base.GetFootprintArea(runtimeSheet);   // default values
+            ExcelRangeArea baseFootprint = base.GetFootprintArea(runtimeSheet);   // default values
             if (!IsColumnGroupDefinedInMetadata(false))
             {
-                return components;
+                return baseFootprint;
             }
             else
             {
                 // we add a ROW via CT API addComponentContainers NOT addWorksheetComponents, so it is safer to
                 // only count the area from CT API, the extra rows/cols done by ADFDI is out of scope of this API
-                int newStartRow = components.SheetOriginRow - 1;    // reset the start row to be at least 1 more row above
+                int newStartRow = baseFootprint.SheetOriginRow - ExtraTableHeaderRowHeight;    // reset the start row to be at least 1 more row above
                 // Only the start row moves up. The origin column and both extents are passed
                 // through unchanged from the base area.
-                ExcelRangeArea newRange = runtimeSheet.GetRange(newStartRow
-                    , components.SheetOriginColumn
-                    , components.SheetExtentRow
-                    , components.SheetExtentColumn)
+                return runtimeSheet.GetRange(newStartRow
+                    , baseFootprint.SheetOriginColumn
+                    , baseFootprint.SheetExtentRow
+                    , baseFootprint.SheetExtentColumn)
                     .Areas[0];
-                return newRange;
             }
         }
         

@@ -360,8 +360,7 @@ namespace oracle.adf.client.windows.excel.common.compdef
         {
             // Uses a random GUID in its default hyphenated 36-character form. Calling this always
             // replaces the current ID.
-            string workbookUniqueId = System.Guid.NewGuid().ToString(); // Set a new guid as the ID. 
-            WorkbookID = workbookUniqueId;
+            WorkbookID = System.Guid.NewGuid().ToString(); // Set a new guid as the ID. 
         }
 
         internal override void ScanForCompatibility(CompatibilityScanContext context)

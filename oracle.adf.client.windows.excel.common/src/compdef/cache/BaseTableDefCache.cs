@@ -202,10 +202,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
                 throw new ArgumentOutOfRangeException("iCol");
 
             // adjust column index to 0-based origin at first user-assignable column (i.e. ignore interior column)
-            int careOffset = 3 + (iCol - 1);
+            int storageColumnOffset = MaxColumns + (iCol - 1);
 
-            ExcelRange storageRow = StorageRow;
-            ExcelRange originCell = storageRow[0, careOffset];
+            ExcelRange originCell = StorageRow[0, storageColumnOffset];
 
             return originCell.GetCellRangeReference();
         }
@@ -221,10 +220,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
                 throw new ArgumentOutOfRangeException("iCol");
 
             // adjust column index to 0-based origin at first user-assignable column (i.e. ignore interior column)
-            int careOffset = 3 + (iCol - 1);
+            int storageColumnOffset = MaxColumns + (iCol - 1);
 
-            ExcelRange storageRow = StorageRow;
-            ExcelRange originCell = storageRow[0, careOffset];
+            ExcelRange originCell = StorageRow[0, storageColumnOffset];
 
             return originCell.GetCellRangeReferenceFormula();
         }
@@ -245,10 +243,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
                 throw new ArgumentOutOfRangeException("iCol");
 
             // adjust column index to 0-based origin at first user-assignable column (i.e. ignore interior column)
-            int careOffset = 3 + (iCol - 1);
+            int storageColumnOffset = MaxColumns + (iCol - 1);
 
-            ExcelRange storageRow = StorageRow;
-            ExcelRange originCell = storageRow[0, careOffset];
+            ExcelRange originCell = StorageRow[0, storageColumnOffset];
 
             // Writes the reference into the storage row only; no sheet content is moved.
             originCell.SetCellRangeReference(originAddress);

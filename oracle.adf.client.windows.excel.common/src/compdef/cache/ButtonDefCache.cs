@@ -52,10 +52,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         {
             get
             {
-                ExcelRange storageRow = StorageRow;
                 // Offset 3 is the first slot after the type, origin and XML cells; buttons use it
                 // for their lower-right corner.
-                return storageRow[0,3];
+                return StorageRow[0, MaxColumns];
             }
         }
 
@@ -65,8 +64,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         {
             // Stored as a relative formula so the reference follows the cell when rows or columns
             // shift.
-            string cellRef = cell.CreateRangeRefFormula(/* relative */ true);
-            LowerRightCellAddress = cellRef;
+            LowerRightCellAddress = cell.CreateRangeRefFormula(/* relative */ true);
         }
 
         /// <summary>Gets or sets the raw address of the lower-right corner of this <code>Button</code>, including merged cell areas.</summary>

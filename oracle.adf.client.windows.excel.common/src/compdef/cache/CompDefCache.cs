@@ -196,9 +196,8 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         {
             get
             {
-                ExcelRange storageRow = StorageRow;
                 // The origin is at offset 1, between the type and XML cells.
-                return storageRow[0, OriginColumnIndex - 1];
+                return StorageRow[0, OriginColumnIndex - 1];
             }
         }
 
@@ -206,10 +205,9 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         {
             get
             {
-                ExcelRange storageRow = StorageRow;
                 // The XML is at offset 2; this cell holds either inline XML or a reference to an
                 // overflow row.
-                return storageRow[0, XmlColumnIndex - 1];
+                return StorageRow[0, XmlColumnIndex - 1];
             }
         }
         #endregion Utility Methods
@@ -280,13 +278,13 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         /// <returns>XmlComponentRow representing the new overflow row</returns>
         private ExcelRange CreateComponentXmlRow(ExcelRange parentXmlCell)
         {
-            var xmlOverflowRefCell = new OverflowDefCache(DefCacheManager);
+            var overflowDefCache = new OverflowDefCache(DefCacheManager);
             // The overflow entry gets its own reserved catalog row, and its XML cell becomes the
             // first overflow chunk.
-            xmlOverflowRefCell.AddToStorage();
+            overflowDefCache.AddToStorage();
 
             // overflow space is same as defn space until 'next forward' logic is determined (may just be this)
-            ExcelRange overflowStorageRow = xmlOverflowRefCell.XmlCell;
+            ExcelRange overflowStorageRow = overflowDefCache.XmlCell;
             // The inline value is cleared before the reference is stored, so GetMetadataXml
             // follows the reference and does not read stale inline text.
             parentXmlCell.Value2 = null;

@@ -228,7 +228,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             int rowCount = metadataRange.CountRows;
             int colCount = metadataRange.CountColumns;
             // With fewer than two rows or three columns, no stored definition can be present.
-            if (rowCount < 2 || colCount < 3) {
+            if (rowCount < 2 || colCount < CompDefCache.MaxColumns) {
                 Logger.CommonLogger.LogVerbose("exit - no metadata found");
                 return;
             }
@@ -394,10 +394,10 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             Logger.CommonLogger.LogVerbose("Populating worksheet and component definitions");
             var workbookCompDef = WorkbookDefCache.WorkbookDef;
             // update the App root with the deployed URL
-            oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo webAppRoot = new oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo(m_metadataSheet.Workbook);
+            oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo startupInfo = new oracle.adf.client.windows.excel.common.workbook.WorkbookStartupInfo(m_metadataSheet.Workbook);
 
             // set AppRoot in compdef
-            workbookCompDef.WebAppRoot = webAppRoot.AppRoot;
+            workbookCompDef.WebAppRoot = startupInfo.AppRoot;
 
             var orderedWorksheets = new List<Worksheet>();
             foreach (WorksheetDefCache worksheetDefCache in WorkbookDefCache.ValidWorksheets) {

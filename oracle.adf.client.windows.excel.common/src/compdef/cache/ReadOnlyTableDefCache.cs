@@ -57,8 +57,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         {
             // Reads through ReadOnlyTableDef, so the columns come from the currently loaded
             // definition.
-            Column[] columnDefs = ReadOnlyTableDef.Columns;
-            return columnDefs;
+            return ReadOnlyTableDef.Columns;
         }
 
         /// <summary>

@@ -55,8 +55,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         /// <returns>The column definitions.</returns>
         protected override Column[] GetColumnDefs()
         {
-            Column[] columnDefs = TableDef.Columns;
-            return columnDefs;
+            return TableDef.Columns;
         }
 
 
@@ -153,15 +152,15 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
         /// <returns>The table range.</returns>
         protected override ExcelRange GetTableRange()
         {
-            ExcelRange originCell = base.GetTableRange();
+            ExcelRange tableRange = base.GetTableRange();
 
             bool isTableGrouped = TableDef.IsColumnGroupDefinedInMetadata(false);
             // Only the first area is used, so the table range is treated as a single rectangle.
-            ExcelRangeArea originCellArea = originCell.Areas[0];
+            ExcelRangeArea tableArea = tableRange.Areas[0];
 
             if (isTableGrouped)
             {
-                int groupingRow = originCellArea.SheetOriginRow - 1;
+                int groupingRow = tableArea.SheetOriginRow - Table.ExtraTableHeaderRowHeight;
                 // A grouping row of 1 or less leaves the range unchanged in release builds;
                 // Debug.Fail only reports it in debug builds.
                 if (groupingRow <= 1)
@@ -170,19 +169,19 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
                     //row, so in this case the start of the proxy range should always
                     //be greater than 1.
                     Debug.Fail("Configuration issue: Grouping row should be > 1");
-                    return originCell;
+                    return tableRange;
                 }
 
-                int extentRow = originCellArea.SheetExtentRow;
-                int originColumn = originCellArea.SheetOriginColumn;
-                int extentColumn = originCellArea.SheetExtentColumn;
+                int extentRow = tableArea.SheetExtentRow;
+                int originColumn = tableArea.SheetOriginColumn;
+                int extentColumn = tableArea.SheetExtentColumn;
 
                 // Widens the range upward by one row while keeping the bottom row and both
                 // columns; for example, rows 5-20 become rows 4-20.
-                originCell = originCell.Worksheet.GetRange(groupingRow, originColumn, extentRow, extentColumn);
+                tableRange = tableRange.Worksheet.GetRange(groupingRow, originColumn, extentRow, extentColumn);
             }
 
-            return originCell;
+            return tableRange;
         }
     }
 }

@@ -24,9 +24,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
             PageDefinitionParameter curValue = (PageDefinitionParameter) value;
             // A null result from the picker (cancel) leaves the value to the default editor.
             // PickerDelegate must be set beforehand.
-            object newValue 
-                = (object)PickerDelegate(curValue, GetPropertyDisplayName(context)) ?? base.EditValue(context, provider, value);
-            return newValue;
+            return PickerDelegate(curValue, GetPropertyDisplayName(context)) ?? base.EditValue(context, provider, value);
         }
 
         /// <summary>

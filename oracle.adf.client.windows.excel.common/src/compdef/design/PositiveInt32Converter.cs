@@ -11,13 +11,13 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
     {
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            object next = base.ConvertFrom(context, culture, value);
+            object converted = base.ConvertFrom(context, culture, value);
             // For example, "-5" becomes 0. Results that are not an int pass through unchanged.
-            if ((next is int) && (((int)next) < 0))
+            if ((converted is int) && (((int)converted) < 0))
             {
                 return 0;
             }
-            return next;
+            return converted;
         }
     }
 }

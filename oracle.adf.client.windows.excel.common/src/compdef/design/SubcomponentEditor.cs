@@ -61,8 +61,8 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
             // typeData starts null, so the picker opens with nothing preselected.
-            Type resultType = (value == null) ? null : value.GetType();
-            Type newType = resultType;
+            Type currentType = (value == null) ? null : value.GetType();
+            Type newType = currentType;
             SubcomponentType typeData = null;
             string title = PropertyEditorResources.ChooseComponentTitle;
             string prompt = PropertyEditorResources.ChooseComponentPrompt;
@@ -77,7 +77,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
                     return CreateSubcomponent(newType);
                 }
                 // Choosing the type that is already set leaves the value unchanged.
-                if (newType != resultType)
+                if (newType != currentType)
                 {
                     Subcomponent answer = CreateSubcomponent(newType, value as Subcomponent);
                     // Expands the grid row so the nested properties of the new type become
@@ -159,10 +159,10 @@ namespace oracle.adf.client.windows.excel.common.compdef.design
             }
             else if (oldType == typeof (ModelDrivenColumnComponent))
             {
-                var source1 = (ModelDrivenColumnComponent) source;
-                valueExpr = source1.Value;
-                dblClickActions = source1.DoubleClickActionSet;
-                readOnlyExpr = source1.ReadOnly;
+                var modelDrivenSource = (ModelDrivenColumnComponent) source;
+                valueExpr = modelDrivenSource.Value;
+                dblClickActions = modelDrivenSource.DoubleClickActionSet;
+                readOnlyExpr = modelDrivenSource.ReadOnly;
             }
             else
             {
