@@ -249,17 +249,17 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
         /**
          * Get the ElementType Cell from the xlSheetContainerRow
          **/
-        private Excel.Range ElementTypeCell => this.SheetRow.Cells[1, 1] as Excel.Range;
+        private Excel.Range ElementTypeCell => this.SheetRow.Cells[1, UIMetadataMgr.ElementTypeColumn] as Excel.Range;
 
         /**
          * Get the Component Origin cell from the xlSheetContainerRow
          **/
-        private Excel.Range OriginCell => this.SheetRow.Cells[1, 2] as Excel.Range;
+        private Excel.Range OriginCell => this.SheetRow.Cells[1, UIMetadataMgr.OriginColumn] as Excel.Range;
 
         /**
          * Get the ComponentXml cell from the xlSheetContainerRow
          **/
-        private Excel.Range XmlCell => this.SheetRow.Cells[1, 3] as Excel.Range;
+        private Excel.Range XmlCell => this.SheetRow.Cells[1, UIMetadataMgr.XmlColumn] as Excel.Range;
 
         protected void SerializeMetadata(object obj)
         {
@@ -285,7 +285,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
             // not as a component.
             MetadataSheetRow cxmlMdSheetRow = new MetadataSheetRow(newMdRow);
             cxmlMdSheetRow.ElementType = "ComponentXml";
-            newMdRow = newMdRow.Cells[1, 3] as Excel.Range;
+            newMdRow = newMdRow.Cells[1, UIMetadataMgr.XmlColumn] as Excel.Range;
             // Any stale value is cleared before SplitString fills the cell.
             newMdRow.Value2 = null;
 

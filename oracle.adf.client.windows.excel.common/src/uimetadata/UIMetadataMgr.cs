@@ -493,7 +493,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
                     {
                         // The three inserts match the layout mismatch message format; the "null"
                         // and "15" values are fixed here.
-                        object[] inserts = new object[] { versionSheet.Name, "null", "15" };
+                        object[] inserts = new object[] { versionSheet.Name, "null", UIMetadataVersion.CURRENT_SCHEMA_VERSION };
                         throw new ExcelCommonErrors.WorksheetVersionMismatchException(inserts);
                     }
                 }
@@ -566,7 +566,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
             int nRows = usedRange.Rows.Count;
             // 1048576 is the row limit of a worksheet, so a used range this tall leaves no free
             // row below it.
-            if (nRows >= 1048576)
+            if (nRows >= ExcelRange.MaxExcelWorksheetRows)
             {
                 object[] inserts = new object[] { sheet.Name };
                 throw new ExcelCommonErrors.MetadataNoRowsAvailableException(inserts);

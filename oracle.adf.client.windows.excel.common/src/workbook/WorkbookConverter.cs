@@ -35,13 +35,11 @@ namespace oracle.adf.client.windows.excel.common.workbook
             // Anything other than Alai, Dls or PlainXls is logged and returns null rather than
             // throwing.
             WorkbookTypeValue type = wb.Value;
-            string temp;
             switch (type)
             {
                 case WorkbookTypeValue.Alai:
-                    temp = "workbook: " + workbook.Name + " is already enabled for ADFdi";
                     // Enabling an already-enabled workbook is treated as an error, not a no-op.
-                    throw new AdfdiException(temp);
+                    throw new AdfdiException("workbook: " + workbook.Name + " is already enabled for ADFdi");
                 case WorkbookTypeValue.Dls:
                     // migrate a dls doc-level workbook to an alai doc-level workbook
                     return MigrateDocLevelWorkbook(workbook);

@@ -101,7 +101,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
                 }
                 return m_workbookMetadata.Workbook.ToolbarMenu; 
             }
-            set { Workbook tmpWorkbook = m_workbookMetadata.Workbook; tmpWorkbook.ToolbarMenu = (ToolbarMenu)value; m_workbookMetadata.Workbook = tmpWorkbook; }
+            set { Workbook tmpWorkbook = m_workbookMetadata.Workbook; tmpWorkbook.ToolbarMenu = value; m_workbookMetadata.Workbook = tmpWorkbook; }
         }
 
         /// <summary>

@@ -162,8 +162,8 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 			XmlNodeList ciaNodes = doc.SelectNodes("//CachedAttributeIDs");
 			foreach (XmlNode ciaNode in ciaNodes)
 			{
-				XmlNode oldChild = ciaNode.ParentNode;
-				oldChild.RemoveChild(ciaNode);
+				XmlNode parentNode = ciaNode.ParentNode;
+				parentNode.RemoveChild(ciaNode);
 			}
 		}
         

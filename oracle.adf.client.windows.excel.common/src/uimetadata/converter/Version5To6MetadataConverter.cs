@@ -347,10 +347,10 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             // not land after the last Actions element.
             if (actionsCount > 0)
             {
-                XmlNode firstActions = (XmlNode)actionsList[0];
+                XmlNode firstActions = actionsList[0];
                 actionOptions.InsertBefore(upsyncActionsNode, firstActions);
 
-                XmlNode lastActions = (XmlNode)actionsList[actionsCount - 1];
+                XmlNode lastActions = actionsList[actionsCount - 1];
                 actionOptions.InsertAfter(downsyncActionsNode, lastActions);
             }
             else if (includeEmptyActions)
@@ -387,10 +387,10 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 
             if (actionsCount > 0)
             {
-                XmlNode firstActions = (XmlNode)actionsList[0];
+                XmlNode firstActions = actionsList[0];
                 actionOptions.InsertBefore(upsyncActionsNode, firstActions);
 
-                XmlNode lastActions = (XmlNode)actionsList[actionsCount - 1];
+                XmlNode lastActions = actionsList[actionsCount - 1];
                 actionOptions.InsertAfter(downsyncActionsNode, lastActions);
             }
             else if (includeEmptyActions)

@@ -153,8 +153,8 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                                 // Create a new Actions element and add it to the ActionOptions.
                                 XmlElement clearActionsNode = doc.CreateElement(XMLTokens.ELEMENT_ACTIONS);
                                 XmlAttribute componentId = doc.CreateAttribute(XMLTokens.ATTR_COMPONENT_ID);
-                                XmlNode xltgAttributesAttrib = deg.SelectSingleNode(XMLTokens.ELEMENT_DEG);
-                                componentId.Value = UIMetadataUtil.GetDegId(xltgAttributesAttrib);
+                                XmlNode degNode = deg.SelectSingleNode(XMLTokens.ELEMENT_DEG);
+                                componentId.Value = UIMetadataUtil.GetDegId(degNode);
                                 clearActionsNode.Attributes.Append(componentId);
                                 XmlAttribute clearMethod = doc.CreateAttribute(XMLTokens.ATTR_METHOD);
                                 clearMethod.Value = XMLTokens.VALUE_CLEARCACHEDROWATTRIBUTES;
@@ -163,7 +163,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                                 clearType.Value = XMLTokens.VALUE_COMPONENT_ACTION;
                                 clearActionsNode.Attributes.Append(clearType);
 
-                                XmlNode firstActions = (XmlNode)actionsList[0];
+                                XmlNode firstActions = actionsList[0];
                                 // ClearCachedRowAttributes goes before all existing Actions so the
                                 // cached rows are cleared before they run.
                                 clearCachedDataGrandParent.InsertBefore(clearActionsNode, firstActions);

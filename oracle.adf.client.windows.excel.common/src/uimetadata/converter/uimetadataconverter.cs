@@ -95,7 +95,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                             // or it is empty, in either case
                             // it doesn't need conversion or non-convertible
                             // we just set the version attribute
-                            SchemaVersion = "2";
+                            SchemaVersion = UIMetadataVersion.APR2007_SCHEMA_VERSION;
                             continue;
                         }
                     }
@@ -118,7 +118,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 
         public bool IsCurrentVersion
         {
-            get {return SchemaVersion.Equals("15");}
+            get {return SchemaVersion.Equals(UIMetadataVersion.CURRENT_SCHEMA_VERSION);}
         }
 
         public bool IsPostMarch2007Version
@@ -168,8 +168,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             get 
             {
                 string md = UIMetadata;
-                bool cpts = md.IndexOf(CELL_COMPONENT) < 0;
-                return cpts;
+                return md.IndexOf(CELL_COMPONENT) < 0;
             }
         }
 
@@ -237,7 +236,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             if (success)
             {
                 ImportUIMetadata(xmlDoc);
-                SchemaVersion = "15";
+                SchemaVersion = UIMetadataVersion.CURRENT_SCHEMA_VERSION;
                 m_exported = false;
             }
         }
@@ -445,7 +444,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             writer.WriteEndAttribute();
             // Write the application schema version
             writer.WriteStartAttribute("ApplicationSchemaVersion");
-            writer.WriteString("15");
+            writer.WriteString(UIMetadataVersion.CURRENT_SCHEMA_VERSION);
             writer.WriteEndAttribute();
 
             // get the managed metadata worksheet
@@ -519,10 +518,10 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             string fromV = SchemaVersion;
             if (fromV.Equals("unknown"))
             {
-                fromV = "1";
+                fromV = UIMetadataVersion.INITIAL_SCHEMA_VERSION;
             }
             List<AbstractMetadataConverter> chain = new List<AbstractMetadataConverter>();
-            while (!fromV.Equals("15"))
+            while (!fromV.Equals(UIMetadataVersion.CURRENT_SCHEMA_VERSION))
             {
                 if (m_map.Contains(fromV))
                 {
