@@ -35,7 +35,7 @@ namespace oracle.adf.client.windows.common
     {
         public const string AdfVersion = "12.2.1.5.0";
 
-        // the form of the publish tool's text (005 UIController.GetCopyright)
+        // the form of the publish tool's text (its UIController.GetCopyright)
         public const string Copyright = "Copyright (C) 1997, 2020, Oracle and/or its affiliates. All rights reserved.";
     }
 

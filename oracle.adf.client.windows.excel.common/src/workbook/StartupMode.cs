@@ -42,7 +42,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// </summary>
         Runtime = 3,
 
-        // The names 001 and DialogUtils use (stored modes: DT = Designtime, TST = Test, RT = Runtime).
+        // The names the add-in and DialogUtils use (stored modes: DT = Designtime, TST = Test, RT = Runtime).
         Unknown = None,
         NonIntegrated = None,
         NotSupported = None,

@@ -16,7 +16,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
         Open,
         
         BeforeClose,
-        // the names 001 raises and subscribes with
+        // the names the add-in raises and subscribes with
         WorkbookActivate = Activate,
         WorkbookDeactivate = Deactivate,
         WorkbookOpen = Open,

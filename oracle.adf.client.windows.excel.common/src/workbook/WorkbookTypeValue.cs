@@ -12,7 +12,7 @@ namespace oracle.adf.client.windows.excel.common.workbook
         NonIntegrated,
         Dls,
         Alai,
-        // the names 001 and the converter use: a workbook that is not integrated
+        // the names the add-in and the converter use: a workbook that is not integrated
         NotSupported = NonIntegrated,
         PlainXls = NonIntegrated
         }
