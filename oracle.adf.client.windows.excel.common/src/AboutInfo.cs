@@ -12,7 +12,7 @@ using commonHelpers = oracle.adf.client.windows.common;
 using commonLogging = oracle.adf.client.windows.common.logging;
 using commonWin32 = oracle.adf.client.windows.common.win32;
 using commonUtil = oracle.adf.client.windows.common_internal.util;
-using fileRecovery = oracle.adf.client.windows.excel.common.workbook;
+using adfdiWorkbook = oracle.adf.client.windows.excel.common.workbook;
 using omApi = oracle.adf.client.windows.excel.om.api;
 using res = oracle.adf.client.windows.excel.common.res;
 
@@ -349,20 +349,20 @@ namespace oracle.adf.client.windows.excel.common
                 () => adfdiCommon.compdef.cache.CompDefCacheManager.GetLayoutVersion(m_workbook));
 
             AddLayoutVersion("Parameters Layout",
-                () => fileRecovery.ParameterSheet.GetLayoutVersion(m_workbook));
+                () => adfdiWorkbook.ParameterSheet.GetLayoutVersion(m_workbook));
 
             // Set by the first getter and read by the second. This only works because getters run
             // immediately and in this order.
-            fileRecovery.WorkbookStartupInfo wsi = null;
+            adfdiWorkbook.WorkbookStartupInfo wsi = null;
             AddVersion(res.AboutResources.VersionsWorkbookEditedByVersionLabel,
                 "Workbook Edited By Version",
                 () =>
                 {
-                    if (!fileRecovery.WorkbookStartupInfo.IsAdfdiEnabledWorkbook(m_workbook))
+                    if (!adfdiWorkbook.WorkbookStartupInfo.IsAdfdiEnabledWorkbook(m_workbook))
                     {
                         return null;
                     }
-                    wsi = new fileRecovery.WorkbookStartupInfo(m_workbook);
+                    wsi = new adfdiWorkbook.WorkbookStartupInfo(m_workbook);
                     return wsi.EditedByVersion;
                 });
 
@@ -534,17 +534,17 @@ namespace oracle.adf.client.windows.excel.common
         {
             if (m_workbook == null) return;
 
-            fileRecovery.WorkbookStartupInfo wsi = null;
+            adfdiWorkbook.WorkbookStartupInfo wsi = null;
 
             AddProperty(res.AboutResources.PropertiesWebAppRootLabel,
                 "Web Application",
                 () =>
                 {
-                    if (!fileRecovery.WorkbookStartupInfo.IsAdfdiEnabledWorkbook(m_workbook))
+                    if (!adfdiWorkbook.WorkbookStartupInfo.IsAdfdiEnabledWorkbook(m_workbook))
                     {
                         return null;
                     }
-                    wsi = new fileRecovery.WorkbookStartupInfo(m_workbook);
+                    wsi = new adfdiWorkbook.WorkbookStartupInfo(m_workbook);
                     return wsi.AppRoot;
                 }
             );

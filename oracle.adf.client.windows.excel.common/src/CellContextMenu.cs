@@ -95,7 +95,7 @@ namespace oracle.adf.client.windows.excel.common
         private bool IgnoreRightClick(Object sender, Range target)
         {
             // No context menus for entire columns or worksheets
-            if (target.Columns.Count == 16384 || target.Rows.Count == 1048576)
+            if (target.Columns.Count == ExcelRange.MaxExcelWorksheetColumns || target.Rows.Count == ExcelRange.MaxExcelWorksheetRows)
             {
                 Logger.CommonLogger.LogVerbose("Target contains whole rows or columns. Ignoring event");
                 return true;

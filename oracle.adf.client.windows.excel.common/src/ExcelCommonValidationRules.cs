@@ -264,8 +264,7 @@ namespace oracle.adf.client.windows.excel.common
     public static WorksheetMetadata GetWorksheetMetadataFromContext(ValidationContext ctx)
     {
       ValidationContext worksheetCtx = ctx.LookupAncestorContext(typeof(WorksheetMetadata));
-      WorksheetMetadata worksheetMD = (worksheetCtx == null) ? null : worksheetCtx.Value as WorksheetMetadata;
-      return worksheetMD;
+      return (worksheetCtx == null) ? null : worksheetCtx.Value as WorksheetMetadata;
     }
 
     #endregion

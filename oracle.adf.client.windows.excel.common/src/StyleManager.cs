@@ -304,8 +304,7 @@ namespace oracle.adf.client.windows.excel.common
 		{
 			style.VerticalAlignment = Excel.XlVAlign.xlVAlignCenter;
 			SetLinearGradientFill(style, GradientOrientation.TopToBottom, GradientDarkColor, WhiteColor);
-			// Same color as TableGridLineColor.
-			SetBoxBorders(style, Excel.XlLineStyle.xlContinuous, Excel.XlBorderWeight.xlThin, GetExcelColorValue(167, 169, 174));
+			SetBoxBorders(style, Excel.XlLineStyle.xlContinuous, Excel.XlBorderWeight.xlThin, TableGridLineColor);
 		}
 
 		/// <summary>
@@ -363,8 +362,7 @@ namespace oracle.adf.client.windows.excel.common
 			ConfigTableCellStyle(style);
 			// Must come after ConfigTableCellStyle, which unlocks the cell.
 			style.Locked = true;
-			// Same color as FormFillColor.
-			style.Interior.Color = GetExcelColorValue(235, 239, 245);
+			style.Interior.Color = FormFillColor;
 		}
 
 		/// <summary>

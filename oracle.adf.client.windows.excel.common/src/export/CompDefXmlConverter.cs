@@ -51,7 +51,7 @@ namespace oracle.adf.client.windows.excel.common.export
       m_rootElement = ConvertCompDefToXml(workbookDef, null);
       // Load rejects any file whose schema-version is not 1, so this value must match the check in
       // CheckVersionAndMigrate.
-      m_rootElement.SetAttributeValue("schema-version", 1);
+      m_rootElement.SetAttributeValue(WorkbookDefinitionSchema.SchemaVersionAttributeName, WorkbookDefinitionSchema.SchemaVersion);
     }
 
     internal Workbook ConvertXmlToWorkbookDef(StreamReader reader)
@@ -139,13 +139,13 @@ namespace oracle.adf.client.windows.excel.common.export
 
       int schemaVersion = GetSchemaVersion();
       // Only version 1 is accepted; any other number, including 0 or a negative value, throws.
-      if (schemaVersion != 1)
+      if (schemaVersion != WorkbookDefinitionSchema.SchemaVersion)
         throw new NotImplementedException("No converter available for version: " + schemaVersion);
     }
 
     private int GetSchemaVersion()
     {
-      XAttribute schemaVersionAttrib = m_rootElement.Attribute("schema-version");
+      XAttribute schemaVersionAttrib = m_rootElement.Attribute(WorkbookDefinitionSchema.SchemaVersionAttributeName);
       if (schemaVersionAttrib == null)
       {
         throw new ExcelCommonErrors.ImportMetadataException(

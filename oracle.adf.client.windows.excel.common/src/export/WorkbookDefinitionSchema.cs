@@ -119,10 +119,10 @@ namespace oracle.adf.client.windows.excel.common.export
             workbookElement.Add(CreateTypeAttribute(workbookType));
 
             // Apply the custom element and attribute annotations appropriate to the Workbook
-            XElement schemaVersion = FindCustomTypeElement(typeof(Workbook));
+            XElement workbookComplexType = FindCustomTypeElement(typeof(Workbook));
             // The schema-version attribute is required and fixed, so a file declaring any other
             // version fails validation.
-            AppendAttribute(schemaVersion, SchemaVersionAttributeName, typeof(int), true).SetAttributeValue("fixed", WorkbookDefinitionSchema.SchemaVersion);
+            AppendAttribute(workbookComplexType, SchemaVersionAttributeName, typeof(int), true).SetAttributeValue("fixed", WorkbookDefinitionSchema.SchemaVersion);
         }
 
         /// <summary>
@@ -161,9 +161,9 @@ namespace oracle.adf.client.windows.excel.common.export
         /// <summary>
         /// Apprnds MDSUniqueAttribute Annotation to XELement
         /// </summary>
-        /// <param name="ct">XElement to which annotations to be added</param>
+        /// <param name="element">XElement to which annotations to be added</param>
         /// <param name="uniqueAttrName">attributeName which need to be unique custimization for MDS</param>
-        private void AppendMDSUniqueAttributeAnnotation(XElement ct, string uniqueAttrName)
+        private void AppendMDSUniqueAttributeAnnotation(XElement element, string uniqueAttrName)
         {
             XElement annotation = new XElement(Annotation);
             XElement appInfo = new XElement(AppInfo);
@@ -175,7 +175,7 @@ namespace oracle.adf.client.windows.excel.common.export
             annotation.AddFirst(appInfo);
             // AddFirst puts the annotation ahead of any other children, since xs:annotation must
             // come first in a schema component.
-            ct.AddFirst(annotation);
+            element.AddFirst(annotation);
         }
 
         /// <summary>

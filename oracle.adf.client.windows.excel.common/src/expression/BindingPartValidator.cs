@@ -299,13 +299,13 @@ namespace oracle.adf.client.windows.excel.common.expression
       // or list binding.
       if (m_part.Particles.Length == 2)
       {
-        string checkMora = m_part.Particles[1];
+        string valueParticle = m_part.Particles[1];
 
-        if (checkMora.Equals("inputValue", StringComparison.OrdinalIgnoreCase))
+        if (valueParticle.Equals("inputValue", StringComparison.OrdinalIgnoreCase))
         {
           ExcelValidationRules.Instance.ValidateControlBinding(m_pdf,new AttributeMD(attId));
         }
-        else if (checkMora.Equals("selectedValue", StringComparison.OrdinalIgnoreCase))
+        else if (valueParticle.Equals("selectedValue", StringComparison.OrdinalIgnoreCase))
         {
           ExcelValidationRules.Instance.ValidateControlBinding(m_pdf, new ListMD(attId));
         }

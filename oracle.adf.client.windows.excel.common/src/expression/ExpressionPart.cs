@@ -617,8 +617,8 @@ namespace oracle.adf.client.windows.excel.common.expression
     /// </summary>
     private void CheckWorksheetPartSyntax()
     {
-      // Holds the particle count, not the last index; one particle means "#{worksheet.X}".
-      int lastParticleIdx = Particles.Length;
+      // One particle means "#{worksheet.X}".
+      int particleCount = Particles.Length;
 
       // setting: worksheet
       // We'll only process the expressions syntax pattern if
@@ -626,7 +626,7 @@ namespace oracle.adf.client.windows.excel.common.expression
 
       // errors
 
-      if (lastParticleIdx == 1)
+      if (particleCount == 1)
       {
         if (m_particles[0].Equals(ParticleErrors, StringComparison.OrdinalIgnoreCase))
         {
@@ -650,10 +650,10 @@ namespace oracle.adf.client.windows.excel.common.expression
     {
       // key="#{workbook.params.key}"
 
-      int lastParticleIdx = Particles.Length;
+      int particleCount = Particles.Length;
 
       // Two particles are expected: "params" and the parameter key.
-      if (lastParticleIdx == 2)
+      if (particleCount == 2)
       {
         if (m_particles[0].Equals(ParticleParameters, StringComparison.OrdinalIgnoreCase))
         {
@@ -675,12 +675,12 @@ namespace oracle.adf.client.windows.excel.common.expression
     /// </summary>
     private void CheckRowSyntax()
     {
-      int lastParticleIdx = Particles.Length;
+      int particleCount = Particles.Length;
 
       // We'll only process the expressions syntax pattern if
       // the number of particles satisfy the pattern criteria
 
-      if (lastParticleIdx < 2)
+      if (particleCount < 2)
         return;
 
       // Is this expression a row value?
@@ -690,7 +690,7 @@ namespace oracle.adf.client.windows.excel.common.expression
         return;
       }
 
-      switch (lastParticleIdx)
+      switch (particleCount)
       {
         case 2:   // [prefix]->bindings->[lable|value|describedValue]
           m_syntaxType = SyntaxType.BindingsRowValue;
