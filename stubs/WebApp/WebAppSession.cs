@@ -42,15 +42,12 @@ namespace WebApp
         {
             Servlet = servlet;
             User = user;
-            LoggedIn = true;
         }
 
         /// <summary>The servlet the workbook talks to: the app root plus the remote servlet path.</summary>
         public Uri Servlet { get; private set; }
 
         public string User { get; private set; }
-
-        public bool LoggedIn { get; private set; }
 
         /// <summary>Logs in through the login form with the given credentials. An app root that is
         /// missing or not an absolute http(s) address can't be reached; a login without a user name
@@ -70,9 +67,9 @@ namespace WebApp
             return new WebAppSession(new Uri(root.AbsoluteUri.TrimEnd('/') + "/" + (servletPath ?? string.Empty).TrimStart('/')), userName);
         }
 
+        /// <summary>Ends the session; the stand-in keeps nothing for it.</summary>
         public void Logout()
         {
-            LoggedIn = false;
         }
 
         /// <summary>Runs a server action (a table, worksheet or ADFm action) on a component.</summary>

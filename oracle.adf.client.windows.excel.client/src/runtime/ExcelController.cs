@@ -70,7 +70,7 @@ namespace oracle.adf.client.windows.excel.runtime
 
         internal string ServerVersion
         {
-            get { return m_session != null && m_session.LoggedIn ? WebAppSession.Version : null; }
+            get { return m_session != null ? WebAppSession.Version : null; }
         }
 
         /// <summary>Reads the workbook's definition with its worksheets and components: metadata that
@@ -199,9 +199,10 @@ namespace oracle.adf.client.windows.excel.runtime
 
         private void HandleCellDoubleClick(object sender, RangeEventArgs e)
         {
-            if (e.Range.Worksheet.Workbook.Equals(m_workbook) && GetDoubleClickActionSet(e.Range) != null)
+            ActionSet actions = e.Range.Worksheet.Workbook.Equals(m_workbook) ? GetDoubleClickActionSet(e.Range) : null;
+            if (actions != null)
             {
-                InvokeDoubleClickActionSet(e.Range);
+                RunActionSet(actions, e.Range.Worksheet, e.Range.SheetRow);
             }
         }
 
@@ -302,7 +303,7 @@ namespace oracle.adf.client.windows.excel.runtime
         /// <summary>The session, logging in with the auto-login credentials first when there is none.</summary>
         private WebAppSession LoggedInSession()
         {
-            if (m_session == null || !m_session.LoggedIn)
+            if (m_session == null)
             {
                 var login = SessionManager.AutoLogin;
                 m_session = WebAppSession.Login(m_startupInfo.AppRoot, m_definition.RemoteServletPath,

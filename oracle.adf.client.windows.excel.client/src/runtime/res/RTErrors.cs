@@ -15,9 +15,6 @@ namespace oracle.adf.client.windows.excel.runtime.res
         /// </summary>
         public sealed class UnexpectedAutomationErrorException : XmrException
         {
-            internal const string Code = "ADFDI-05600";
-            internal const string Key = "ErrorUnexpectedAutomationError";
-
             public UnexpectedAutomationErrorException(params object[] args)
                 : base("ADFDI-05600", ExcelCommonErrorResources.ErrorUnexpectedAutomationError, null, args)
             { }
