@@ -71,7 +71,7 @@ namespace oracle.adf.client.windows.excel.tools.healthcheck
             string labelValueSeparator = " ";
             string propSep = "; ";
 
-            // The third argument selects the WOW6432 view.
+            // The second argument selects the WOW6432 view.
             var redistNativeVersion = RegistryHelper.GetKeyValue(
                 true, false,
                 @"SOFTWARE\Microsoft\VSTO Runtime Setup\v4R",

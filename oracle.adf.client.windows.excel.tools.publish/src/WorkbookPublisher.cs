@@ -67,7 +67,8 @@ namespace oracle.adf.client.windows.excel.tools.publish
                     throw new PublishToolErrors.WorkbookNotEnabledException(sourceWorkbookFilepath, "Oracle ADF Desktop Integration");
                 }
 
-                new CommandLinePublishHelper(workbook, publishedWorkbookFilepath).Publish();
+                PublishHelper helper = new CommandLinePublishHelper(workbook, publishedWorkbookFilepath);
+                helper.Publish();
 
             }
             catch (PublishToolErrors.WorkbookNotEnabledException)

@@ -492,7 +492,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
                     if (string.IsNullOrEmpty(schemaVersion))
                     {
                         // The three inserts match the layout mismatch message format; the "null"
-                        // and "15" values are fixed here.
+                        // and current version values are fixed here.
                         object[] inserts = new object[] { versionSheet.Name, "null", UIMetadataVersion.CURRENT_SCHEMA_VERSION };
                         throw new ExcelCommonErrors.WorksheetVersionMismatchException(inserts);
                     }
@@ -564,8 +564,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata
         {
             Microsoft.Office.Interop.Excel.Range usedRange = sheet.UsedRange;
             int nRows = usedRange.Rows.Count;
-            // 1048576 is the row limit of a worksheet, so a used range this tall leaves no free
-            // row below it.
+            // A used range as tall as a worksheet leaves no free row below it.
             if (nRows >= ExcelRange.MaxExcelWorksheetRows)
             {
                 object[] inserts = new object[] { sheet.Name };

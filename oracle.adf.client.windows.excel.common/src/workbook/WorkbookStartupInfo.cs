@@ -326,10 +326,6 @@ namespace oracle.adf.client.windows.excel.common.workbook
         /// event is raised.
         /// </summary>
         /// <param name="workbook">current workbook object</param>
-        public WorkbookType(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
-        {
-        }
-
         public WorkbookType(XLWorkbook workbook)
         {
             // Only create the WorkbookStartupInfo if it makes sense     
@@ -339,6 +335,10 @@ namespace oracle.adf.client.windows.excel.common.workbook
             {
                 m_startupInfo = new WorkbookStartupInfo(workbook, parameterSheet);
             }
+        }
+
+        public WorkbookType(ExcelWorkbook workbook) : this(workbook.InteropWorkbook)
+        {
         }
 
         /// <summary>

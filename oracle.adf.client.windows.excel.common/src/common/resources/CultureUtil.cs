@@ -24,9 +24,10 @@ namespace oracle.adf.client.windows.common.resources
             return s_preferred.Name;
         }
 
+        /// <summary>Whether the current UI culture, the one the texts show in, reads right to left.</summary>
         public static bool IsRightToLeft()
         {
-            return s_preferred.TextInfo.IsRightToLeft;
+            return Thread.CurrentThread.CurrentUICulture.TextInfo.IsRightToLeft;
         }
 
         public static bool TrySetPreferredCultureName(string name)

@@ -184,9 +184,8 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             }
 
             int lastUsedRow = m_metadataSheet.GetUsedRange().CountRows;
-            // 1048576 is the row limit of a worksheet, so a used range that reaches it leaves no
-            // free row.
-            if (lastUsedRow >= 1048576) {
+            // A used range that reaches the row limit of a worksheet leaves no free row.
+            if (lastUsedRow >= util.ExcelRange.MaxExcelWorksheetRows) {
                 throw new res.ExcelCommonErrors.MetadataNoRowsAvailableException(m_metadataSheet.Name);
             }
             var row = m_metadataSheet.GetRowRange(lastUsedRow + 1);
@@ -548,7 +547,7 @@ namespace oracle.adf.client.windows.excel.common.compdef.cache
             if (!valid) {
                 int newRow = excelWorksheet.GetUsedRange().SheetExtentRow;
                 // The row limit of a worksheet; no row is left below the used extent.
-                if (newRow >= 1048576) {
+                if (newRow >= util.ExcelRange.MaxExcelWorksheetRows) {
                     throw new NotSupportedException();
                 }
 

@@ -1,6 +1,7 @@
 #region Imports
 
 using System;
+using System.Linq;
 using System.Xml;
 
 #endregion
@@ -90,7 +91,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 				XmlElement newChild = doc.CreateElement("RowData");
 				XmlNodeList cachedAttrElements = worksheetNode.SelectNodes(
 					"CachedAttributes");
-				foreach (XmlNode cachedAttrElement in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cachedAttrElements)))
+				foreach (XmlNode cachedAttrElement in cachedAttrElements.Cast<XmlNode>().ToArray())
 				{
 					// AppendChild moves the node out of the worksheet, so the RemoveChildren call
 					// after this loop deletes only what is left over.
@@ -160,7 +161,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 		private void RemoveCachedAttributeIDsElements(XmlDocument doc)
 		{
 			XmlNodeList ciaNodes = doc.SelectNodes("//CachedAttributeIDs");
-			foreach (XmlNode ciaNode in ciaNodes)
+			foreach (XmlNode ciaNode in ciaNodes.Cast<XmlNode>().ToArray())
 			{
 				XmlNode parentNode = ciaNode.ParentNode;
 				parentNode.RemoveChild(ciaNode);

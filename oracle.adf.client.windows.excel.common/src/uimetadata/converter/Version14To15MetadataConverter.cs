@@ -1,5 +1,6 @@
 #region Imports 
 using System; 
+using System.Linq;
 using System.Xml; 
 #endregion
 namespace oracle.adf.client.windows.excel.common.uimetadata.converter 
@@ -67,7 +68,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                 // find all cached attributes array elements
                 XmlNodeList cachedAttributesNodeList = cacheDataContextNode.SelectNodes("CachedAttributes");
                 
-                foreach (XmlNode cachedAttributesNode in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cachedAttributesNodeList)))
+                foreach (XmlNode cachedAttributesNode in cachedAttributesNodeList.Cast<XmlNode>().ToArray())
                 {
                     // get just the cached attribute ID values (containing the PK attribute ID...)
                     string attrId;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Excel = Microsoft.Office.Interop.Excel;
 using Microsoft.Office.Core;
 using Microsoft.Office.Tools.Excel;
+using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
@@ -244,7 +245,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 
                 // AppendChild moves each existing node into the new ServerContext, taking it out
                 // of the worksheet.
-                foreach (XmlNode cacheDataContextElement in System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<XmlNode>(cacheDataContextList)))
+                foreach (XmlNode cacheDataContextElement in cacheDataContextList.Cast<XmlNode>().ToArray())
                 {
                     serverContextElement.AppendChild(cacheDataContextElement);
                 }

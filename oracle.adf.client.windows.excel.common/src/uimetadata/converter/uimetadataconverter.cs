@@ -174,7 +174,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 
         public bool IsUnknownVersion
         {
-            get {return SchemaVersion.Equals("unknown"); }
+            get {return SchemaVersion.Equals(UIMetadataVersion.UNKNOWN_SCHEMA_VERSION); }
         }
 
         /// <summary>
@@ -516,7 +516,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
         private List<AbstractMetadataConverter> FindConverters()
         {
             string fromV = SchemaVersion;
-            if (fromV.Equals("unknown"))
+            if (fromV.Equals(UIMetadataVersion.UNKNOWN_SCHEMA_VERSION))
             {
                 fromV = UIMetadataVersion.INITIAL_SCHEMA_VERSION;
             }
