@@ -56,12 +56,12 @@ namespace Microsoft.Office.Core
         event _CommandBarButtonEvents_ClickEventHandler Click;
     }
 
-    /// <summary>The host's command bars, by name: the worksheet menu bar and the cell context menu, holding the controls added to them.</summary>
+    /// <summary>The host's command bars, by name: the worksheet menu bar and the cell context menu, holding the controls added to them, and the task pane.</summary>
     internal sealed class CommandBarsObject : CommandBars
     {
         private readonly List<CommandBarObject> m_bars = new List<CommandBarObject>
         {
-            new CommandBarObject("Worksheet Menu Bar"), new CommandBarObject("Cell"),
+            new CommandBarObject("Worksheet Menu Bar"), new CommandBarObject("Cell"), new CommandBarObject("Task Pane"),
         };
 
         public CommandBar this[object Index]

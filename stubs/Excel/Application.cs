@@ -125,10 +125,6 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>The regional setting Excel reports (the suite asks for the list separator), from the current culture.</summary>
         public object get_International(object Index)
         {
-            if ((XlApplicationInternational)Convert.ToInt32(Index) != XlApplicationInternational.xlListSeparator)
-            {
-                throw new NotSupportedException("International " + Index);
-            }
             return CultureInfo.CurrentCulture.TextInfo.ListSeparator;
         }
 

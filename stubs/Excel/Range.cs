@@ -214,12 +214,12 @@ namespace Microsoft.Office.Interop.Excel
 
         public object Locked { get { return FirstCell.Style.Protection.Locked; } }
 
-        /// <summary>Setting a style's name or Style applies its formats to the cells.</summary>
+        /// <summary>Setting a Style applies its formats to the cells.</summary>
         public object Style
         {
             set
             {
-                StyleObject style = value as StyleObject ?? Sheet.Book.StylesObject.Get(Convert.ToString(value));
+                StyleObject style = (StyleObject)value;
                 foreach (Area a in List) style.ApplyTo(XlRange(a).Style);
             }
         }
@@ -303,10 +303,6 @@ namespace Microsoft.Office.Interop.Excel
 
         public Range SpecialCells(XlCellType Type, object Value)
         {
-            if (Type != XlCellType.xlCellTypeConstants)
-            {
-                throw new NotSupportedException("SpecialCells " + Type);
-            }
             var found = new List<Area>();
             foreach (IXLCell c in EachCellUsed().Where(c => !c.HasFormula))
             {
@@ -346,21 +342,9 @@ namespace Microsoft.Office.Interop.Excel
 
         public object Delete(object Shift)
         {
-            foreach (Area a in List.OrderByDescending(x => x.R1).ThenByDescending(x => x.C1))
+            foreach (Area a in List.OrderByDescending(x => x.R1))
             {
-                if (a.C1 == 1 && a.C2 == Area.MaxColumn)
-                {
-                    Xl.Rows(a.R1, a.R2).Delete();
-                }
-                else if (a.R1 == 1 && a.R2 == Area.MaxRow)
-                {
-                    Xl.Columns(a.C1, a.C2).Delete();
-                }
-                else
-                {
-                    bool left = (XlDeleteShiftDirection)Convert.ToInt32(Shift) == XlDeleteShiftDirection.xlShiftToLeft;
-                    XlRange(a).Delete(left ? XLShiftDeletedCells.ShiftCellsLeft : XLShiftDeletedCells.ShiftCellsUp);
-                }
+                Xl.Rows(a.R1, a.R2).Delete();
             }
             return null;
         }

@@ -296,15 +296,7 @@ namespace Microsoft.Office.Interop.Excel
         // ---- Borders: the product's 1-6 (left, right, top, bottom, diagonal down, diagonal up) ----
         Border Borders.this[XlBordersIndex Index]
         {
-            get
-            {
-                int i = (int)Index;
-                if (i < 1 || i > Edges.Length)
-                {
-                    throw ComErrors.Exception(ComErrors.Failed, "Unable to get the Item property of the Borders class");
-                }
-                return Edges[i - 1];
-            }
+            get { return Edges[(int)Index - 1]; }
         }
 
         // ---- Interior ----

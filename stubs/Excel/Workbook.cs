@@ -187,7 +187,7 @@ namespace Microsoft.Office.Interop.Excel
             }
             set
             {
-                if (Xl.CustomProperties.Any(x => x.Name == "_MarkAsFinal")) Xl.CustomProperties.Delete("_MarkAsFinal");
+                Xl.CustomProperties.Delete("_MarkAsFinal");
                 if (value) Xl.CustomProperties.Add("_MarkAsFinal", true);
             }
         }
@@ -202,7 +202,7 @@ namespace Microsoft.Office.Interop.Excel
             get { return m_properties ?? (m_properties = new Microsoft.Office.Core.DocumentPropertiesObject(this)); }
         }
 
-        public Microsoft.Vbe.Interop.VBProject VBProject { get { return new Microsoft.Vbe.Interop.VBProjectObject(this); } }
+        public Microsoft.Vbe.Interop.VBProject VBProject { get { return new Microsoft.Vbe.Interop.VBProjectObject(); } }
 
         public void Activate()
         {

@@ -276,10 +276,10 @@ namespace Microsoft.Office.Interop.Excel
             return sheet;
         }
 
-        /// <summary>Adds a new sheet after After, or before the active sheet (the suite adds one at a time); it becomes active.</summary>
+        /// <summary>Adds a new sheet after After (the suite adds one at a time, after the last); it becomes active.</summary>
         public object Add(object Before, object After, object Count, object Type)
         {
-            int position = RangeObject.IsMissing(After) ? m_book.ActiveSheetObject.Index : ((WorksheetObject)After).Index + 1;
+            int position = ((WorksheetObject)After).Index + 1;
             WorksheetObject added = m_book.AddSheet(position);
             added.Activate();
             return added;

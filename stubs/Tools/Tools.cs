@@ -72,13 +72,12 @@ namespace Microsoft.Office.Tools
     public sealed class AddInRuntime : IServiceProvider
     {
         private readonly XL.Application m_application;
+        private AddInBase m_addIn;
 
         private AddInRuntime(XL.Application application)
         {
             m_application = application;
         }
-
-        public AddInBase AddIn { get; private set; }
 
         public IList<Ribbon.RibbonBase> Ribbons { get; private set; }
 
@@ -88,7 +87,7 @@ namespace Microsoft.Office.Tools
             var factory = new Microsoft.Office.Tools.Excel.ApplicationFactoryObject();
             AddInBase addIn = (AddInBase)Activator.CreateInstance(addInType, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic,
                 null, new object[] { factory, runtime }, null);
-            runtime.AddIn = addIn;
+            runtime.m_addIn = addIn;
             addIn.Initialize();
             runtime.Ribbons = addIn.CreateRibbonObjects().OfType<Ribbon.RibbonBase>().ToList();
             addIn.FinishInitialization();
@@ -103,7 +102,7 @@ namespace Microsoft.Office.Tools
         /// <summary>What a COM client gets as the add-in's Object.</summary>
         public object GetAutomationObject()
         {
-            return AddIn.RequestComAddInAutomationService();
+            return m_addIn.RequestComAddInAutomationService();
         }
 
         public object GetService(Type serviceType)
@@ -365,7 +364,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
             var wb = (XL.WorkbookObject)app.Workbooks.Open(documentPath, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
             foreach (string name in new[] { "_AssemblyName", "_AssemblyLocation" })
             {
-                if (wb.Xl.CustomProperties.Any(p => p.Name == name)) wb.Xl.CustomProperties.Delete(name);
+                wb.Xl.CustomProperties.Delete(name);
             }
             wb.SaveAs(documentPath);
             app.Quit();
