@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using oracle.adf.client.windows.common;
 using oracle.adf.client.windows.common.logging;
+using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.designtime.jdev;
 using oracle.adf.client.windows.excel.designtime.pagedef;
 
@@ -26,7 +27,7 @@ namespace Examples
                 return 2;
             }
             // Headless for the message boxes only: the warnings are logged, and the log goes to the console.
-            ClientInfo.Instance = new ExampleClient();
+            ClientInfo.Instance = new ExcelClientInfo();
             ClientInfo.Instance.Headless.Enabled = true;
             Logger.CommonLogger.EnableConsoleListener();
 
@@ -60,23 +61,7 @@ namespace Examples
             PageDef pageDef = project.GetPageDefinition(usageId);
             Console.WriteLine("Bindings of {0}: {1}", usageId, pageDef.Bindings.Count);
             foreach (PageDefBinding binding in pageDef.Bindings)
-            {
-                Console.WriteLine("  {0} ({1})", binding.Id, binding.Type);
-                PageDefBindingTree tree = binding as PageDefBindingTree;
-                if (tree != null && tree.NodeDefinitions != null)
-                {
-                    foreach (PageDefBindingTree.TreeNodeDefinition nodeDef in tree.NodeDefinitions)
-                    {
-                        List<string> names = new List<string>();
-                        if (nodeDef.Items != null)
-                            nodeDef.Items.ForEach(item => names.Add(item.Value));
-                        Console.WriteLine("    node {0}: {1}", nodeDef.DefName, string.Join(", ", names));
-                    }
-                }
-                PageDefBindingList list = binding as PageDefBindingList;
-                if (list != null)
-                    Console.WriteLine("    values: {0}", list.List == null ? "(none)" : string.Join(", ", list.List));
-            }
+                Console.WriteLine("  {0}", binding);
 
             using (Form form = new Form())
             using (BindingListBox box = new BindingListBox())
@@ -88,13 +73,6 @@ namespace Examples
                 Application.Run(form);
             }
             return 0;
-        }
-
-        private sealed class ExampleClient : ClientInfo
-        {
-            public override string ProductShortName { get { return "PageDefinitions"; } }
-            public override string ProductLongName { get { return "Page definitions example"; } }
-            public override string FileNamePrefix { get { return "pagedefinitions"; } }
         }
     }
 }

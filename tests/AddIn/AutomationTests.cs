@@ -142,9 +142,7 @@ namespace Tests.AddIn
 
             auto.InvokeWorksheetCommand("Edit");
             Assert.Equal(new[] { "Confirmed: Edit?", "Dialog edit.jspx: cancelled" }, auto.GetWorksheetStatusMessages());
-#pragma warning disable 618
             auto.InvokeButton("Refresh");
-#pragma warning restore 618
             Assert.Equal(new[] { Refreshed }, auto.GetWorksheetStatusMessages());
 
             Assert.False(auto.IsStatusViewerOpen());
