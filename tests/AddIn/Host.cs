@@ -95,8 +95,7 @@ namespace Tests.AddIn
 
         internal Workbook Open(string path)
         {
-            return Excel.Workbooks.Open(path, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            return ExcelOMUtils.OpenWorkbook(Excel, path, false);
         }
 
         /// <summary>A user's click on a shown ribbon control.</summary>
@@ -149,12 +148,10 @@ namespace Tests.AddIn
         /// <summary>Changes a saved workbook on an Excel of its own (not the add-in's), as another user would.</summary>
         internal static void Edit(string path, Action<Workbook> change)
         {
-            ApplicationClass excel = new ApplicationClass();
-            Workbook workbook = excel.Workbooks.Open(path, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+            Workbook workbook = ExcelOMUtils.OpenWorkbook(null, path, false);
             change(workbook);
             workbook.Save();
-            excel.Quit();
+            workbook.Application.Quit();
         }
 
         internal void Quit()
@@ -162,7 +159,7 @@ namespace Tests.AddIn
             Excel.Quit();
         }
 
-        /// <summary>Saves a plain workbook (not integrated) in the child's home.</summary>
+        /// <summary>Saves a plain workbook (not integrated) in the child's home, or at the full path given.</summary>
         internal static string Plain(string name)
         {
             ApplicationClass excel = new ApplicationClass();

@@ -9,6 +9,7 @@ using oracle.adf.client.windows.excel.common.util;
 using oracle.adf.client.windows.excel.common.workbook;
 using oracle.adf.client.windows.excel.tools.publish;
 using oracle.adf.client.windows.excel.tools.publish.res;
+using Tests.AddIn;
 using Tests.HealthCheck;
 using Xunit;
 
@@ -29,7 +30,7 @@ namespace Tests.Publish
         public void Publishes_an_integrated_workbook_for_runtime_with_its_stamps_and_definition()
         {
             string dir = NewFolder();
-            string source = DesignWorkbook(dir, true);
+            string source = DesignWorkbook(dir);
             string output = Path.Combine(dir, "out.xlsx");
             byte[] sourceHash = Hash(source);
 
@@ -38,7 +39,7 @@ namespace Tests.Publish
             Assert.True(exitCode == 0, console);
 
             Assert.Equal(sourceHash, Hash(source));
-            Workbook published = Open(output);
+            Workbook published = ExcelOMUtils.OpenWorkbook(null, output, false);
             WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(published);
             Assert.Equal(StartupMode.Runtime, startupInfo.Mode);
             Assert.Equal("http://host/app", startupInfo.AppRoot);
@@ -80,7 +81,7 @@ namespace Tests.Publish
             Assert.Equal(1, RunTool(dir, out console, "-workbook", "in.xlsx", "-out", output));
             Assert.Contains("ADFDI-06005: The source workbook path \"in.xlsx\" is relative", console);
 
-            string plain = DesignWorkbook(dir, false);
+            string plain = Host.Plain(Path.Combine(dir, "plain.xlsx"));
             Assert.Equal(1, RunTool(dir, out console, "-workbook", plain, "-out", output));
             Assert.Contains("ADFDI-06000: The workbook \"" + plain + "\" is not enabled for Oracle ADF Desktop Integration", console);
             Assert.False(File.Exists(output));
@@ -99,45 +100,35 @@ namespace Tests.Publish
         {
             Child.Key(Registry.CurrentUser, AddinsKey + "Oracle.AdfdiExcelAddin", "LoadBehavior", 3);
             Child.Key(Registry.LocalMachine, AddinsKey + "adfdi-excel-addin-runtime", "LoadBehavior", 2);
-            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
-            string source = DesignWorkbook(home, true);
+            string source = DesignWorkbook(Host.Home);
 
-            new WorkbookPublisher().PublishWorkbook(source, Path.Combine(home, "out.xlsx"));
-            Assert.Throws<PublishToolErrors.WorkbookNotEnabledException>(() => new WorkbookPublisher().PublishWorkbook(DesignWorkbook(home, false), "x.xlsx"));
+            new WorkbookPublisher().PublishWorkbook(source, Path.Combine(Host.Home, "out.xlsx"));
+            Assert.Throws<PublishToolErrors.WorkbookNotEnabledException>(() => new WorkbookPublisher().PublishWorkbook(Host.Plain("plain.xlsx"), "x.xlsx"));
 
             Assert.Equal(3, Registry.CurrentUser.OpenSubKey(AddinsKey + "Oracle.AdfdiExcelAddin").GetValue("LoadBehavior"));
             Assert.Equal(2, Registry.LocalMachine.OpenSubKey(AddinsKey + "adfdi-excel-addin-runtime").GetValue("LoadBehavior"));
         }
 
         /// <summary>
-        /// Saves in.xlsx (or plain.xlsx) in the folder: an integrated workbook in design mode with a
-        /// definition, made through the library, or one that is not integrated.
+        /// Saves in.xlsx in the folder: an integrated workbook in design mode with a definition,
+        /// made through the library.
         /// </summary>
-        private static string DesignWorkbook(string dir, bool integrated)
+        private static string DesignWorkbook(string dir)
         {
             ApplicationClass excel = new ApplicationClass();
             Workbook workbook = excel.Workbooks.Add(Type.Missing);
             ((Worksheet)workbook.Worksheets[1]).Range["A1"].Value2 = "Employees";
-            if (integrated)
-            {
-                WorkbookStartupInfo.EnableWorkbookForAdfdi(workbook);
-                WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(workbook);
-                startupInfo.Mode = StartupMode.Designtime;
-                startupInfo.AppRoot = "http://host/app";
-                Worksheet metadata = ExcelOMUtils.FindOrCreateHiddenWorksheet(workbook, DIConstants.AdfdiSheetMetadata, true);
-                metadata.Range["A2"].Value2 = "Table";
-                metadata.Range["C2"].Value2 = "<Table id=\"T1\"/>";
-            }
-            string path = Path.Combine(dir, integrated ? "in.xlsx" : "plain.xlsx");
+            WorkbookStartupInfo.EnableWorkbookForAdfdi(workbook);
+            WorkbookStartupInfo startupInfo = new WorkbookStartupInfo(workbook);
+            startupInfo.Mode = StartupMode.Designtime;
+            startupInfo.AppRoot = "http://host/app";
+            Worksheet metadata = ExcelOMUtils.FindOrCreateHiddenWorksheet(workbook, DIConstants.AdfdiSheetMetadata, true);
+            metadata.Range["A2"].Value2 = "Table";
+            metadata.Range["C2"].Value2 = "<Table id=\"T1\"/>";
+            string path = Path.Combine(dir, "in.xlsx");
             workbook.SaveAs(path);
             excel.Quit();
             return path;
-        }
-
-        private static Workbook Open(string path)
-        {
-            return new ApplicationClass().Workbooks.Open(path, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
         }
 
         /// <summary>Runs PublishTool.exe as the README does; returns its exit code and console.</summary>
