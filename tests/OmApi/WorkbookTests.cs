@@ -7,6 +7,7 @@ using oracle.adf.client.windows.excel.common;
 using oracle.adf.client.windows.excel.common.compdef;
 using oracle.adf.client.windows.excel.common.compdef.cache;
 using oracle.adf.client.windows.excel.common.style;
+using ExcelOMUtils = oracle.adf.client.windows.excel.common.util.ExcelOMUtils;
 using oracle.adf.client.windows.excel.common.workbook;
 using Excel = Microsoft.Office.Interop.Excel;
 using oracle.adf.client.windows.excel.om.api;
@@ -103,6 +104,18 @@ namespace Tests.OmApi
             sheetDef = new Worksheet(CompDefInit.New) { Components = new CellComponent[] { table } };
             new CompDefCacheManager(workbook).WritePopulatedWorksheetDef(workbook.ActiveSheet, sheetDef, new HashSet<string>());
             Assert.Equal("B4:C4", ExcelRange.Wrap(workbook.InteropWorkbook.Names.Item("Emps", Type.Missing, Type.Missing).RefersToRange).Address);
+        }
+
+        [Fact]
+        public void BlockWithMoreRowsThanColumnsGivesItsFirstRow()
+        {
+            ExcelWorkbook workbook = ExcelApplication.Instance.OpenWorkbook(m_path, true);
+            var sheet = (Excel.Worksheet)workbook.InteropWorkbook.ActiveSheet;
+            sheet.get_Range("A1").Value2 = "a";
+            sheet.get_Range("B1").Value2 = "b";
+            sheet.get_Range("C1").Value2 = "c";
+            sheet.get_Range("A4").Value2 = "d";
+            Assert.Equal(new object[] { "a", "b", "c" }, ExcelOMUtils.Get1dRangeValues(sheet.get_Range("A1:C4")));
         }
 
         [Fact]

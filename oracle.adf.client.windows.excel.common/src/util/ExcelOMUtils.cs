@@ -1090,8 +1090,8 @@ namespace oracle.adf.client.windows.excel.common.util
 				int cntRangeRows = rangeValues2dArray.GetUpperBound(0) - rangeValues2dArray.GetLowerBound(0) + 1;
 				int cntRangeCols = rangeValues2dArray.GetUpperBound(1) - rangeValues2dArray.GetLowerBound(1) + 1;
 				// A one-row or one-column range gives a plain list. For a block such as 3 rows by
-				// 4 columns, the larger count, 4, is used and only the first row is read.
-				int cntRanges = Math.Max(cntRangeRows, cntRangeCols);
+				// 4 columns, the column count, 4, is used and only the first row is read.
+				int cntRanges = cntRangeCols == 1 ? cntRangeRows : cntRangeCols;
 
 				//This creates the object[][0, 1, 2] as 1d array from the 1 based range values
 				retRange = new object[cntRanges];

@@ -61,7 +61,7 @@ namespace oracle.adf.client.windows.excel.common.util
         // result holds 3 values read along row 1.
         int rowCount = inVals.GetUpperBound( 0 ) - inVals.GetLowerBound( 0 ) + 1;
         int columnCount = inVals.GetUpperBound( 1 ) - inVals.GetLowerBound( 1 ) + 1;
-        int cellCount = Math.Max( rowCount, columnCount );
+        int cellCount = ( columnCount == 1 ) ? rowCount : columnCount;
         resultVals = new object[ cellCount ];
         for ( int j = 1; j <= cellCount; j++ )
         {
