@@ -60,9 +60,8 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
 		#region Methods
         
 		/// <summary>
-		/// Runs the steps in this order. CacheDataContexts is removed from each Worksheet before
-		/// the AttributeIDs elements are renamed, so only the CacheDataContexts outside worksheets
-		/// keep their converted children.
+		/// Runs the steps in this order. The AttributeIDs elements of every CacheDataContexts,
+		/// the worksheets' included, are renamed after the worksheets and grids get their RowData.
 		/// </summary>
 		public override bool ConvertMetadata()
 		{
@@ -81,7 +80,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
         
 		/// <summary>
 		/// Moves the worksheet's CachedAttributes elements into a new RowData first child, adds an
-		/// empty ChangeIndicatorAttributeID, and drops CacheDataContexts.
+		/// empty ChangeIndicatorAttributeID, and keeps CacheDataContexts for the step that converts it.
 		/// </summary>
 		private void ConvertWorksheetElements(XmlDocument doc)
 		{
@@ -103,8 +102,6 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                 
 				UIMetadataUtil.RemoveChildren(
 					worksheetNode, "CachedAttributes");
-				UIMetadataUtil.RemoveChildren(
-					worksheetNode, "CacheDataContexts");
 				worksheetNode.PrependChild(newChild);
 			}
 		}

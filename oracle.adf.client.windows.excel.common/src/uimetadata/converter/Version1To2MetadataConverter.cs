@@ -105,7 +105,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             </xsl:template>
 
             <!-- 09. DataEntryGrid/RowActions/DeleteActionID ==> DataEntryGrid/RowActions/DeleteRowActionID -->
-            <xsl:template match=""//DataEntryGrid/RowActionsGroup/DeleteActionID"">
+            <xsl:template match=""//DataEntryGrid/RowActions/DeleteActionID"">
                <xsl:element name=""DeleteRowActionID"">
                   <xsl:apply-templates select=""@* | node()"" mode=""generic""/>
                </xsl:element>
@@ -119,47 +119,25 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             </xsl:template>
 
             <!-- 11. DataEntryGrid/RowActions[@AllowRowUpdate] ==> DataEntryGrid/RowActions[@UpdateRowEnabled] -->
+            <!-- 12. DataEntryGrid/RowActions[@AllowRowInsert] ==> DataEntryGrid/RowActions[@InsertRowEnabled] -->
+            <!-- 13. DataEntryGrid/RowActions[@AllowFlaggedRowDelete] ==> DataEntryGrid/RowActions[@DeleteRowEnabled] -->
+            <!--     One template: of several with the same pattern only one would apply. -->
             <xsl:template match=""//DataEntryGrid/RowActions"">
                <xsl:copy>
+                  <xsl:copy-of select=""@*[name()!='AllowRowUpdate' and name()!='AllowRowInsert' and name()!='AllowFlaggedRowDelete']""/>
                   <xsl:attribute name=""UpdateRowEnabled"">
                      <xsl:value-of select=""@AllowRowUpdate""/>
                   </xsl:attribute>
-                  <xsl:for-each select=""*"">
-                     <xsl:choose>
-                        <xsl:when test=""name()='AllowRowUpdate'""/>
-                        <xsl:otherwise>
-                           <xsl:apply-templates select="".""/>
-                        </xsl:otherwise>
-                     </xsl:choose>
-                  </xsl:for-each>
-               </xsl:copy>
-            </xsl:template>
-
-            <!-- 12. DataEntryGrid/RowActions[@AllowRowInsert] ==> DataEntryGrid/RowActions[@InsertRowEnabled] -->
-            <xsl:template match=""//DataEntryGrid/RowActions"">
-               <xsl:copy>
                   <xsl:attribute name=""InsertRowEnabled"">
                      <xsl:value-of select=""@AllowRowInsert""/>
                   </xsl:attribute>
-                  <xsl:for-each select=""*"">
-                     <xsl:choose>
-                        <xsl:when test=""name()='AllowRowInsert'""/>
-                        <xsl:otherwise>
-                           <xsl:apply-templates select="".""/>
-                        </xsl:otherwise>
-                     </xsl:choose>
-                  </xsl:for-each>
-               </xsl:copy>
-            </xsl:template>
-
-            <!-- 13. DataEntryGrid/RowActions[@AllowFlaggedRowDelete] ==> DataEntryGrid/RowActions[@DeleteRowEnabled] -->
-            <xsl:template match=""//DataEntryGrid/RowActions"">
-               <xsl:copy>
                   <xsl:attribute name=""DeleteRowEnabled"">
                      <xsl:value-of select=""@AllowFlaggedRowDelete""/>
                   </xsl:attribute>
                   <xsl:for-each select=""*"">
                      <xsl:choose>
+                        <xsl:when test=""name()='AllowRowUpdate'""/>
+                        <xsl:when test=""name()='AllowRowInsert'""/>
                         <xsl:when test=""name()='AllowFlaggedRowDelete'""/>
                         <xsl:otherwise>
                            <xsl:apply-templates select="".""/>
@@ -265,6 +243,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
             <!-- 23. ToolbarMenu[@ShowToolbar] ==> ToolbarMenu[@Enabled] -->
             <xsl:template match=""//ToolbarMenu"">
                <xsl:copy>
+                  <xsl:copy-of select=""@*[name()!='ShowToolbar']""/>
                   <xsl:attribute name=""Enabled"">
                      <xsl:value-of select=""@ShowToolbar""/>
                   </xsl:attribute>
@@ -339,7 +318,7 @@ namespace oracle.adf.client.windows.excel.common.uimetadata.converter
                         <xsl:apply-templates select=""FailureActionID/*""/>
                      </xsl:element>
                      <xsl:element name=""SuccessActionID"">
-                        <xsl:value-of select=""SuccessActionID/*""/>
+                        <xsl:apply-templates select=""SuccessActionID/*""/>
                      </xsl:element>
                   </xsl:element>
                   <xsl:element name=""Status"">
